@@ -1,0 +1,21 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ProdStartResponse
+{
+    public bool success;
+    public string message;
+    public int quantity;
+    public int toolCount;
+    public ProdQueueItem producedItem;
+    public LevelUpResponse heroLevelUp { get; set; }
+    public LevelUpResponse occupationLevelUp { get; set; }
+    /// <summary>
+    /// Malformed JSON makes JsonUtility throw; absent keys leave fields at their defaults, e.g.
+    /// toolCount 0.
+    /// </summary>
+    public static ProdStartResponse CreateFromJSON(string jsonString)
+    {
+        return JsonUtility.FromJson<ProdStartResponse>(jsonString);
+    }
+}
