@@ -155,7 +155,7 @@ public class HeroInventory
         }
         ConsumableSO consumable = (ConsumableSO)item;
         Debug.Log("using " + item.guid + ", baggageItemId=" + baggageItemId);
-        if(consumable.type == HeroItemConsumableType.food)
+        if(consumable.type == ConsumableType.food)
         {
             AdHocSoundPlayer.Instance.PlayEatingSound();
             UIManager.Instance.ShowInfoBubble("Eating " + item.name + "...");

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Proyecto26;
-using SimpleJSON;
 using Newtonsoft.Json;
 
 

@@ -1,0 +1,133 @@
+// The start: what a player's mouse and keyboard do, one command a line (see the README).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
+
+public static class Player
+{
+    /// <summary>Runs one command; returns false for an unknown or malformed one.</summary>
+    public static bool Execute(string line)
+    {
+        var parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0) return true;
+        string arg = parts.Length > 1 ? parts[1] : "";
+        switch (parts[0])
+        {
+            case "click": return Click(arg, PointerEventData.InputButton.Left);
+            case "rclick": return Click(arg, PointerEventData.InputButton.Right);
+            case "drag":
+                var ends = arg.Split(' ');
+                return ends.Length == 2 && Drag(ends[0], ends[1]);
+            case "type":
+                var field = arg.Split(' ', 2);
+                return Type(field[0], field.Length > 1 ? field[1] : "");
+            case "key": InputSystem.Press("<Keyboard>/" + arg); return true;
+            case "tap": case "rtap":
+                var xy = arg.Split(' ');
+                if (xy.Length != 2) return false;
+                Tap(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), parts[0] == "tap");
+                return true;
+            case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); return true;
+            case "look": Console.WriteLine(Look()); return true;
+            default: return false;
+        }
+    }
+
+    static GameObject Named(string path)
+    {
+        var go = GameObject.Find(path);
+        if (go == null) Console.WriteLine($"No active object '{path}'");
+        return go;
+    }
+
+    /// <summary>The nearest object, from this one up, with a handler of that kind (as the event system bubbles).</summary>
+    static void Send<T>(GameObject go, PointerEventData data, Action<T, PointerEventData> call) where T : class
+    {
+        for (var t = go.transform; t != null; t = t.parent)
+        {
+            var handlers = t.gameObject.GetComponents<T>();
+            if (handlers.Length == 0) continue;
+            foreach (var h in handlers) call(h, data);
+            return;
+        }
+    }
+
+    static PointerEventData Pointer(GameObject target, PointerEventData.InputButton button) =>
+        new PointerEventData(EventSystem.current) { button = button, pointerCurrentRaycast = new RaycastResult { gameObject = target } };
+
+    public static bool Click(string path, PointerEventData.InputButton button)
+    {
+        var go = Named(path);
+        if (go == null) return false;
+        var data = Pointer(go, button);
+        Send<IPointerDownHandler>(go, data, (h, d) => h.OnPointerDown(d));
+        Send<IPointerUpHandler>(go, data, (h, d) => h.OnPointerUp(d));
+        Send<IPointerClickHandler>(go, data, (h, d) => h.OnPointerClick(d));
+        return true;
+    }
+
+    public static bool Drag(string from, string to)
+    {
+        GameObject source = Named(from), target = Named(to);
+        if (source == null || target == null) return false;
+        var data = Pointer(source, PointerEventData.InputButton.Left);
+        Send<IPointerDownHandler>(source, data, (h, d) => h.OnPointerDown(d));
+        data.pointerCurrentRaycast = new RaycastResult { gameObject = target };
+        Send<IDragHandler>(source, data, (h, d) => h.OnDrag(d));
+        Send<IPointerUpHandler>(source, data, (h, d) => h.OnPointerUp(d));
+        return true;
+    }
+
+    /// <summary>Types into an input field and leaves it, as a player does.</summary>
+    public static bool Type(string path, string text)
+    {
+        var field = Named(path)?.GetComponent<TMP_InputField>();
+        if (field == null) return false;
+        field.text = text;
+        field.onEndEdit.Invoke(text);
+        return true;
+    }
+
+    /// <summary>A mouse button at a world position, through the main camera.</summary>
+    public static void Tap(float x, float y, bool left)
+    {
+        Mouse.current.SetPosition(Camera.main.WorldToScreenPoint(new Vector3(x, y)));
+        InputSystem.Press(left ? "<Mouse>/leftButton" : "<Mouse>/rightButton");
+    }
+
+    /// <summary>Steps frames for that much game time, giving the network a moment each frame.</summary>
+    public static void Wait(float seconds)
+    {
+        float end = Time.time + seconds;
+        while (Time.time < end - 1e-5f)
+        {
+            Engine.Step();
+            Thread.Sleep(1);
+        }
+    }
+
+    /// <summary>Steps frames until the condition holds, for at most that much game time.</summary>
+    public static bool Until(Func<bool> condition, float seconds = 10f)
+    {
+        float end = Time.time + seconds;
+        while (!condition())
+        {
+            if (Time.time >= end) return false;
+            Engine.Step();
+            Thread.Sleep(1);
+        }
+        return true;
+    }
+
+    static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
+    /// <summary>The texts of the active objects, one "path: text" a line.</summary>
+    public static string Look() => string.Join("\n",
+        UnityEngine.Object.FindObjectsOfType<TMP_Text>().Where(t => t.text != "").Select(t => $"{PathOf(t.transform)}: {t.text}"));
+}

@@ -1,0 +1,9 @@
+public enum ArmourType
+{
+    breastplate,
+    helmet,
+    bracers,
+    greaves,
+    boots,
+    gloves
+}

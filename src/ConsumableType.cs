@@ -1,0 +1,5 @@
+public enum ConsumableType
+{
+    food,
+    drink
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks a child of a locations container that is not a location of its own.
+/// </summary>
+public class LocationPlaceholder : MonoBehaviour
+{
+}

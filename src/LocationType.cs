@@ -1,0 +1,9 @@
+public enum LocationType
+{
+    Shop,
+    Bank,
+    Passage,
+    Port,
+    ProductionLocation,
+    SpotMine
+}

@@ -1,0 +1,8 @@
+public enum PopupType
+{
+    GenericPopup,
+    TutorialPopup,
+    LevelUpPopup,
+    YesNoModal,
+    QuantityModal
+}

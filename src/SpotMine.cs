@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// A mine on the map: stepping onto it enters the mine, stepping off its tile leaves it.
+/// </summary>
+public class SpotMine : Location
+{
+    public static event Action<MineSO> OnMineEnter;
+    public static event Action OnMineExit;
+
+    public MineSO locationSO;
+
+    public override LocationType type => LocationType.SpotMine;
+
+    public override void loadLocation()
+    {
+        OnMineEnter?.Invoke(locationSO);
+    }
+}

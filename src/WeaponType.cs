@@ -1,0 +1,7 @@
+public enum WeaponType
+{
+    one_handed,
+    two_handed,
+    range,
+    wands
+}

@@ -1,0 +1,135 @@
+// The game server's stand-in (not part of the game): the REST paths the game calls and the
+// websocket, on this machine, with accounts and heroes kept in memory. Answers use the game's own
+// response classes, so their field names match what the game reads.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.WebSockets;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+using Newtonsoft.Json;
+
+public class GameServer
+{
+    public const string DefaultUrl = "http://localhost:8080";
+    public static readonly string[] RaceNames = { "Halfling", "Elf", "Human", "Dwarf", "Troll", "Vampire" };
+    /// <summary>Where a new hero stands: a walkable tile of world 1.</summary>
+    public const int StartWorld = 1, StartX = 5, StartY = 5;
+
+    class Account
+    {
+        public string Email, Password, Token;
+        public HeroFullData Hero;
+    }
+
+    readonly List<Account> accounts = new List<Account>();
+    readonly string serverStartTime = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
+    int nextId;
+
+    /// <summary>`dotnet run --project stubs/GameServer [url]`: serves until stopped.</summary>
+    public static void Main(string[] args) => Start(args.Length > 0 ? args[0] : DefaultUrl).WaitForShutdown();
+
+    /// <summary>Starts a server on the url and returns the running application.</summary>
+    public static WebApplication Start(string url)
+    {
+        var builder = WebApplication.CreateBuilder();
+        builder.Logging.ClearProviders();
+        builder.WebHost.UseUrls(url);
+        var app = builder.Build();
+        new GameServer().Map(app);
+        app.StartAsync().Wait();
+        return app;
+    }
+
+    void Map(WebApplication app)
+    {
+        app.UseWebSockets();
+        app.Use(async (context, next) =>
+        {
+            if (context.WebSockets.IsWebSocketRequest) await Listen(await context.WebSockets.AcceptWebSocketAsync());
+            else await next(context);
+        });
+        app.MapPost("/auth/login", (string email, string password) => Locked(() => Login(email, password)));
+        app.MapPost("/auth/register", (string name, int raceId, string email, string password) => Locked(() => Register(name, raceId, email, password)));
+        app.MapPost("/auth/registerGuest", (int raceId) => Locked(() => Register(null, raceId, null, null)));
+        app.MapGet("/hero/getFullData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero
+            ? Json(new HeroFullDataResponse { success = true, heroData = hero, serverStartTime = serverStartTime })
+            : Results.Unauthorized()));
+    }
+
+    IResult Locked(Func<IResult> answer)
+    {
+        lock (accounts) return answer();
+    }
+
+    static IResult Json(object value) => Results.Content(JsonConvert.SerializeObject(value), "application/json");
+
+    HeroFullData HeroOf(HttpRequest request)
+    {
+        string header = request.Headers.Authorization.ToString();
+        return accounts.FirstOrDefault(a => header == "Bearer " + a.Token)?.Hero;
+    }
+
+    IResult Login(string email, string password)
+    {
+        var account = accounts.FirstOrDefault(a => a.Email != null && a.Email == email && a.Password == password);
+        if (account == null) return Json(new EmailLoginResponse { status = "error" });
+        return Json(new EmailLoginResponse
+        {
+            status = "success",
+            data = new EmailLoginResponseData
+            {
+                access_token = account.Token, token_type = "bearer", user_id = account.Hero.user_id,
+                user_name = account.Hero.name, expires_in = 86400, race_id = account.Hero.race_id,
+            },
+        });
+    }
+
+    /// <summary>A registration, or a guest's when there is no name: a new account with a new hero.</summary>
+    IResult Register(string name, int raceId, string email, string password)
+    {
+        bool nameTaken = name != null && accounts.Any(a => a.Hero.name == name);
+        bool emailTaken = email != null && accounts.Any(a => a.Email == email);
+        if (nameTaken || emailTaken || raceId < 1 || raceId > RaceNames.Length)
+            return Json(new EmailRegistrationResponse
+            {
+                success = false,
+                data = new EmailRegistrationResponseData
+                {
+                    name = nameTaken ? "The name has already been taken." : null,
+                    email = emailTaken ? "The email has already been taken." : null,
+                },
+            });
+        int id = ++nextId;
+        var account = new Account { Email = email, Password = password, Token = Guid.NewGuid().ToString("N"), Hero = NewHero(id, name ?? "Guest" + id, raceId) };
+        accounts.Add(account);
+        return Json(new EmailRegistrationResponse { success = true, data = new EmailRegistrationResponseData { token = account.Token, name = account.Hero.name, email = email } });
+    }
+
+    static HeroFullData NewHero(int id, string name, int raceId) => new HeroFullData
+    {
+        id = id, user_id = id, race_id = raceId, race_name = RaceNames[raceId - 1], name = name,
+        level = 1, experience = 0, xp_for_current_level = 0, xp_for_next_level = 100,
+        health = 100, health_max = 100, stamina = 100, stamina_max = 100, mana = 50, mana_max = 50, energy = 100,
+        strength = 5, dexterity = 5, intelligence = 5, vitality = 5, quickness = 5, endurance = 5,
+        gold = 100, baggage_max = 20, world = StartWorld, x = StartX, y = StartY,
+        facing = "down", state = "idle", occupied_with = "", updated_at = DateTime.UtcNow,
+    };
+
+    /// <summary>Keeps a client's websocket open until it closes.</summary>
+    static async Task Listen(WebSocket socket)
+    {
+        var buffer = new byte[4096];
+        while (socket.State == WebSocketState.Open)
+        {
+            var result = await socket.ReceiveAsync(buffer, CancellationToken.None);
+            if (result.MessageType == WebSocketMessageType.Close)
+                await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
+        }
+    }
+}

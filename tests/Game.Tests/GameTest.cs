@@ -1,0 +1,56 @@
+using System.Net.Http;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the server stand-in once for the run, and the game afresh at its welcome screen for
+/// each test, with the player's input of the host.
+/// </summary>
+public abstract class GameTest
+{
+    static readonly object server = GameServer.Start(GameServer.DefaultUrl);
+    protected static readonly HttpClient http = new HttpClient();
+    protected bool quit;
+
+    protected GameTest()
+    {
+        Engine.Reset();
+        PlayerPrefs.DeleteAll();
+        Application.onQuit = () => quit = true;
+        Program.Start(GameServer.DefaultUrl, "ws://localhost:8080");
+        Player.Wait(0.1f);
+    }
+
+    protected const string Welcome = "Canvas/WelcomeScreen/";
+
+    protected static bool Active(string path) => GameObject.Find(path) != null;
+    protected static string Text(string path) => GameObject.Find(path).GetComponent<TMP_Text>().text;
+
+    protected static void Click(string path)
+    {
+        Assert.True(Player.Click(path, PointerEventData.InputButton.Left), path);
+        Player.Wait(0.05f);
+    }
+
+    protected static void Type(string path, string text) => Assert.True(Player.Type(path, text), path);
+
+    protected static bool Loaded(string scene) => SceneManager.GetSceneByName(scene).isLoaded;
+
+    /// <summary>Registers an account straight on the server, as another player would have.</summary>
+    protected static void RegisterOnServer(string name, string email, string password, int raceId = 3) =>
+        http.Send(new HttpRequestMessage(HttpMethod.Post, $"{GameServer.DefaultUrl}/auth/register?name={name}&raceId={raceId}&email={email}&password={password}"));
+
+    /// <summary>The hero that the server holds for the token the game stored.</summary>
+    protected static HeroFullData HeroOnServer()
+    {
+        var request = new HttpRequestMessage(HttpMethod.Get, GameServer.DefaultUrl + "/hero/getFullData");
+        request.Headers.TryAddWithoutValidation("Authorization", PlayerPrefs.GetString("bearer_token"));
+        var text = http.Send(request).Content.ReadAsStringAsync().Result;
+        return Newtonsoft.Json.JsonConvert.DeserializeObject<HeroFullDataResponse>(text).heroData;
+    }
+}
