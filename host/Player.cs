@@ -11,7 +11,7 @@ using UnityEngine.InputSystem;
 
 public static class Player
 {
-    /// <summary>Runs one command; returns false for an unknown or malformed one.</summary>
+    /// <summary>Runs one command; returns false for an unknown or malformed one (a missing object is told on the console).</summary>
     public static bool Execute(string line)
     {
         var parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
@@ -19,14 +19,17 @@ public static class Player
         string arg = parts.Length > 1 ? parts[1] : "";
         switch (parts[0])
         {
-            case "click": return Click(arg, PointerEventData.InputButton.Left);
-            case "rclick": return Click(arg, PointerEventData.InputButton.Right);
+            case "click": Click(arg, PointerEventData.InputButton.Left); return true;
+            case "rclick": Click(arg, PointerEventData.InputButton.Right); return true;
             case "drag":
                 var ends = arg.Split(' ');
-                return ends.Length == 2 && Drag(ends[0], ends[1]);
+                if (ends.Length != 2) return false;
+                Drag(ends[0], ends[1]);
+                return true;
             case "type":
                 var field = arg.Split(' ', 2);
-                return Type(field[0], field.Length > 1 ? field[1] : "");
+                Type(field[0], field.Length > 1 ? field[1] : "");
+                return true;
             case "key": InputSystem.Press("<Keyboard>/" + arg); return true;
             case "tap": case "rtap":
                 var xy = arg.Split(' ');
@@ -101,18 +104,18 @@ public static class Player
         InputSystem.Press(left ? "<Mouse>/leftButton" : "<Mouse>/rightButton");
     }
 
-    /// <summary>Steps frames for that much game time, giving the network a moment each frame.</summary>
+    /// <summary>Steps frames for that much game time, at the pace of real time, as the start does.</summary>
     public static void Wait(float seconds)
     {
         float end = Time.time + seconds;
         while (Time.time < end - 1e-5f)
         {
             Engine.Step();
-            Thread.Sleep(1);
+            Thread.Sleep(16);
         }
     }
 
-    /// <summary>Steps frames until the condition holds, for at most that much game time.</summary>
+    /// <summary>Steps frames at the pace of real time until the condition holds, for at most that long.</summary>
     public static bool Until(Func<bool> condition, float seconds = 10f)
     {
         float end = Time.time + seconds;
@@ -120,7 +123,7 @@ public static class Player
         {
             if (Time.time >= end) return false;
             Engine.Step();
-            Thread.Sleep(1);
+            Thread.Sleep(16);
         }
         return true;
     }
@@ -129,5 +132,8 @@ public static class Player
 
     /// <summary>The texts of the active objects, one "path: text" a line.</summary>
     public static string Look() => string.Join("\n",
-        UnityEngine.Object.FindObjectsOfType<TMP_Text>().Where(t => t.text != "").Select(t => $"{PathOf(t.transform)}: {t.text}"));
+        UnityEngine.Object.FindObjectsOfType<TMP_Text>().Where(t => t.text != "" && Shown(t.transform)).Select(t => $"{PathOf(t.transform)}: {t.text}"));
+
+    /// <summary>Whether no canvas group above hides it.</summary>
+    public static bool Shown(Transform t) => t == null || (t.GetComponent<CanvasGroup>()?.alpha ?? 1f) > 0f && Shown(t.parent);
 }

@@ -21,8 +21,8 @@ public static class Program
         }) { IsBackground = true }.Start();
         while (!lines.IsCompleted)
         {
-            while (lines.TryTake(out var line))
-                if (!Player.Execute(line)) Console.WriteLine($"Unknown command: {line}");
+            // One command a frame: a player's clicks never fall in the same frame.
+            if (lines.TryTake(out var line) && !Player.Execute(line)) Console.WriteLine($"Unknown command: {line}");
             Engine.Step();
             Thread.Sleep(16);
         }

@@ -5,6 +5,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 
 public static class Scenes
@@ -121,17 +122,147 @@ public static class Scenes
         return wrapper;
     }
 
-    /// <summary>The interface shared by the worlds; its contents come with the world's jobs.</summary>
+    /// <summary>The interface shared by the worlds: camera, hero, HUD, info bubble and the location panels.</summary>
     public static void Shared()
     {
-        Canvas("SharedCanvas");
+        var hero = Build.Object("Hero", null, typeof(AudioSource), typeof(BoxCollider2D), typeof(WebSocketsMapMovement));
+        hero.tag = "Player";
+        var camera = Build.Object("Main Camera", null, typeof(Camera));
+        camera.tag = "MainCamera";
+        camera.transform.position = new Vector3(0, 0, -10);
+        Build.Object("CM vcam", null).AddComponent<Cinemachine.CinemachineVirtualCamera>().Follow = hero.transform;
+        var canvas = Canvas("SharedCanvas");
+
+        var actionMenu = Build.Object("ActionMenu", canvas, typeof(CanvasGroup));
+        UIHelper.Hide(actionMenu.GetComponent<CanvasGroup>());
+        hero.AddComponent<Hero>()
+            .Set("_mineCtrl", Build.Object("MineCtrl").AddComponent<MineCtrl>())
+            .Set("_NPCCtrl", Build.Object("NPCCtrl").AddComponent<NPCCtrl>())
+            .Set("_actionMenu", actionMenu.AddComponent<ActionMenu>()
+                .Set("_attackButton", Build.Button("AttackButton", actionMenu.transform, "Attack"))
+                .Set("_heroTitle", Build.Text("HeroTitle", actionMenu.transform)));
+
+        var hud = Build.Object("HUD", canvas).transform;
+        Image Bar(string name) => Build.Object(name, hud).AddComponent<Image>();
+        hud.gameObject.AddComponent<HeroStatsGraphical>()
+            .Set("_heroTitle", Build.Text("HeroTitle", hud)).Set("_levelText", Build.Text("LevelText", hud))
+            .Set("_exp", Bar("ExpBar")).Set("_expText", Build.Text("ExpText", hud))
+            .Set("_health", Bar("HealthBar")).Set("_healthText", Build.Text("HealthText", hud))
+            .Set("_stamina", Bar("StaminaBar")).Set("_staminaText", Build.Text("StaminaText", hud));
+        hud.gameObject.AddComponent<UIHeroStats>()
+            .Set("_text", Build.Text("StatsText", hud))
+            .Set("_addAttributePointsButton", Build.Button("AddAttributePointsButton", hud, "+"));
+
+        var bubble = Build.Object("InfoBubble", canvas, typeof(CanvasGroup), typeof(Image));
+        Build.Text("Text", bubble.transform);
+        Build.Object("UIManager", canvas).AddComponent<UIManager>().Set("_infoBubble", bubble.AddComponent<InfoBubble>());
+
+        var shop = Panel("ShopPanel", canvas);
+        Build.Object("ItemsWrapper", Build.Object("OpsWrapper", shop).transform);
+        shop.gameObject.AddComponent<ShopCtrl>().Set("_goldText", Build.Text("Gold", shop));
+
+        var bank = Panel("BankPanel", canvas);
+        Loading(bank);
+        var ops = Build.Object("OpsWrapper", bank).transform;
+        Build.Text("Pocket Amount", ops);
+        Build.Text("Bank Amount", ops);
+        foreach (var kind in new[] { "Deposit", "Withdraw" })
+            foreach (var percent in new[] { 10, 50, 100 })
+                Build.Button($"{kind}{percent} Button", ops);
+        bank.gameObject.AddComponent<BankCtrl>();
+
+        var passage = Panel("PassagePanel", canvas);
+        passage.gameObject.AddComponent<CanvasGroup>();
+        var passageOps = Build.Object("OpsWrapper", passage).transform;
+        Build.Text("Text", Build.Object("PassageDetails", passageOps).transform);
+        Build.Button("WalkThruButton", passageOps, "Walk through");
+        Loader(passage.gameObject);
+        passage.gameObject.AddComponent<PassageCtrl>();
+
+        var port = Panel("PortPanel", canvas);
+        port.gameObject.AddComponent<PortCtrl>()
+            .Set("_portConnectionsWrapper", Build.Object("Connections", port).transform)
+            .Set("_title", port.Find("Top Bar/Title")).Set("_description", Build.Text("Description", port).transform);
+
+        var production = Build.Object("ProductionPanel", canvas).transform;
+        Loading(production);
+        Build.Button("CloseButton", production, "X");
+        Build.Text("Title", production);
+        Build.Text("Text", Build.Object("Description", production).transform);
+        var tool = Build.Object("Tool", production).transform;
+        Build.Object("Image", tool, typeof(Image));
+        Build.Text("Text", tool);
+        var learn = Build.Button("LearnButton", production, "Learn");
+        learn.gameObject.AddComponent<CanvasGroup>();
+        var progress = Build.Object("OccupationProgress", production, typeof(CanvasGroup));
+        production.gameObject.AddComponent<ProductionCtrl>()
+            .Set("prodLinesWrapper", Build.Object("ProdLines", production).transform)
+            .Set("_levelText", Build.Text("LevelText", production))
+            .Set("_learnButton", learn).Set("_learnButtonText", learn.GetComponentInChildren<TextMeshProUGUI>())
+            .Set("_cantLearnWrapper", Build.Object("CantLearn", production, typeof(CanvasGroup)).transform)
+            .Set("_occupationProgressBarWrapper", progress)
+            .Set("_occupationExp", Build.Object("ExpBar", progress.transform).AddComponent<Image>())
+            .Set("_occupationExpText", Build.Text("ExpText", progress.transform));
     }
 
-    /// <summary>A world scene: the World object with its grid of tilemaps.</summary>
+    /// <summary>A panel with a title and a close button in its top bar.</summary>
+    static Transform Panel(string name, Transform parent)
+    {
+        var panel = Build.Object(name, parent).transform;
+        var top = Build.Object("Top Bar", panel).transform;
+        Build.Text("Title", top);
+        Build.Button("CloseButton", top, "X");
+        return panel;
+    }
+
+    /// <summary>A loading screen and the loader that uses it, as the welcome screen has.</summary>
+    static void Loader(GameObject owner)
+    {
+        var screen = Build.Object("LoadingScreen", owner.transform);
+        var loader = owner.AddComponent<CombinedLoader>()
+            .Set("loadingScreen", screen).Set("progressBar", Build.Object("ProgressBar", screen.transform).AddComponent<Slider>())
+            .Set("loadingText", Build.Text("LoadingText", screen.transform)).Set("timerText", Build.Text("TimerText", screen.transform));
+        owner.AddComponent<SceneLoader>();
+        screen.SetActive(false);
+    }
+
+    static Tile tile;
+
+    /// <summary>A world scene: the World with its grid of tilemaps (ground, walls, the hidden
+    /// collision and the objects layer) and, in the first world, its locations.</summary>
     public static void World(string name)
     {
+        tile ??= ScriptableObject.CreateInstance<Tile>();
         var world = Build.Object(name, null, typeof(World));
-        Build.Object("Grid", world.transform, typeof(UnityEngine.Grid));
+        var grid = Build.Object("Grid", world.transform, typeof(UnityEngine.Grid)).transform;
+        Tilemap Layer(string layer) => Build.Object(layer, grid, typeof(TilemapRenderer)).AddComponent<Tilemap>();
+        var ground = Layer("Ground");
+        for (int x = 0; x < 30; x++)
+            for (int y = 0; y < 20; y++)
+                ground.SetTile(new Vector3Int(x, y), tile);
+        var walls = Layer("Collision");
+        for (int y = 2; y <= 8; y++) walls.SetTile(new Vector3Int(8, y), tile);
+        Layer("HiddenCollision").SetTile(new Vector3Int(15, 15), tile);
+        var objects = Layer("Hero Layer Y-sort");
+        objects.SetTile(new Vector3Int(3, 12), tile);
+        objects.gameObject.AddComponent<TilemapCollider2D>();
+        world.AddComponent<WorldMapHandler>().Set("filename", name.ToLowerInvariant() + ".json");
+
+        var locations = Build.Object("Locations", world.transform);
+        locations.tag = "LocationsWrapper";
+        if (name != nameof(WorldName.MAETERIA)) return;
+        T Location<T>(string asset, int x) where T : Location
+        {
+            var location = Build.Object(asset.Substring(asset.LastIndexOf('/') + 1), locations.transform).AddComponent<T>();
+            location.transform.position = new Vector3(x, 5);
+            return location;
+        }
+        Location<Shop>("Shops/General Store", 12).locationSO = Resources.Load<ShopSO>("ScriptableObjects/Locations/Shops/General Store");
+        Location<Bank>("Banks/Bank of Maeteria", 14).locationSO = Resources.Load<LocationSO>("ScriptableObjects/Locations/Banks/Bank of Maeteria");
+        Location<Passage>("Passages/North Gate", 16).locationSO = Resources.Load<PassageSO>("ScriptableObjects/Locations/Passages/North Gate");
+        Location<Port>("Ports/Maeteria Port", 18).locationSO = Resources.Load<PortSO>("ScriptableObjects/Locations/Ports/Maeteria Port");
+        Location<ProductionLocation>("Smithy", 20).Set("locationSO", Resources.Load<ProductionLocationSO>("ScriptableObjects/Locations/Production Locations/Smithy"));
+        Location<SpotMine>("Copper Mine", 22).locationSO = Resources.Load<MineSO>("ScriptableObjects/Locations/Mines/Copper Mine");
     }
 
     /// <summary>The sea journey between two ports.</summary>

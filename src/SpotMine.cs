@@ -13,8 +13,20 @@ public class SpotMine : Location
 
     public override LocationType type => LocationType.SpotMine;
 
+    private bool _heroInside;
+
     public override void loadLocation()
     {
+        _heroInside = true;
         OnMineEnter?.Invoke(locationSO);
+    }
+
+    void Update()
+    {
+        if (_heroInside && HeroStats.Instance.GetPosition() != (Vector2)transform.position)
+        {
+            _heroInside = false;
+            OnMineExit?.Invoke();
+        }
     }
 }

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.WebSockets;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
@@ -13,6 +14,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 public class GameServer
 {
@@ -57,6 +59,7 @@ public class GameServer
         app.MapPost("/auth/login", (string email, string password) => Locked(() => Login(email, password)));
         app.MapPost("/auth/register", (string name, int raceId, string email, string password) => Locked(() => Register(name, raceId, email, password)));
         app.MapPost("/auth/registerGuest", (int raceId) => Locked(() => Register(null, raceId, null, null)));
+        app.MapGet("/baggage/info", (HttpRequest request) => Locked(() => HeroOf(request) == null ? Results.Unauthorized() : Json(new object[0])));
         app.MapGet("/hero/getFullData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero
             ? Json(new HeroFullDataResponse { success = true, heroData = hero, serverStartTime = serverStartTime })
             : Results.Unauthorized()));
@@ -121,15 +124,45 @@ public class GameServer
         facing = "down", state = "idle", occupied_with = "", updated_at = DateTime.UtcNow,
     };
 
-    /// <summary>Keeps a client's websocket open until it closes.</summary>
-    static async Task Listen(WebSocket socket)
+    /// <summary>Reads a client's packets ({"action", "data"}) until it closes.</summary>
+    async Task Listen(WebSocket socket)
     {
         var buffer = new byte[4096];
+        var message = new List<byte>();
         while (socket.State == WebSocketState.Open)
         {
             var result = await socket.ReceiveAsync(buffer, CancellationToken.None);
             if (result.MessageType == WebSocketMessageType.Close)
+            {
                 await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
+                break;
+            }
+            message.AddRange(buffer.Take(result.Count));
+            if (!result.EndOfMessage) continue;
+            var packet = JObject.Parse(Encoding.UTF8.GetString(message.ToArray()));
+            message.Clear();
+            lock (accounts) Handle((string)packet["action"], packet["data"]);
+        }
+    }
+
+    /// <summary>What a hero tells of its walk: each step to a new tile costs one stamina.</summary>
+    void Handle(string action, JToken data)
+    {
+        var hero = accounts.FirstOrDefault(a => a.Hero.id == (int?)data?["heroID"])?.Hero;
+        if (hero == null) return;
+        switch (action)
+        {
+            case "updateHeroPosition":
+                hero.x = (int)data["x"];
+                hero.y = (int)data["y"];
+                hero.stamina = Math.Max(0, hero.stamina - 1);
+                break;
+            case "registerNewPath":
+                hero.path = (string)data["path"];
+                break;
+            case "changeWorld":
+                hero.world = (int)data["to"];
+                break;
         }
     }
 }

@@ -9,10 +9,19 @@ namespace Cinemachine
         public float OrthographicSize;
     }
 
-    public class CinemachineVirtualCamera : Behaviour
+    public class CinemachineVirtualCamera : MonoBehaviour
     {
         public LensSettings m_Lens = new LensSettings { OrthographicSize = 5f };
         public Transform Follow;
+
+        /// <summary>Drives the main camera: it follows the target and takes the lens size.</summary>
+        void LateUpdate()
+        {
+            var camera = Camera.main;
+            if (camera == null) return;
+            if (Follow != null) camera.transform.position = new Vector3(Follow.position.x, Follow.position.y, camera.transform.position.z);
+            camera.orthographicSize = m_Lens.OrthographicSize;
+        }
     }
 }
 

@@ -93,6 +93,9 @@ namespace UnityEngine
     /// <summary>The engine's serialization rule: public and [SerializeField] fields, no properties.</summary>
     internal class FieldsOnlyResolver : DefaultContractResolver
     {
+        /// <summary>Whether a field that references an engine object is written as its instance id (JsonUtility).</summary>
+        internal bool writeReferences;
+
         protected override List<MemberInfo> GetSerializableMembers(Type objectType)
         {
             var list = new List<MemberInfo>();
@@ -107,7 +110,24 @@ namespace UnityEngine
         {
             var p = base.CreateProperty(member, memberSerialization);
             p.Readable = p.Writable = true;
+            if (writeReferences && typeof(Object).IsAssignableFrom(p.PropertyType)) p.Converter = InstanceReference.Converter;
             return p;
+        }
+    }
+
+    /// <summary>A reference to an engine object, written as the engine does: {"instanceID": n}.</summary>
+    internal class InstanceReference : JsonConverter
+    {
+        internal static readonly InstanceReference Converter = new InstanceReference();
+        public override bool CanConvert(Type t) => typeof(Object).IsAssignableFrom(t);
+        public override bool CanRead => false;
+        public override object ReadJson(JsonReader r, Type t, object existing, JsonSerializer s) => throw new NotSupportedException();
+        public override void WriteJson(JsonWriter w, object value, JsonSerializer s)
+        {
+            w.WriteStartObject();
+            w.WritePropertyName("instanceID");
+            w.WriteValue(value is Object o && o ? o.GetInstanceID() : 0);
+            w.WriteEndObject();
         }
     }
 
@@ -115,8 +135,7 @@ namespace UnityEngine
     {
         internal static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
         {
-            ContractResolver = new FieldsOnlyResolver(),
-            ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+            ContractResolver = new FieldsOnlyResolver { writeReferences = true },
         };
         public static string ToJson(object obj, bool prettyPrint = false) =>
             JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, Settings);

@@ -13,7 +13,8 @@ using Xunit;
 /// </summary>
 public abstract class GameTest
 {
-    static readonly object server = GameServer.Start(GameServer.DefaultUrl);
+    static GameTest() => GameServer.Start(GameServer.DefaultUrl);
+
     protected static readonly HttpClient http = new HttpClient();
     protected bool quit;
 
@@ -44,6 +45,17 @@ public abstract class GameTest
     /// <summary>Registers an account straight on the server, as another player would have.</summary>
     protected static void RegisterOnServer(string name, string email, string password, int raceId = 3) =>
         http.Send(new HttpRequestMessage(HttpMethod.Post, $"{GameServer.DefaultUrl}/auth/register?name={name}&raceId={raceId}&email={email}&password={password}"));
+
+    /// <summary>Plays as a guest of the race and waits until the hero stands in the world.</summary>
+    protected static GameObject EnterWorld(string race = "Human")
+    {
+        Click(Welcome + "WelcomePage/PlayAsGuestButton");
+        Click(Welcome + "RaceChoicePage/Races/" + race);
+        Click(Welcome + "RaceChoicePage/SubmitButton");
+        Assert.True(Player.Until(() => Loaded("Shared") && GameObject.Find("Hero")?.transform.childCount > 0));
+        Player.Wait(0.1f);
+        return GameObject.Find("Hero");
+    }
 
     /// <summary>The hero that the server holds for the token the game stored.</summary>
     protected static HeroFullData HeroOnServer()
