@@ -125,6 +125,7 @@ public static class Scenes
     /// <summary>The interface shared by the worlds: camera, hero, HUD, info bubble and the location panels.</summary>
     public static void Shared()
     {
+        Build.Object("MainThreadQueue", null, typeof(MainThreadQueue));
         var hero = Build.Object("Hero", null, typeof(AudioSource), typeof(BoxCollider2D), typeof(WebSocketsMapMovement));
         hero.tag = "Player";
         var camera = Build.Object("Main Camera", null, typeof(Camera));
@@ -247,6 +248,9 @@ public static class Scenes
         objects.SetTile(new Vector3Int(3, 12), tile);
         objects.gameObject.AddComponent<TilemapCollider2D>();
         world.AddComponent<WorldMapHandler>().Set("filename", name.ToLowerInvariant() + ".json");
+        var otherHero = Build.Object("Other Hero", null, typeof(BoxCollider2D));
+        world.GetComponent<World>().Set("_heroDynamicPrefab", Engine.Prefab(otherHero.AddComponent<HeroDynamic>()
+            .Set("heroName", Build.Text("Name", otherHero.transform))));
 
         var locations = Build.Object("Locations", world.transform);
         locations.tag = "LocationsWrapper";

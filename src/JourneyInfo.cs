@@ -1,4 +1,5 @@
 using System;
+using Newtonsoft.Json;
 using Proyecto26;
 using System.Collections;
 using TMPro;
@@ -53,7 +54,7 @@ public class JourneyInfo : MonoBehaviour
                 RestClient.Get(Globals.apiBasePath + "/hero/getEssentialData").Then(
                     res =>
                     {
-                        HeroEssentials heroEssentials = HeroEssentials.CreateFromJSON(res.Text);
+                        HeroEssentials heroEssentials = JsonConvert.DeserializeObject<EssentialDataResponse>(res.Text).heroData;
                         HeroStats.Instance.SetOccupiedWith(heroEssentials.occupied_with);
                         Debug.Log("JI heroEssentials.occupied_with: " + heroEssentials.occupied_with);
                         gameObject.GetComponent<CombinedLoader>().LoadScenes();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Newtonsoft.Json;
 using UnityEngine;
 using Proyecto26;
 using TMPro;
@@ -22,6 +23,7 @@ public class World : MonoBehaviour
     [SerializeField] private MineSO _mine;
     [SerializeField] int _NPCSpawnCount = 20;
     [SerializeField] private List<WorldEnemyData> _worldEnemies;
+    [SerializeField] private HeroDynamic _heroDynamicPrefab;
 
     
     public MineSO GetMineInfo()
@@ -51,6 +53,89 @@ public class World : MonoBehaviour
         int count = SceneManager.sceneCount;
 
         HideCollisionTilemap();
+        loadOtherHeroes();
+    }
+
+    /// <summary>
+    /// The socket's events come on its own thread, so each is handed to the main thread.
+    /// </summary>
+    private void OnEnable()
+    {
+        WebSockets.OnHeroEnteringWorld += heroEnteringWorld;
+        WebSockets.OnHeroLeavingWorld += heroLeavingWorld;
+        WebSockets.OnOtherHeroNewPath += otherHeroNewPath;
+    }
+
+    private void OnDisable()
+    {
+        WebSockets.OnHeroEnteringWorld -= heroEnteringWorld;
+        WebSockets.OnHeroLeavingWorld -= heroLeavingWorld;
+        WebSockets.OnOtherHeroNewPath -= otherHeroNewPath;
+        // The other heroes belong to this world and go with it.
+        foreach (HeroDynamic hero in OtherHeroes.Instance.GetHeroes().ToArray())
+        {
+            OtherHeroes.Instance.RemoveHero(hero);
+        }
+    }
+
+    private void loadOtherHeroes()
+    {
+        RestClient.Get(Globals.apiBasePath + "/hero/getEssentialData").Then(res =>
+        {
+            EssentialDataResponse essentialData = JsonConvert.DeserializeObject<EssentialDataResponse>(res.Text);
+            OtherHeroes.Instance.PopulateHeroesEssentials(essentialData.activeHeroes);
+            foreach (HeroEssentials hero in essentialData.activeHeroes)
+            {
+                addOtherHero(hero);
+            }
+        });
+    }
+
+    private void addOtherHero(HeroEssentials hero)
+    {
+        if (hero.id == HeroStats.Instance.GetID() || OtherHeroes.Instance.HeroIdExists(hero.id))
+        {
+            return;
+        }
+        HeroDynamic heroDynamic = Instantiate(_heroDynamicPrefab, transform);
+        heroDynamic.Init(hero);
+        OtherHeroes.Instance.AddHero(heroDynamic);
+    }
+
+    private void heroEnteringWorld(WebSocketHeroWorldData data)
+    {
+        MainThreadQueue.ExecuteOnMainThread(() =>
+        {
+            if (data.world_id == HeroStats.Instance.GetCurrentWorldId())
+            {
+                addOtherHero(data.hero);
+            }
+        });
+    }
+
+    private void heroLeavingWorld(WebSocketHeroWorldData data)
+    {
+        MainThreadQueue.ExecuteOnMainThread(() =>
+        {
+            HeroDynamic hero = OtherHeroes.Instance.GetHeroById(data.hero_id);
+            if (hero != null)
+            {
+                OtherHeroes.Instance.RemoveHero(hero);
+                Destroy(hero.gameObject);
+            }
+        });
+    }
+
+    private void otherHeroNewPath(WebSocketNewPathData data)
+    {
+        MainThreadQueue.ExecuteOnMainThread(() =>
+        {
+            HeroDynamic hero = OtherHeroes.Instance.GetHeroById(data.heroID);
+            if (hero != null)
+            {
+                hero.SetPathSteps(PathFinder.getPathStepsFromWebSocket(data.path));
+            }
+        });
     }
 
     /// <summary>

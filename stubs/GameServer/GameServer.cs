@@ -60,6 +60,7 @@ public class GameServer
         app.MapPost("/auth/register", (string name, int raceId, string email, string password) => Locked(() => Register(name, raceId, email, password)));
         app.MapPost("/auth/registerGuest", (int raceId) => Locked(() => Register(null, raceId, null, null)));
         app.MapGet("/baggage/info", (HttpRequest request) => Locked(() => HeroOf(request) == null ? Results.Unauthorized() : Json(new object[0])));
+        app.MapGet("/hero/getEssentialData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero ? Json(EssentialData(hero)) : Results.Unauthorized()));
         app.MapGet("/hero/getFullData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero
             ? Json(new HeroFullDataResponse { success = true, heroData = hero, serverStartTime = serverStartTime })
             : Results.Unauthorized()));
@@ -124,45 +125,112 @@ public class GameServer
         facing = "down", state = "idle", occupied_with = "", updated_at = DateTime.UtcNow,
     };
 
-    /// <summary>Reads a client's packets ({"action", "data"}) until it closes.</summary>
+    /// <summary>A hero's socket; the hero is known from its first packet.</summary>
+    class Connection
+    {
+        public WebSocket Socket;
+        public HeroFullData Hero;
+    }
+
+    readonly List<Connection> connections = new List<Connection>();
+
+    /// <summary>Reads a client's packets ({"action", "data"}) until it closes, then tells its world that the hero left.</summary>
     async Task Listen(WebSocket socket)
     {
+        var connection = new Connection { Socket = socket };
+        lock (accounts) connections.Add(connection);
         var buffer = new byte[4096];
         var message = new List<byte>();
-        while (socket.State == WebSocketState.Open)
+        try
         {
-            var result = await socket.ReceiveAsync(buffer, CancellationToken.None);
-            if (result.MessageType == WebSocketMessageType.Close)
+            while (socket.State == WebSocketState.Open)
             {
-                await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
-                break;
+                var result = await socket.ReceiveAsync(buffer, CancellationToken.None);
+                if (result.MessageType == WebSocketMessageType.Close)
+                {
+                    await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
+                    break;
+                }
+                message.AddRange(buffer.Take(result.Count));
+                if (!result.EndOfMessage) continue;
+                var packet = JObject.Parse(Encoding.UTF8.GetString(message.ToArray()));
+                message.Clear();
+                List<(Connection, string)> outbox;
+                lock (accounts) outbox = Handle(connection, (string)packet["action"], packet["data"]);
+                await Send(outbox);
             }
-            message.AddRange(buffer.Take(result.Count));
-            if (!result.EndOfMessage) continue;
-            var packet = JObject.Parse(Encoding.UTF8.GetString(message.ToArray()));
-            message.Clear();
-            lock (accounts) Handle((string)packet["action"], packet["data"]);
+        }
+        catch (WebSocketException) { }
+        finally
+        {
+            List<(Connection, string)> outbox = new List<(Connection, string)>();
+            lock (accounts)
+            {
+                connections.Remove(connection);
+                if (connection.Hero != null) outbox = TellWorld(connection, "leave_world", WorldData(connection.Hero, connection.Hero.world));
+            }
+            await Send(outbox);
         }
     }
 
-    /// <summary>What a hero tells of its walk: each step to a new tile costs one stamina.</summary>
-    void Handle(string action, JToken data)
+    static async Task Send(List<(Connection, string)> outbox)
     {
-        var hero = accounts.FirstOrDefault(a => a.Hero.id == (int?)data?["heroID"])?.Hero;
-        if (hero == null) return;
-        switch (action)
+        foreach (var (to, text) in outbox)
         {
-            case "updateHeroPosition":
-                hero.x = (int)data["x"];
-                hero.y = (int)data["y"];
-                hero.stamina = Math.Max(0, hero.stamina - 1);
-                break;
-            case "registerNewPath":
-                hero.path = (string)data["path"];
-                break;
-            case "changeWorld":
-                hero.world = (int)data["to"];
-                break;
+            try { await to.Socket.SendAsync(Encoding.UTF8.GetBytes(text), WebSocketMessageType.Text, true, CancellationToken.None); }
+            catch (Exception) { }
         }
     }
+
+    /// <summary>What a hero tells of its walk: each step to a new tile costs one stamina. The
+    /// other heroes of its world hear when it enters, walks, and changes world.</summary>
+    List<(Connection, string)> Handle(Connection connection, string action, JToken data)
+    {
+        var outbox = new List<(Connection, string)>();
+        var hero = accounts.FirstOrDefault(a => a.Hero.id == (int?)data?["heroID"])?.Hero;
+        if (hero == null) return outbox;
+        if (action == "updateHeroPosition")
+        {
+            hero.x = (int)data["x"];
+            hero.y = (int)data["y"];
+            hero.stamina = Math.Max(0, hero.stamina - 1);
+        }
+        if (connection.Hero == null)
+        {
+            connection.Hero = hero;
+            outbox.AddRange(TellWorld(connection, "enter_world", WorldData(hero, hero.world)));
+        }
+        switch (action)
+        {
+            case "registerNewPath":
+                hero.path = (string)data["path"];
+                outbox.AddRange(TellWorld(connection, "registerNewPath", new WebSocketNewPathData { heroID = hero.id, path = hero.path }));
+                break;
+            case "changeWorld":
+                outbox.AddRange(TellWorld(connection, "leave_world", WorldData(hero, hero.world)));
+                hero.world = (int)data["to"];
+                outbox.AddRange(TellWorld(connection, "enter_world", WorldData(hero, hero.world)));
+                break;
+        }
+        return outbox;
+    }
+
+    List<(Connection, string)> TellWorld(Connection from, string action, object data)
+    {
+        var text = JsonConvert.SerializeObject(new WebSocketPacket { action = action, data = data });
+        return connections.Where(c => c != from && c.Hero != null && c.Hero != from.Hero && c.Hero.world == from.Hero.world)
+            .Select(c => (c, text)).ToList();
+    }
+
+    static WebSocketHeroWorldData WorldData(HeroFullData hero, int world) =>
+        new WebSocketHeroWorldData { world_id = world, hero_id = hero.id, hero = Essentials(hero) };
+
+    static HeroEssentials Essentials(HeroFullData hero) => JObject.FromObject(hero).ToObject<HeroEssentials>();
+
+    EssentialDataResponse EssentialData(HeroFullData hero) => new EssentialDataResponse
+    {
+        heroData = Essentials(hero),
+        activeHeroes = connections.Where(c => c.Hero != null && c.Hero != hero && c.Hero.world == hero.world)
+            .Select(c => c.Hero).Distinct().Select(Essentials).ToList(),
+    };
 }

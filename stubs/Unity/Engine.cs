@@ -317,6 +317,13 @@ namespace UnityEngine
             return v;
         }
 
+        /// <summary>Takes a built object out of every scene, as a prefab asset that Instantiate copies.</summary>
+        public static T Prefab<T>(T component) where T : Component
+        {
+            roots.Remove(component.gameObject);
+            return component;
+        }
+
         /// <summary>Forgets every object and scene (a fresh start of the player).</summary>
         public static void Reset()
         {
