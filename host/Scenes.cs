@@ -154,6 +154,20 @@ public static class Scenes
             .Set("_text", Build.Text("StatsText", hud))
             .Set("_addAttributePointsButton", Build.Button("AddAttributePointsButton", hud, "+"));
 
+        var popupManager = Popups(canvas);
+        hud.GetComponent<UIHeroStats>().Set("_popupManager", popupManager);
+        var sounds = Build.Object("AdHocSoundPlayer", null, typeof(AudioSource), typeof(AudioSource));
+        sounds.AddComponent<AdHocSoundPlayer>().Set("levelUpSound", Sound("Level Up"))
+            .Set("eatingSound", Sound("Eating")).Set("drinkingSound", Sound("Drinking"));
+        var uiMenu = Menu(canvas, actionMenu.GetComponent<ActionMenu>());
+        hud.GetComponent<UIHeroStats>().Set("_UIMenu", uiMenu);
+
+        var belt = Build.Object("QuickUseBelt", canvas).transform;
+        for (int i = 0; i < 11; i++) Build.Object("Slot" + i, belt);
+        var beltSlot = Build.Object("QuickUseSlot", null, typeof(Image));
+        belt.gameObject.AddComponent<QuickUseBeltCtrl>().Set("quickUseSlotPrefab", Engine.Prefab(beltSlot.AddComponent<QuickUseSlot>()
+            .Set("image", beltSlot.GetComponent<Image>()).Set("slotQuantity", Build.Text("Quantity", beltSlot.transform))));
+
         var bubble = Build.Object("InfoBubble", canvas, typeof(CanvasGroup), typeof(Image));
         Build.Text("Text", bubble.transform);
         Build.Object("UIManager", canvas).AddComponent<UIManager>().Set("_infoBubble", bubble.AddComponent<InfoBubble>());
@@ -204,6 +218,95 @@ public static class Scenes
             .Set("_occupationProgressBarWrapper", progress)
             .Set("_occupationExp", Build.Object("ExpBar", progress.transform).AddComponent<Image>())
             .Set("_occupationExpText", Build.Text("ExpText", progress.transform));
+    }
+
+    static AudioClip Sound(string name) => Resources.Load<AudioClip>("Audio/" + name);
+
+    static GameObject Hidden(GameObject panel)
+    {
+        UIHelper.Hide(panel.GetComponent<CanvasGroup>() ?? panel.AddComponent<CanvasGroup>());
+        return panel;
+    }
+
+    /// <summary>The popup manager (tagged UI) and its popup and modal prefabs.</summary>
+    static PopupManager Popups(Transform canvas)
+    {
+        var ui = Build.Object("UI", canvas);
+        ui.tag = "UI";
+        T Popup<T>(string name, params string[] texts) where T : Component
+        {
+            var go = Build.Object(name, null);
+            var popup = go.AddComponent<T>().Set("_animationCurveOpen", new AnimationCurve()).Set("_animationCurveClose", new AnimationCurve());
+            foreach (var text in texts) popup.Set(text, Build.Text(text.TrimStart('_'), go.transform));
+            return Engine.Prefab(popup);
+        }
+        Button Button(Component popup, string name) => Build.Button(name, popup.transform);
+        var generic = Popup<GenericPopup>("GenericPopup", "_title", "_description");
+        generic.Set("_CloseButton", Button(generic, "CloseButton"));
+        var tutorial = Popup<TutorialPopup>("TutorialPopup", "_title", "_description");
+        tutorial.Set("_CloseButton", Button(tutorial, "CloseButton")).Set("_skipTutorialButton", Button(tutorial, "SkipTutorialButton"));
+        var levelUp = Popup<LevelUpPopup>("LevelUpPopup", "_description", "_level");
+        levelUp.Set("_CloseButton", Button(levelUp, "CloseButton"));
+        var yesNo = Popup<YesNoModal>("YesNoModal", "_title", "_description", "_extraInfo");
+        yesNo.Set("_YesButton", Button(yesNo, "YesButton")).Set("_NoButton", Button(yesNo, "NoButton"));
+        var quantity = Popup<QuantityModal>("QuantityModal", "_title", "_description");
+        quantity.Set("closeButton", Button(quantity, "CloseButton")).Set("singleButton", Button(quantity, "SingleButton"))
+            .Set("halfButton", Button(quantity, "HalfButton")).Set("allButton", Button(quantity, "AllButton"));
+        return ui.AddComponent<PopupManager>().Set("_genericPopupPrefab", generic).Set("_tutorialPopupPrefab", tutorial)
+            .Set("_levelUpPopupPrefab", levelUp).Set("_yesNoModalPrefab", yesNo).Set("_quantityModalPrefab", quantity);
+    }
+
+    /// <summary>The menu bar and its panels: menu, options, shortcuts, hero, baggage with the equipment, admin.</summary>
+    static UIMenu Menu(Transform canvas, ActionMenu actionMenu)
+    {
+        var bar = Build.Object("MenuBar", canvas, typeof(AudioSource)).transform;
+        var menuButton = Build.Button("MenuButton", bar, "Menu");
+        var heroButton = Build.Button("HeroButton", bar, "Hero");
+        var inventoryButton = Build.Button("InventoryButton", bar, "Baggage");
+
+        var inventory = Panel("InventoryPanel", canvas);
+        var filters = Build.Object("Filters", inventory).transform;
+        foreach (var filter in new[] { "All", "Weapon", "Armour", "Consumable", "Tools", "Ores", "Precious", "Produce" })
+            Build.Button(filter, filters);
+        var itemsWrapper = Build.Object("ItemsWrapper", Build.Object("Viewport", Build.Object("ScrollView", Build.Object("Body", inventory).transform).transform).transform);
+        itemsWrapper.tag = "InventoryItemsWrapper";
+        var slot = Build.Object("ItemSlot", null, typeof(Image), typeof(CanvasGroup));
+        var itemSlot = Engine.Prefab(slot.AddComponent<ItemSlot>());
+        itemSlot.image = slot.GetComponent<Image>();
+        itemSlot.slotQuantity = Build.Text("Quantity", slot.transform);
+        var popup = Build.Object("EqPopup", null);
+        var eqPopup = Engine.Prefab(popup.AddComponent<EqPopup>().Set("_itemName", Build.Text("ItemName", popup.transform))
+            .Set("_closeButton", Build.Button("CloseButton", popup.transform, "Close")).Set("_useButton", Build.Button("UseButton", popup.transform, "Use"))
+            .Set("_equipButton", Build.Button("EquipButton", popup.transform, "Equip")).Set("_dropButton", Build.Button("DropButton", popup.transform, "Drop"))
+            .Set("_sellButton", Build.Button("SellButton", popup.transform, "Sell")));
+
+        var equipment = Build.Object("Equipment", inventory).transform;
+        GameObject Slot(string placement)
+        {
+            var go = Build.Object(placement, equipment, typeof(Image), typeof(CanvasGroup), typeof(EquipmentItem));
+            go.tag = "EquipmentSlot";
+            return go;
+        }
+        foreach (var placement in new[] { "Amulet", "SecondRing", "SecondGlove" }) Slot(placement);
+        var equipmentCtrl = equipment.gameObject.AddComponent<EquipmentCtrl>()
+            .Set("eqSlotRightHand", Slot("RightHand")).Set("eqSlotLeftHand", Slot("LeftHand")).Set("eqSlotChest", Slot("Chest"))
+            .Set("eqSlotHead", Slot("Helm")).Set("eqSlotShoulders", Slot("Shoulders")).Set("eqSlotShins", Slot("Shins"))
+            .Set("eqSlotFeet", Slot("Feet")).Set("eqSlotPalms", Slot("FirstGlove"));
+        Build.Button("UnequipAllButton", equipment, "Unequip all").onClick.AddListener(equipmentCtrl.UndressAll);
+
+        var hero = Hidden(Panel("HeroPanel", canvas).gameObject);
+        var uiMenu = bar.gameObject.AddComponent<UIMenu>()
+            .Set("_menuButton", menuButton).Set("_heroButton", heroButton).Set("_inventoryButton", inventoryButton)
+            .Set("_MenuUIPanel", Hidden(Panel("MenuPanel", canvas).gameObject)).Set("_OptionsUIPanel", Hidden(Panel("OptionsPanel", canvas).gameObject))
+            .Set("_ShortcutsUIPanel", Hidden(Panel("ShortcutsPanel", canvas).gameObject)).Set("_HeroUIPanel", hero)
+            .Set("_InventoryUIPanel", inventory.gameObject).Set("_adminUIPanel", Hidden(Panel("AdminPanel", canvas).gameObject))
+            .Set("_actionMenu", actionMenu);
+        inventory.gameObject.AddComponent<CanvasGroup>();
+        inventory.gameObject.AddComponent<Inventory.InventoryCtrl>()
+            .Set("itemSlotPrefab", itemSlot).Set("_eqPopupPrefab", eqPopup).Set("itemsWrapper", itemsWrapper)
+            .Set("_equipmentCtrl", equipmentCtrl).Set("_UIMenu", uiMenu).Set("_inventoryCount", Build.Text("Count", inventory))
+            .Set("canvas", canvas.GetComponent<Canvas>()).Set("filtersWrapper", filters);
+        return uiMenu;
     }
 
     /// <summary>A panel with a title and a close button in its top bar.</summary>

@@ -130,13 +130,14 @@ public class EquipmentCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the right hand and chest are cleared, so items shown in other slots stay after a
-    /// repopulate.
+    /// Every slot is emptied, so a repopulate shows only what is worn now.
     /// </summary>
     private void ClearEquipment()
     {
-        this.eqSlotRightHand.GetComponent<EquipmentItem>().ResetSlot();
-        this.eqSlotChest.GetComponent<EquipmentItem>().ResetSlot();
+        foreach (EquipmentItem slot in GetComponentsInChildren<EquipmentItem>())
+        {
+            slot.ResetSlot();
+        }
     }
 
     public void PopulateEquipment()

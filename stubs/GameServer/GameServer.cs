@@ -16,7 +16,7 @@ using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-public class GameServer
+public partial class GameServer
 {
     public const string DefaultUrl = "http://localhost:8080";
     public static readonly string[] RaceNames = { "Halfling", "Elf", "Human", "Dwarf", "Troll", "Vampire" };
@@ -27,6 +27,7 @@ public class GameServer
     {
         public string Email, Password, Token;
         public HeroFullData Hero;
+        public List<HeroItem> Baggage = new List<HeroItem>();
     }
 
     readonly List<Account> accounts = new List<Account>();
@@ -59,7 +60,7 @@ public class GameServer
         app.MapPost("/auth/login", (string email, string password) => Locked(() => Login(email, password)));
         app.MapPost("/auth/register", (string name, int raceId, string email, string password) => Locked(() => Register(name, raceId, email, password)));
         app.MapPost("/auth/registerGuest", (int raceId) => Locked(() => Register(null, raceId, null, null)));
-        app.MapGet("/baggage/info", (HttpRequest request) => Locked(() => HeroOf(request) == null ? Results.Unauthorized() : Json(new object[0])));
+        MapBaggage(app);
         app.MapGet("/hero/getEssentialData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero ? Json(EssentialData(hero)) : Results.Unauthorized()));
         app.MapGet("/hero/getFullData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero
             ? Json(new HeroFullDataResponse { success = true, heroData = hero, serverStartTime = serverStartTime })
@@ -73,11 +74,16 @@ public class GameServer
 
     static IResult Json(object value) => Results.Content(JsonConvert.SerializeObject(value), "application/json");
 
-    HeroFullData HeroOf(HttpRequest request)
+    HeroFullData HeroOf(HttpRequest request) => AccountOf(request)?.Hero;
+
+    Account AccountOf(HttpRequest request)
     {
         string header = request.Headers.Authorization.ToString();
-        return accounts.FirstOrDefault(a => header == "Bearer " + a.Token)?.Hero;
+        return accounts.FirstOrDefault(a => header == "Bearer " + a.Token);
     }
+
+    /// <summary>A hero's request: refused without a known token.</summary>
+    IResult ForHero(HttpRequest request, Func<Account, IResult> answer) => Locked(() => AccountOf(request) is Account account ? answer(account) : Results.Unauthorized());
 
     IResult Login(string email, string password)
     {
@@ -111,6 +117,7 @@ public class GameServer
             });
         int id = ++nextId;
         var account = new Account { Email = email, Password = password, Token = Guid.NewGuid().ToString("N"), Hero = NewHero(id, name ?? "Guest" + id, raceId) };
+        foreach (var (item, quantity) in StartingItems) Give(account, Catalog.Named(item), quantity);
         accounts.Add(account);
         return Json(new EmailRegistrationResponse { success = true, data = new EmailRegistrationResponseData { token = account.Token, name = account.Hero.name, email = email } });
     }
@@ -195,8 +202,10 @@ public class GameServer
             hero.y = (int)data["y"];
             hero.stamina = Math.Max(0, hero.stamina - 1);
         }
-        if (connection.Hero == null)
+        if (connection.Hero != hero)
         {
+            // A socket that speaks for another hero now (the player logged in again) leaves with the old one.
+            if (connection.Hero != null) outbox.AddRange(TellWorld(connection, "leave_world", WorldData(connection.Hero, connection.Hero.world)));
             connection.Hero = hero;
             outbox.AddRange(TellWorld(connection, "enter_world", WorldData(hero, hero.world)));
         }

@@ -101,7 +101,7 @@ namespace Proyecto26
 
         static IEnumerator Wait(Task<(ResponseHelper, Exception)> task, Promise<ResponseHelper> promise)
         {
-            while (!task.IsCompleted) yield return null;
+            do yield return null; while (!task.IsCompleted);
             var (response, error) = task.Result;
             if (error != null) promise.Reject(error); else promise.Resolve(response);
         }

@@ -120,11 +120,19 @@ namespace UnityEngine
                     if (t.gameObject.activeInHierarchy) Awaken(c);
         }
 
+        /// <summary>The object (whose own flag just changed) and the descendants that are active themselves.</summary>
+        static IEnumerable<Transform> Affected(Transform t, bool root)
+        {
+            if (!root && !t.gameObject.active) yield break;
+            yield return t;
+            foreach (var c in t.children.ToList())
+                foreach (var d in Affected(c, false)) yield return d;
+        }
+
         internal static void ActiveChanged(GameObject go, bool nowActive)
         {
-            foreach (var t in go.transform.SelfAndDescendants().ToList())
+            foreach (var t in Affected(go.transform, true).ToList())
             {
-                if (!t.gameObject.active) continue;
                 foreach (var c in t.gameObject.components.ToList())
                 {
                     if (nowActive) Awaken(c);

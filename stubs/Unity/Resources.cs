@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not part of the game): Resources, read from the JSON assets under
-// Resources/ beside the program. Each file is one asset: {"type": "<class name>", <its fields>}.
+// Resources/ beside the program. Each file is one asset: {"class": "<class name>", <its fields>}.
 // A reference to another asset is that asset's Resources path; art and sound that have no file
 // are blank placeholders.
 using System;
@@ -48,20 +48,20 @@ namespace UnityEngine
                 return cache[path] = blank;
             }
             var json = JObject.Parse(File.ReadAllText(file));
-            var typeName = (string)json["type"];
+            var typeName = (string)json["class"];
             var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null)
                 ?? throw new InvalidOperationException($"Asset {path}: unknown type {typeName}");
             if (type == typeof(GameObject)) return cache[path] = Prefab(json, Path.GetFileName(path));
             var asset = (Object)Activator.CreateInstance(type, true);
             asset.name = Path.GetFileName(path);
             cache[path] = asset;
-            json.Remove("type");
+            json.Remove("class");
             using (var reader = json.CreateReader()) serializer.Populate(reader, asset);
             if (asset is ScriptableObject) { Engine.Call(asset, "Awake"); Engine.Call(asset, "OnEnable"); }
             return asset;
         }
 
-        /// <summary>A prefab: {"type": "GameObject", "components": [{"type": ..., fields}], "children": {"name": {...}}},
+        /// <summary>A prefab: {"class": "UnityEngine.GameObject", "components": [{"class": ..., fields}], "children": {"name": {...}}},
         /// kept out of every scene until it is instantiated.</summary>
         static GameObject Prefab(JObject json, string name)
         {
@@ -71,10 +71,10 @@ namespace UnityEngine
             Engine.roots.Remove(go);
             foreach (JObject c in json["components"] ?? new JArray())
             {
-                var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType((string)c["type"])).First(t => t != null);
+                var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType((string)c["class"])).First(t => t != null);
                 var component = (Component)Activator.CreateInstance(type, true);
                 go.Attach(component);
-                c.Remove("type");
+                c.Remove("class");
                 using (var reader = c.CreateReader()) serializer.Populate(reader, component);
             }
             foreach (var child in (JObject)json["children"] ?? new JObject())

@@ -53,8 +53,27 @@ public abstract class GameTest
         Click(Welcome + "RaceChoicePage/Races/" + race);
         Click(Welcome + "RaceChoicePage/SubmitButton");
         Assert.True(Player.Until(() => Loaded("Shared") && GameObject.Find("Hero")?.transform.childCount > 0));
-        Player.Wait(0.1f);
+        // The baggage and equipment are loaded once a process; a later test's hero is a new start.
+        if (entered)
+        {
+            HeroInventory.Instance.ReLoadHeroInventory();
+            HeroEquipment.Instance.ReLoadHeroEquipment();
+        }
+        entered = true;
+        Player.Wait(0.3f);
         return GameObject.Find("Hero");
+    }
+
+    static bool entered;
+
+    protected static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
+    /// <summary>How many items the server holds as worn by the game's hero.</summary>
+    protected static int HeroOnServerEquipment()
+    {
+        var request = new HttpRequestMessage(HttpMethod.Get, GameServer.DefaultUrl + "/hero/equipment");
+        request.Headers.TryAddWithoutValidation("Authorization", PlayerPrefs.GetString("bearer_token"));
+        return Newtonsoft.Json.JsonConvert.DeserializeObject<HeroEquipmentResponse>(http.Send(request).Content.ReadAsStringAsync().Result).data.Count;
     }
 
     /// <summary>The hero that the server holds for the token the game stored.</summary>

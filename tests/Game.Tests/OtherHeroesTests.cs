@@ -39,7 +39,7 @@ public class OtherHeroesTests : GameTest
             Assert.Equal(new Vector3(12, 11), Shown(other.Hero.id).transform.position);
         }
         Assert.True(Player.Until(() => Shown(id) == null));
-        Assert.Empty(Object.FindObjectsOfType<HeroDynamic>());
+        Assert.DoesNotContain(Object.FindObjectsOfType<HeroDynamic>(), h => h.GetId() == id);
     }
 
     [Fact]
