@@ -174,7 +174,12 @@ public static class Scenes
 
         var shop = Panel("ShopPanel", canvas);
         Build.Object("ItemsWrapper", Build.Object("OpsWrapper", shop).transform);
-        shop.gameObject.AddComponent<ShopCtrl>().Set("_goldText", Build.Text("Gold", shop));
+        var shopSlot = Build.Object("ShopItemSlot", null, typeof(Image));
+        var shopItemSlot = Engine.Prefab(shopSlot.AddComponent<ShopItemSlot>());
+        shopItemSlot.image = shopSlot.GetComponent<Image>();
+        shopItemSlot.text = Build.Text("Price", shopSlot.transform);
+        shopItemSlot.itemButton = shopSlot.AddComponent<Button>();
+        shop.gameObject.AddComponent<ShopCtrl>().Set("_goldText", Build.Text("Gold", shop)).Set("shopItemSlotPrefab", shopItemSlot);
 
         var bank = Panel("BankPanel", canvas);
         Loading(bank);

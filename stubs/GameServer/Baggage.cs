@@ -33,6 +33,10 @@ public partial class GameServer
         app.MapPost("/baggage/drop", (HttpRequest request, int baggage_item_id, int quantity) => ForHero(request, a => Drop(a, baggage_item_id, quantity)));
         app.MapPost("/baggage/sell", (HttpRequest request, int baggage_item_id, int quantity) => ForHero(request, a => Sell(a, baggage_item_id, quantity)));
         app.MapPost("/baggage/equipHero", (HttpRequest request, int baggage_item_id, int state) => ForHero(request, a => Equip(a, baggage_item_id, state == 1)));
+        app.MapPost("/baggage/purchase", (HttpRequest request, string item_id, int quantity) => ForHero(request, a => Purchase(a, item_id, quantity)));
+        app.MapGet("/bank/info", (HttpRequest request) => ForHero(request, a => Json(new BankInfoResponse { success = true, gold = a.Hero.gold, bank = a.Hero.bank })));
+        app.MapPost("/bank/insert", (HttpRequest request, int amount) => ForHero(request, a => MoveGold(a.Hero, amount, "Not enough gold in your pocket.")));
+        app.MapPost("/bank/remove", (HttpRequest request, int amount) => ForHero(request, a => MoveGold(a.Hero, -amount, "Not enough gold in the bank.")));
         app.MapPost("/baggage/unEquipHeroAll", (HttpRequest request) => ForHero(request, a =>
         {
             a.Baggage.ForEach(i => i.in_use = 0);
@@ -106,6 +110,31 @@ public partial class GameServer
         Take(account, held, quantity);
         hero.gold += gold;
         return Json(new SellItemResponse { success = true, gold = gold, quantity = quantity });
+    }
+
+    /// <summary>Buys at the price of a shop that sells the item, with the gold and room it takes.</summary>
+    IResult Purchase(Account account, string itemId, int quantity)
+    {
+        var hero = account.Hero;
+        var prices = Catalog.ShopPrices.Values.Where(p => p.ContainsKey(itemId)).Select(p => p[itemId]).ToList();
+        string refusal = prices.Count == 0 ? "This item is not sold here."
+            : quantity < 1 ? "Nothing to buy."
+            : prices.Min() * quantity > hero.gold ? "Not enough gold."
+            : hero.baggage_taken + quantity > hero.baggage_max ? "Your baggage is full."
+            : null;
+        if (refusal != null) return Json(new PurchaseItemResponse { success = false, error_message = refusal });
+        hero.gold -= prices.Min() * quantity;
+        Give(account, Catalog.Item(itemId), quantity);
+        return Json(new PurchaseItemResponse { success = true, quantity = quantity });
+    }
+
+    /// <summary>Moves gold from the pocket into the bank (a negative amount moves it back).</summary>
+    static IResult MoveGold(HeroFullData hero, int amount, string refusal)
+    {
+        if (amount > hero.gold || -amount > hero.bank) return Json(new BankInfoResponse { success = false, errorMessage = refusal, gold = hero.gold, bank = hero.bank });
+        hero.gold -= amount;
+        hero.bank += amount;
+        return Json(new BankInfoResponse { success = true, gold = hero.gold, bank = hero.bank });
     }
 
     /// <summary>Puts an item on (taking off what held its slot) or takes it off.</summary>

@@ -128,7 +128,7 @@ public partial class GameServer
         level = 1, experience = 0, xp_for_current_level = 0, xp_for_next_level = 100,
         health = 100, health_max = 100, stamina = 100, stamina_max = 100, mana = 50, mana_max = 50, energy = 100,
         strength = 5, dexterity = 5, intelligence = 5, vitality = 5, quickness = 5, endurance = 5,
-        gold = 100, baggage_max = 20, world = StartWorld, x = StartX, y = StartY,
+        gold = 100, baggage_max = 40, world = StartWorld, x = StartX, y = StartY,
         facing = "down", state = "idle", occupied_with = "", updated_at = DateTime.UtcNow,
     };
 

@@ -21,9 +21,7 @@ public class BaggageTests : GameTest
 
     static void ClickSlot(ItemSlot slot, PointerEventData.InputButton button, float wait = 0.1f)
     {
-        slot.name = "Clicked";
-        Assert.True(Player.Click(Items + "/Clicked", button));
-        slot.name = "ItemSlot(Clone)";
+        ClickOn(slot, button);
         Player.Wait(wait);
     }
 
@@ -156,7 +154,7 @@ public class BaggageTests : GameTest
         Assert.Equal(new[] { "Bread", "Health Potion", "Water" }, belt.Select(s => s.item.name).OrderBy(n => n));
         var potion = belt.First(s => s.item.name == "Health Potion");
         Assert.Equal("1", potion.slotQuantity.text);
-        Assert.True(Player.Click(PathOf(potion.transform), PointerEventData.InputButton.Left));
+        ClickOn(potion);
         Assert.True(Player.Until(() => Held("Health Potion") == 0));
         Assert.Equal("Recovered 30 health", Text("SharedCanvas/InfoBubble/Text"));
         Assert.True(Player.Until(() => GameObject.Find("SharedCanvas/QuickUseBelt").GetComponentsInChildren<QuickUseSlot>().Where(s => s).All(s => s.item.name != "Health Potion")));

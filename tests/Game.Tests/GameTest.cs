@@ -66,6 +66,15 @@ public abstract class GameTest
 
     static bool entered;
 
+    /// <summary>Clicks one of several objects of the same name.</summary>
+    protected static void ClickOn(Component target, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
+    {
+        string name = target.name;
+        target.name = "Clicked";
+        Assert.True(Player.Click(PathOf(target.transform), button));
+        target.name = name;
+    }
+
     protected static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
     /// <summary>How many items the server holds as worn by the game's hero.</summary>
