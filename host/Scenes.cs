@@ -257,8 +257,10 @@ public static class Scenes
         var quantity = Popup<QuantityModal>("QuantityModal", "_title", "_description");
         quantity.Set("closeButton", Button(quantity, "CloseButton")).Set("singleButton", Button(quantity, "SingleButton"))
             .Set("halfButton", Button(quantity, "HalfButton")).Set("allButton", Button(quantity, "AllButton"));
-        return ui.AddComponent<PopupManager>().Set("_genericPopupPrefab", generic).Set("_tutorialPopupPrefab", tutorial)
+        var popupManager = ui.AddComponent<PopupManager>().Set("_genericPopupPrefab", generic).Set("_tutorialPopupPrefab", tutorial)
             .Set("_levelUpPopupPrefab", levelUp).Set("_yesNoModalPrefab", yesNo).Set("_quantityModalPrefab", quantity);
+        ui.AddComponent<TutorialManager>();
+        return popupManager;
     }
 
     /// <summary>The menu bar and its panels: menu, options, shortcuts, hero, baggage with the equipment, admin.</summary>
@@ -300,12 +302,25 @@ public static class Scenes
         Build.Button("UnequipAllButton", equipment, "Unequip all").onClick.AddListener(equipmentCtrl.UndressAll);
 
         var hero = Hidden(Panel("HeroPanel", canvas).gameObject);
+        var sheet = hero.AddComponent<UIHeroFullStats>();
+        foreach (var tab in new[] { "Hero", "Occupations", "Skills", "Elixirs" })
+            sheet.Set("_tabButton" + tab, Build.Button(tab + "TabButton", hero.transform, tab)).Set("_tab" + tab, Build.Object(tab + "Tab", hero.transform).transform);
+        var heroTab = hero.transform.Find("HeroTab");
+        foreach (var text in new[] { "heroName", "gold", "race", "health", "stamina", "mana", "exp" })
+            sheet.Set("_" + text + "Text", Build.Text(char.ToUpper(text[0]) + text.Substring(1), heroTab));
+        sheet.Set("_skillPoints", Build.Text("SkillPoints", heroTab)).Set("_wisdomPoints", Build.Text("WisdomPoints", heroTab));
+        foreach (var attribute in new[] { "Strength", "Dexterity", "Intelligence", "Vitality", "Quickness", "Endurance" })
+        {
+            var row = Build.Object(attribute, heroTab).transform;
+            sheet.Set("_" + attribute.ToLower() + "Value", Build.Text("Value", row)).Set("_add" + attribute, Build.Button("AddButton", row, "+"));
+        }
         var uiMenu = bar.gameObject.AddComponent<UIMenu>()
             .Set("_menuButton", menuButton).Set("_heroButton", heroButton).Set("_inventoryButton", inventoryButton)
             .Set("_MenuUIPanel", Hidden(Panel("MenuPanel", canvas).gameObject)).Set("_OptionsUIPanel", Hidden(Panel("OptionsPanel", canvas).gameObject))
             .Set("_ShortcutsUIPanel", Hidden(Panel("ShortcutsPanel", canvas).gameObject)).Set("_HeroUIPanel", hero)
             .Set("_InventoryUIPanel", inventory.gameObject).Set("_adminUIPanel", Hidden(Panel("AdminPanel", canvas).gameObject))
             .Set("_actionMenu", actionMenu);
+        sheet.Set("_UIMenu", uiMenu);
         inventory.gameObject.AddComponent<CanvasGroup>();
         inventory.gameObject.AddComponent<Inventory.InventoryCtrl>()
             .Set("itemSlotPrefab", itemSlot).Set("_eqPopupPrefab", eqPopup).Set("itemsWrapper", itemsWrapper)

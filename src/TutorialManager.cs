@@ -110,7 +110,7 @@ public class TutorialManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Resets the saved flag but not the tutorialActive field before showing Welcome.
+    /// Marks every step unseen and turns the tutorial on again, then shows Welcome.
     /// </summary>
     public void ResetTutorialProgress()
     {
@@ -119,7 +119,7 @@ public class TutorialManager : MonoBehaviour
         {
             PlayerPrefs.SetInt(step.name, 1);
         }
-        PlayerPrefs.SetInt("TutorialActive", 1);
+        EnableTutorials();
         Debug.Log("Resetted Tutorial");
         CheckAndShowTutorial("Welcome");
     }

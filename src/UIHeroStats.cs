@@ -23,6 +23,7 @@ public class UIHeroStats : MonoBehaviour
 
     void Start()
     {
+        _addAttributePointsButton.onClick.AddListener(addAttributePointsButtonClicked);
     }
 
     private void OnEnable()

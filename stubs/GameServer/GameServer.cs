@@ -61,6 +61,7 @@ public partial class GameServer
         app.MapPost("/auth/register", (string name, int raceId, string email, string password) => Locked(() => Register(name, raceId, email, password)));
         app.MapPost("/auth/registerGuest", (int raceId) => Locked(() => Register(null, raceId, null, null)));
         MapBaggage(app);
+        app.MapPost("/hero/allocateAttributePoint", (HttpRequest request, string attribute) => ForHero(request, a => AllocateAttributePoint(a.Hero, attribute)));
         app.MapGet("/hero/getEssentialData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero ? Json(EssentialData(hero)) : Results.Unauthorized()));
         app.MapGet("/hero/getFullData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero
             ? Json(new HeroFullDataResponse { success = true, heroData = hero, serverStartTime = serverStartTime })
@@ -122,13 +123,41 @@ public partial class GameServer
         return Json(new EmailRegistrationResponse { success = true, data = new EmailRegistrationResponseData { token = account.Token, name = account.Hero.name, email = email } });
     }
 
+    static readonly string[] Attributes = { "strength", "dexterity", "intelligence", "vitality", "quickness", "endurance" };
+
+    IResult AllocateAttributePoint(HeroFullData hero, string attribute)
+    {
+        if (!Attributes.Contains(attribute)) return Json(new AddAttributePointResponse { success = false, message = "There is no attribute " + attribute + "." });
+        if (hero.skill_points <= 0) return Json(new AddAttributePointResponse { success = false, message = "No attribute points left." });
+        var property = typeof(HeroFullData).GetProperty(attribute);
+        property.SetValue(hero, (int)property.GetValue(hero) + 1);
+        hero.skill_points--;
+        return Json(new AddAttributePointResponse { success = true, heroData = hero });
+    }
+
+    /// <summary>The experience a level needs in all: 100, 300, 600, …</summary>
+    static int ExpForLevel(int level) => 50 * level * (level + 1);
+
+    /// <summary>Adds experience; past the threshold the hero gains a level and attribute points.</summary>
+    static void GainExp(HeroFullData hero, int exp)
+    {
+        hero.experience += exp;
+        while (hero.experience >= hero.xp_for_next_level)
+        {
+            hero.level++;
+            hero.skill_points += 3;
+            hero.xp_for_current_level = hero.xp_for_next_level;
+            hero.xp_for_next_level = ExpForLevel(hero.level);
+        }
+    }
+
     static HeroFullData NewHero(int id, string name, int raceId) => new HeroFullData
     {
         id = id, user_id = id, race_id = raceId, race_name = RaceNames[raceId - 1], name = name,
-        level = 1, experience = 0, xp_for_current_level = 0, xp_for_next_level = 100,
+        level = 1, experience = 0, xp_for_current_level = 0, xp_for_next_level = ExpForLevel(1),
         health = 100, health_max = 100, stamina = 100, stamina_max = 100, mana = 50, mana_max = 50, energy = 100,
         strength = 5, dexterity = 5, intelligence = 5, vitality = 5, quickness = 5, endurance = 5,
-        gold = 100, baggage_max = 40, world = StartWorld, x = StartX, y = StartY,
+        gold = 100, baggage_max = 40, skill_points = 3, wisdom_points = 3, world = StartWorld, x = StartX, y = StartY,
         facing = "down", state = "idle", occupied_with = "", updated_at = DateTime.UtcNow,
     };
 

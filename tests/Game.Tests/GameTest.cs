@@ -22,6 +22,8 @@ public abstract class GameTest
     {
         Engine.Reset();
         PlayerPrefs.DeleteAll();
+        // The welcome tutorial would hold every other popup back until closed; its own test turns it on.
+        PlayerPrefs.SetInt("TutorialActive", 0);
         Application.onQuit = () => quit = true;
         Program.Start(GameServer.DefaultUrl, "ws://localhost:8080");
         Player.Wait(0.1f);
@@ -32,8 +34,10 @@ public abstract class GameTest
     protected static bool Active(string path) => GameObject.Find(path) != null;
     protected static string Text(string path) => GameObject.Find(path).GetComponent<TMP_Text>().text;
 
+    /// <summary>Clicks a frame after the last step at the earliest, as a player can, then lets a frame pass.</summary>
     protected static void Click(string path)
     {
+        Player.Wait(0.02f);
         Assert.True(Player.Click(path, PointerEventData.InputButton.Left), path);
         Player.Wait(0.05f);
     }
