@@ -136,8 +136,10 @@ public static class Scenes
 
         var actionMenu = Build.Object("ActionMenu", canvas, typeof(CanvasGroup));
         UIHelper.Hide(actionMenu.GetComponent<CanvasGroup>());
+        var ore = Build.Object("Ore", null, typeof(SpriteRenderer), typeof(BoxCollider2D));
+        var mineCtrl = Build.Object("MineCtrl").AddComponent<MineCtrl>().Set("_orePrefab", Engine.Prefab(ore.AddComponent<Ore>()));
         hero.AddComponent<Hero>()
-            .Set("_mineCtrl", Build.Object("MineCtrl").AddComponent<MineCtrl>())
+            .Set("_mineCtrl", mineCtrl)
             .Set("_NPCCtrl", Build.Object("NPCCtrl").AddComponent<NPCCtrl>())
             .Set("_actionMenu", actionMenu.AddComponent<ActionMenu>()
                 .Set("_attackButton", Build.Button("AttackButton", actionMenu.transform, "Attack"))
@@ -155,7 +157,29 @@ public static class Scenes
             .Set("_addAttributePointsButton", Build.Button("AddAttributePointsButton", hud, "+"));
 
         var popupManager = Popups(canvas);
+        mineCtrl.Set("_popupManager", popupManager);
+        var mineStatus = Hidden(Build.Object("MineStatus", canvas)).transform;
+        GameObject Part(string name) => Hidden(Build.Object(name, mineStatus));
+        var occupationBar = Part("OccupationProgress");
+        var progressBar = Part("Progress");
+        var allCollected = Part("AllCollected");
+        var regenerate = Build.Button("RegenerateButton", allCollected.transform, "Regenerate");
+        var learnMining = Build.Button("LearnButton", mineStatus, "Learn");
+        mineStatus.gameObject.AddComponent<UIMineStatus>().Set("_mineStatusWrapper", mineStatus.gameObject)
+            .Set("_mineTitle", Build.Text("Title", mineStatus)).Set("_toolImage", Build.Object("ToolImage", mineStatus).AddComponent<Image>())
+            .Set("_toolQuantity", Build.Text("ToolQuantity", mineStatus)).Set("_occupationProgressBarWrapper", occupationBar)
+            .Set("_occupationExp", Build.Object("Bar", occupationBar.transform).AddComponent<Image>()).Set("_occupationExpText", Build.Text("Text", occupationBar.transform))
+            .Set("_progressBarWrapper", progressBar).Set("_collected", Build.Object("Bar", progressBar.transform).AddComponent<Image>())
+            .Set("_collectedText", Build.Text("Text", progressBar.transform)).Set("_allCollectedWrapper", allCollected)
+            .Set("_newAvailableInText", Build.Text("Text", allCollected.transform)).Set("_regenerateOresButton", Hidden(regenerate.gameObject).transform)
+            .Set("_learnButton", Hidden(learnMining.gameObject).transform).Set("_learnButtonText", learnMining.GetComponentInChildren<TextMeshProUGUI>())
+            .Set("_mineCtrl", mineCtrl).Set("_popupManager", popupManager);
+        Build.Object("Minimap", canvas, typeof(CanvasGroup), typeof(Minimap));
         hud.GetComponent<UIHeroStats>().Set("_popupManager", popupManager);
+        var music = Build.Object("WorldMusic", null, typeof(AudioSource));
+        music.tag = "WorldMusic";
+        music.AddComponent<WorldMusic>().Set("songs", new[] { Sound("Songs/Morning"), Sound("Songs/Road"), Sound("Songs/Tavern") })
+            .Set("ambientSounds", new AudioClip[0]).Set("graveyardSounds", new[] { Sound("Graveyard/Wind") });
         var sounds = Build.Object("AdHocSoundPlayer", null, typeof(AudioSource), typeof(AudioSource));
         sounds.AddComponent<AdHocSoundPlayer>().Set("levelUpSound", Sound("Level Up"))
             .Set("eatingSound", Sound("Eating")).Set("drinkingSound", Sound("Drinking"));
@@ -358,6 +382,12 @@ public static class Scenes
     {
         tile ??= ScriptableObject.CreateInstance<Tile>();
         var world = Build.Object(name, null, typeof(World));
+        world.tag = "World";
+        if (WorldMiningLocations.MiningLocations.TryGetValue(Enum.Parse<WorldName>(name), out bool mining) && mining)
+        {
+            world.GetComponent<World>().Set("_mine", Resources.Load<MineSO>("ScriptableObjects/Locations/Mines/" + (name == "KERBAS" ? "Kerbas Mine" : "Dark Mine")));
+            world.AddComponent<AreaMine>();
+        }
         var grid = Build.Object("Grid", world.transform, typeof(UnityEngine.Grid)).transform;
         Tilemap Layer(string layer) => Build.Object(layer, grid, typeof(TilemapRenderer)).AddComponent<Tilemap>();
         var ground = Layer("Ground");

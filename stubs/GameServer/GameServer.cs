@@ -61,6 +61,7 @@ public partial class GameServer
         app.MapPost("/auth/register", (string name, int raceId, string email, string password) => Locked(() => Register(name, raceId, email, password)));
         app.MapPost("/auth/registerGuest", (int raceId) => Locked(() => Register(null, raceId, null, null)));
         MapBaggage(app);
+        MapMining(app);
         app.MapPost("/hero/allocateAttributePoint", (HttpRequest request, string attribute) => ForHero(request, a => AllocateAttributePoint(a.Hero, attribute)));
         app.MapGet("/hero/getEssentialData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero ? Json(EssentialData(hero)) : Results.Unauthorized()));
         app.MapGet("/hero/getFullData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero
