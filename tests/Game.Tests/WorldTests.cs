@@ -114,9 +114,9 @@ public class WorldTests : GameTest
     {
         var hero = EnterWorld();
         Player.Tap(5.2f, 5.5f, true);
+        Assert.Equal("There is no ore here.", Text("SharedCanvas/InfoBubble/Text"));
         Player.Wait(0.5f);
         Assert.Equal(new Vector3(5, 5), hero.transform.position);
-        Assert.Equal("Attacking", hero.GetComponentInChildren<Animator>().state);
     }
 
     [Fact]
