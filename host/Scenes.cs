@@ -140,7 +140,8 @@ public static class Scenes
         var mineCtrl = Build.Object("MineCtrl").AddComponent<MineCtrl>().Set("_orePrefab", Engine.Prefab(ore.AddComponent<Ore>()));
         hero.AddComponent<Hero>()
             .Set("_mineCtrl", mineCtrl)
-            .Set("_NPCCtrl", Build.Object("NPCCtrl").AddComponent<NPCCtrl>())
+            .Set("_NPCCtrl", Build.Object("NPCCtrl").AddComponent<NPCCtrl>()
+                .Set("_npcPrefab", Engine.Prefab(Build.Object("NPC", null, typeof(BoxCollider2D)).AddComponent<NPCdynamic>())))
             .Set("_actionMenu", actionMenu.AddComponent<ActionMenu>()
                 .Set("_attackButton", Build.Button("AttackButton", actionMenu.transform, "Attack"))
                 .Set("_heroTitle", Build.Text("HeroTitle", actionMenu.transform)));
@@ -405,6 +406,14 @@ public static class Scenes
         world.GetComponent<World>().Set("_heroDynamicPrefab", Engine.Prefab(otherHero.AddComponent<HeroDynamic>()
             .Set("heroName", Build.Text("Name", otherHero.transform))));
 
+        var graph = Build.Object("MovementGraph", world.transform);
+        graph.tag = "MovementGraph";
+        foreach (var (x, y, target) in new[] { (2, 12, true), (6, 13, false), (10, 13, false), (14, 12, true), (18, 12, false), (22, 11, true) })
+        {
+            var node = Build.Object($"Node {x},{y}", graph.transform);
+            node.transform.position = new Vector3(x, y);
+            if (target) node.AddComponent<NPCTarget>();
+        }
         var locations = Build.Object("Locations", world.transform);
         locations.tag = "LocationsWrapper";
         if (name != nameof(WorldName.MAETERIA)) return;

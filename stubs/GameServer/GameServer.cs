@@ -62,6 +62,7 @@ public partial class GameServer
         app.MapPost("/auth/registerGuest", (int raceId) => Locked(() => Register(null, raceId, null, null)));
         MapBaggage(app);
         MapMining(app);
+        MapMonsters(app);
         app.MapPost("/hero/allocateAttributePoint", (HttpRequest request, string attribute) => ForHero(request, a => AllocateAttributePoint(a.Hero, attribute)));
         app.MapGet("/hero/getEssentialData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero ? Json(EssentialData(hero)) : Results.Unauthorized()));
         app.MapGet("/hero/getFullData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero

@@ -10,12 +10,14 @@ public sealed class SecondPlayer : IDisposable
 {
     readonly ClientWebSocket socket = new ClientWebSocket();
     public readonly HeroFullData Hero;
+    public readonly string Token;
 
     public SecondPlayer(int raceId = 4)
     {
         var http = new HttpClient();
         var registration = JsonConvert.DeserializeObject<EmailRegistrationResponse>(
             http.PostAsync($"{GameServer.DefaultUrl}/auth/registerGuest?raceId={raceId}", null).Result.Content.ReadAsStringAsync().Result);
+        Token = registration.data.token;
         var request = new HttpRequestMessage(HttpMethod.Get, GameServer.DefaultUrl + "/hero/getFullData");
         request.Headers.TryAddWithoutValidation("Authorization", "Bearer " + registration.data.token);
         Hero = JsonConvert.DeserializeObject<HeroFullDataResponse>(http.Send(request).Content.ReadAsStringAsync().Result).heroData;
