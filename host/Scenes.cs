@@ -240,7 +240,28 @@ public static class Scenes
         var learn = Build.Button("LearnButton", production, "Learn");
         learn.gameObject.AddComponent<CanvasGroup>();
         var progress = Build.Object("OccupationProgress", production, typeof(CanvasGroup));
+        var ingredient = Build.Object("ProdLineIngredient", null);
+        var ingredientPrefab = Engine.Prefab(ingredient.AddComponent<ProdLineIngredient>()
+            .Set("image", Build.Object("Image", ingredient.transform).AddComponent<Image>()).Set("text", Build.Text("Text", ingredient.transform)));
+        var line = Build.Object("ProdLineSlot", null, typeof(Image), typeof(CanvasGroup));
+        var linePrefab = Engine.Prefab(line.AddComponent<ProdLineSlot>().Set("prodLineIngredientPrefab", ingredientPrefab)
+            .Set("producedImage", Build.Object("Produced", line.transform).AddComponent<Image>())
+            .Set("ingredient1Wrapper", Build.Object("Ingredient1", line.transform).transform).Set("ingredient2Wrapper", Build.Object("Ingredient2", line.transform).transform)
+            .Set("ingredient3Wrapper", Build.Object("Ingredient3", line.transform).transform).Set("reqLvl", Build.Text("ReqLvl", line.transform))
+            .Set("quantityBg", Build.Object("QuantityBg", line.transform).AddComponent<Image>()).Set("quantityText", Build.Text("Quantity", line.transform)));
+        var separator = Engine.Prefab(Build.Object("NextLevelSeparator", null).AddComponent<ProdLinesNextLevelSeparator>());
+        var queueSlot = Build.Object("ProdQueueSlot", null, typeof(Image), typeof(Button));
+        var queueSlotPrefab = Engine.Prefab(queueSlot.AddComponent<ProdQueueSlot>()
+            .Set("producedImage", Build.Object("Produced", queueSlot.transform).AddComponent<Image>()).Set("name", Build.Text("Name", queueSlot.transform))
+            .Set("status", Build.Text("Status", queueSlot.transform)).Set("quantityBg", Build.Object("QuantityBg", queueSlot.transform).AddComponent<Image>())
+            .Set("quantityText", Build.Text("Quantity", queueSlot.transform)));
+        var queue = Build.Object("ProdQueue", production);
+        queue.tag = "ProdQueue";
+        var emptySlot = Build.Object("EmptySlot", null, typeof(Image));
+        Engine.Prefab(emptySlot.transform);
         production.gameObject.AddComponent<ProductionCtrl>()
+            .Set("prodLineSlotPrefab", linePrefab).Set("prodLinesNextLevelSeparatorPrefab", separator).Set("_popupManager", popupManager)
+            .Set("prodQueue", queue.AddComponent<ProdQueue>().Set("_prodQueueSlotPrefab", queueSlotPrefab).Set("_prodQueueEmptySlotPrefab", emptySlot))
             .Set("prodLinesWrapper", Build.Object("ProdLines", production).transform)
             .Set("_levelText", Build.Text("LevelText", production))
             .Set("_learnButton", learn).Set("_learnButtonText", learn.GetComponentInChildren<TextMeshProUGUI>())

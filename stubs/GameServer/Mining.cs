@@ -58,12 +58,15 @@ public partial class GameServer
         return Json(new LearnOccupationResponse { success = true });
     }
 
+    /// <summary>An occupation's level: one for every 50 experience, as the production panel shows it.</summary>
+    static int OccupationLevel(int exp) => exp / 50 + 1;
+
     /// <summary>Adds occupation experience; returns the new level when one was reached.</summary>
     static LevelUpResponse GainOccupationExp(Occupation occupation, string name, int exp)
     {
         occupation.Exp += exp;
         int level = occupation.Level;
-        while (occupation.Exp >= ExpForLevel(occupation.Level)) occupation.Level++;
+        occupation.Level = OccupationLevel(occupation.Exp);
         return occupation.Level > level ? new LevelUpResponse { name = name, level = occupation.Level } : null;
     }
 
@@ -74,8 +77,8 @@ public partial class GameServer
         return new HeroDataMining
         {
             occupationExp = occupation?.Exp ?? 0, occupationLevel = occupation?.Level ?? 0,
-            occupationExpCurrentLevel = occupation == null || occupation.Level == 1 ? 0 : ExpForLevel(occupation.Level - 1),
-            occupationExpNextLevel = ExpForLevel(occupation?.Level ?? 1),
+            occupationExpCurrentLevel = 50 * ((occupation?.Level ?? 1) - 1),
+            occupationExpNextLevel = 50 * (occupation?.Level ?? 1),
             toolCount = account.Baggage.Where(i => i.item_id == tool.Guid).Sum(i => i.quantity),
         };
     }

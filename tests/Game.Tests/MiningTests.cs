@@ -81,7 +81,7 @@ public class MiningTests : GameTest
     [Fact]
     public void MineUntilEmpty_CountsDownThenRegenerates_AndLevelsUp()
     {
-        GameServer.Regrowth = TimeSpan.FromSeconds(3);
+        GameServer.Regrowth = TimeSpan.FromSeconds(5);
         try
         {
             var hero = EnterCopperMine();
@@ -103,7 +103,7 @@ public class MiningTests : GameTest
             Assert.Equal((2, 6), (HeroOnServer().level, HeroOnServer().skill_points));
             Assert.True(GameObject.Find("AdHocSoundPlayer").GetComponents<AudioSource>()[0].isPlaying);
 
-            Assert.True(Player.Until(() => Alpha(Status + "AllCollected/RegenerateButton") == 1f, 6));
+            Assert.True(Player.Until(() => Alpha(Status + "AllCollected/RegenerateButton") == 1f, 10));
             Assert.Equal("Click here to re-generate resources...", Text(Status + "AllCollected/Text"));
             Click(Status + "AllCollected/RegenerateButton");
             Assert.True(Player.Until(() => Text(Status + "Progress/Text") == "Mined 0 / 5"));
