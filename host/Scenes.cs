@@ -225,7 +225,11 @@ public static class Scenes
         passage.gameObject.AddComponent<PassageCtrl>();
 
         var port = Panel("PortPanel", canvas);
-        port.gameObject.AddComponent<PortCtrl>()
+        var connection = Build.Object("PortConnection", null);
+        var connectionPrefab = Engine.Prefab(connection.AddComponent<PortConnection>()
+            .Set("_destination", Build.Text("Destination", connection.transform).transform).Set("_duration", Build.Text("Duration", connection.transform).transform)
+            .Set("_cost", Build.Text("Cost", connection.transform).transform).Set("_startButton", Build.Button("StartButton", connection.transform, "Sail")));
+        port.gameObject.AddComponent<PortCtrl>().Set("_portConnectionPrefab", connectionPrefab)
             .Set("_portConnectionsWrapper", Build.Object("Connections", port).transform)
             .Set("_title", port.Find("Top Bar/Title")).Set("_description", Build.Text("Description", port).transform);
 
@@ -437,13 +441,16 @@ public static class Scenes
         }
         var locations = Build.Object("Locations", world.transform);
         locations.tag = "LocationsWrapper";
-        if (name != nameof(WorldName.MAETERIA)) return;
-        T Location<T>(string asset, int x) where T : Location
+        T Location<T>(string asset, int x, int y = 5) where T : Location
         {
             var location = Build.Object(asset.Substring(asset.LastIndexOf('/') + 1), locations.transform).AddComponent<T>();
-            location.transform.position = new Vector3(x, 5);
+            location.transform.position = new Vector3(x, y);
             return location;
         }
+        if (name == nameof(WorldName.AGRESION))
+            Location<Port>("Ports/Agresion Port", 18).locationSO = Resources.Load<PortSO>("ScriptableObjects/Locations/Ports/Agresion Port");
+        if (name != nameof(WorldName.MAETERIA)) return;
+        Location<Passage>("Passages/Mine Shaft", 16, 9).locationSO = Resources.Load<PassageSO>("ScriptableObjects/Locations/Passages/Mine Shaft");
         Location<Shop>("Shops/General Store", 12).locationSO = Resources.Load<ShopSO>("ScriptableObjects/Locations/Shops/General Store");
         Location<Bank>("Banks/Bank of Maeteria", 14).locationSO = Resources.Load<LocationSO>("ScriptableObjects/Locations/Banks/Bank of Maeteria");
         Location<Passage>("Passages/North Gate", 16).locationSO = Resources.Load<PassageSO>("ScriptableObjects/Locations/Passages/North Gate");
@@ -452,9 +459,11 @@ public static class Scenes
         Location<SpotMine>("Copper Mine", 22).locationSO = Resources.Load<MineSO>("ScriptableObjects/Locations/Mines/Copper Mine");
     }
 
-    /// <summary>The sea journey between two ports.</summary>
+    /// <summary>The sea journey between two ports: its countdown, then the loader to the destination.</summary>
     public static void Journey()
     {
-        Canvas("JourneyCanvas");
+        var info = Build.Text("JourneyInfo", Canvas("JourneyCanvas")).gameObject;
+        Loader(info);
+        info.AddComponent<JourneyInfo>();
     }
 }

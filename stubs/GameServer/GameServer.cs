@@ -64,6 +64,7 @@ public partial class GameServer
         MapMining(app);
         MapMonsters(app);
         MapProduction(app);
+        MapTravel(app);
         app.MapPost("/hero/allocateAttributePoint", (HttpRequest request, string attribute) => ForHero(request, a => AllocateAttributePoint(a.Hero, attribute)));
         app.MapGet("/hero/getEssentialData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero ? Json(EssentialData(hero)) : Results.Unauthorized()));
         app.MapGet("/hero/getFullData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero
@@ -78,7 +79,12 @@ public partial class GameServer
 
     static IResult Json(object value) => Results.Content(JsonConvert.SerializeObject(value), "application/json");
 
-    HeroFullData HeroOf(HttpRequest request) => AccountOf(request)?.Hero;
+    HeroFullData HeroOf(HttpRequest request)
+    {
+        var hero = AccountOf(request)?.Hero;
+        if (hero != null) Arrive(hero);
+        return hero;
+    }
 
     Account AccountOf(HttpRequest request)
     {
