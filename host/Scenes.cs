@@ -186,6 +186,7 @@ public static class Scenes
             .Set("eatingSound", Sound("Eating")).Set("drinkingSound", Sound("Drinking"));
         var uiMenu = Menu(canvas, actionMenu.GetComponent<ActionMenu>());
         hud.GetComponent<UIHeroStats>().Set("_UIMenu", uiMenu);
+        MenuPanels(canvas, uiMenu, hero.GetComponent<Hero>());
 
         var belt = Build.Object("QuickUseBelt", canvas).transform;
         for (int i = 0; i < 11; i++) Build.Object("Slot" + i, belt);
@@ -377,6 +378,50 @@ public static class Scenes
             .Set("_equipmentCtrl", equipmentCtrl).Set("_UIMenu", uiMenu).Set("_inventoryCount", Build.Text("Count", inventory))
             .Set("canvas", canvas.GetComponent<Canvas>()).Set("filtersWrapper", filters);
         return uiMenu;
+    }
+
+    /// <summary>The game menu, the options with the language, the shortcuts, the admin panel and the debug log.</summary>
+    static void MenuPanels(Transform canvas, UIMenu uiMenu, Hero hero)
+    {
+        var menu = canvas.Find("MenuPanel");
+        var sceneLoader = menu.gameObject.AddComponent<SceneLoader>();
+        menu.gameObject.AddComponent<MenuController>().Set("_UIMenu", uiMenu).Set("_sceneLoader", sceneLoader)
+            .Set("_optionsButton", Build.Button("OptionsButton", menu, "Options")).Set("_creditsButton", Build.Button("CreditsButton", menu, "Credits"))
+            .Set("_keyboardShortcutsButton", Build.Button("ShortcutsButton", menu, "Keyboard shortcuts"))
+            .Set("_quitToMenuButton", Build.Button("QuitToMenuButton", menu, "Quit to menu")).Set("_exitGameButton", Build.Button("ExitButton", menu, "Exit"))
+            .Set("_adminPanelButton", Build.Button("AdminButton", menu, "Admin"));
+
+        var options = canvas.Find("OptionsPanel");
+        Slider Slider(string name, float min, float max)
+        {
+            var slider = Build.Object(name, options).AddComponent<Slider>();
+            (slider.minValue, slider.maxValue, slider.wholeNumbers) = (min, max, name != "ZoomSlider");
+            return slider;
+        }
+        options.gameObject.AddComponent<OptionsController>().Set("_UIMenu", uiMenu)
+            .Set("soundVolumeSlider", Slider("SoundSlider", 0, 10)).Set("musicVolumeSlider", Slider("MusicSlider", 0, 10))
+            .Set("resetTutorialButton", Build.Button("ResetTutorialButton", options, "Reset tutorial"))
+            .Set("muteAllSoundCheckbox", Build.Object("MuteToggle", options).AddComponent<Toggle>())
+            .Set("cameraZoomSlider", Slider("ZoomSlider", 4, 10)).Set("cinemachineCamera", UnityEngine.Object.FindObjectOfType<Cinemachine.CinemachineVirtualCamera>())
+            .Set("prevSongButton", Build.Button("PrevSongButton", options, "<")).Set("nextSongButton", Build.Button("NextSongButton", options, ">"));
+        var language = Build.Object("LanguageDropdown", options).AddComponent<TMP_Dropdown>();
+        language.captionText = Build.Text("Label", language.transform);
+        options.gameObject.AddComponent<LocalizationManager>().Set("languageDropdown", language);
+
+        canvas.Find("ShortcutsPanel").gameObject.AddComponent<UIPanelWrapper>();
+        Build.Text("Keys", canvas.Find("ShortcutsPanel"), "H hero, I baggage, M menu, O options, F1 shortcuts, Esc close all, U mute, , and . songs, D debug log");
+
+        var admin = canvas.Find("AdminPanel");
+        admin.gameObject.AddComponent<AdminPanelController>().Set("hero", hero)
+            .Set("locationsDropdown", Build.Object("LocationsDropdown", admin).AddComponent<TMP_Dropdown>())
+            .Set("resetTutorialButton", Build.Button("ResetTutorialButton", admin, "Reset tutorial"));
+
+        var debugLogs = Build.Object("DebugLogs", canvas);
+        var console = debugLogs.AddComponent<DebugConsole>();
+        console.consoleText = Build.Text("Text", debugLogs.transform);
+        console.scrollRect = debugLogs.AddComponent<ScrollRect>();
+        debugLogs.SetActive(false);
+        Build.Object("DebugLogsToggle", canvas).AddComponent<ToggleDebugLogs>().debugLogs = debugLogs;
     }
 
     /// <summary>A panel with a title and a close button in its top bar.</summary>

@@ -141,34 +141,53 @@ namespace UnityEngine.Localization
         public Locale(string name) { LocaleName = name; }
     }
 
-    /// <summary>A reference to an entry of a string table; without translations here it reads as its entry key.</summary>
+    /// <summary>A reference to an entry of a string table; it tells its subscribers the entry's text when the locale changes.</summary>
     [Serializable]
     public class LocalizedString
     {
+        internal static readonly List<LocalizedString> watched = new List<LocalizedString>();
         public string TableReference { get; set; }
         public string TableEntryReference { get; set; }
-        public event Action<string> StringChanged;
+        Action<string> changed;
+        public event Action<string> StringChanged
+        {
+            add { changed += value; if (!watched.Contains(this)) watched.Add(this); }
+            remove { changed -= value; }
+        }
         public string GetLocalizedString() => Settings.LocalizationSettings.StringDatabase.GetLocalizedString(TableReference, TableEntryReference);
+        internal void Refresh() => changed?.Invoke(GetLocalizedString());
     }
 }
 
 namespace UnityEngine.Localization.Settings
 {
+    /// <summary>The locales, from Resources/Localization/Locales.json (a list of names).</summary>
     public class LocalesProvider
     {
-        public List<Locale> Locales { get; } = new List<Locale> { new Locale("English (en)") };
+        public List<Locale> Locales { get; } = Newtonsoft.Json.JsonConvert.DeserializeObject<List<string>>(
+            System.IO.File.ReadAllText(System.IO.Path.Combine(Resources.root, "Localization", "Locales.json"))).Select(n => new Locale(n)).ToList();
     }
 
+    /// <summary>String tables, one file a table under Resources/Localization: {locale: {entry: text}}.</summary>
     public class LocalizedStringDatabase
     {
-        /// <summary>No string tables ship with the stand-in: an entry reads as its key.</summary>
-        public string GetLocalizedString(string table, string entry) => entry;
+        public string GetLocalizedString(string table, string entry)
+        {
+            var file = System.IO.Path.Combine(Resources.root, "Localization", table + ".json");
+            var texts = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, string>>>(System.IO.File.ReadAllText(file));
+            return texts[LocalizationSettings.SelectedLocale.LocaleName][entry];
+        }
     }
 
     public static class LocalizationSettings
     {
         public static LocalesProvider AvailableLocales { get; } = new LocalesProvider();
-        public static Locale SelectedLocale { get; set; } = AvailableLocales.Locales[0];
+        static Locale selected = AvailableLocales.Locales[0];
+        public static Locale SelectedLocale
+        {
+            get => selected;
+            set { selected = value; foreach (var s in LocalizedString.watched.ToList()) s.Refresh(); }
+        }
         public static LocalizedStringDatabase StringDatabase { get; } = new LocalizedStringDatabase();
     }
 }

@@ -13,7 +13,14 @@ using Xunit;
 /// </summary>
 public abstract class GameTest
 {
-    static GameTest() => GameServer.Start(GameServer.DefaultUrl);
+    /// <summary>The server's first hero, id 1, is the admin: an account of the tests' own.</summary>
+    protected const string AdminEmail = "admin@mail.test", AdminPassword = "secret1";
+
+    static GameTest()
+    {
+        GameServer.Start(GameServer.DefaultUrl);
+        RegisterOnServer("Admin", AdminEmail, AdminPassword);
+    }
 
     protected static readonly HttpClient http = new HttpClient();
     protected bool quit;
