@@ -31,7 +31,7 @@ public class BaggageTests : GameTest
         EnterWorld();
         Assert.Equal(0f, GameObject.Find("SharedCanvas/InventoryPanel").GetComponent<CanvasGroup>().alpha);
         OpenBaggage();
-        Assert.Equal(11, Slots().Length);
+        Assert.True(Player.Until(() => Slots().Length == 11));
         Assert.Equal("5", Slot("Bread").slotQuantity.text);
         Assert.Equal("4", Slot("Copper Ore").slotQuantity.text);
 
