@@ -32,6 +32,8 @@ namespace UnityEngine
         {
             Time.frameCount++;
             SceneManager.ProcessLoads();
+            // What a loading scene's Awake destroyed goes before any Start, as between two frames.
+            DestroyPending();
             Time.deltaTime = dt * Time.timeScale;
             Time.unscaledDeltaTime = dt;
             Time.realtimeSinceStartup += dt;
