@@ -12,8 +12,13 @@ public class BaggageTests : GameTest
     static ItemSlot Slot(string item) => Slots().First(s => s.item.name == item);
     static int Held(string item) => HeroInventory.Instance.getHeroItems().Values.Where(i => i.name == item).Sum(i => i.quantity);
 
+    /// <summary>Opens the baggage once it shows this hero's items (a later test's baggage is reloaded).</summary>
     static void OpenBaggage()
     {
+        var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, GameServer.DefaultUrl + "/baggage/info");
+        request.Headers.TryAddWithoutValidation("Authorization", PlayerPrefs.GetString("bearer_token"));
+        var held = Newtonsoft.Json.JsonConvert.DeserializeObject<HeroItem[]>(http.Send(request).Content.ReadAsStringAsync().Result).Select(i => i.hero_item_id).OrderBy(i => i);
+        Assert.True(Player.Until(() => Slots().Select(s => s.baggageItemId).OrderBy(i => i).SequenceEqual(held)));
         Player.Execute("key i");
         Player.Wait(0.2f);
         Assert.Equal(1f, GameObject.Find("SharedCanvas/InventoryPanel").GetComponent<CanvasGroup>().alpha);
@@ -31,7 +36,7 @@ public class BaggageTests : GameTest
         EnterWorld();
         Assert.Equal(0f, GameObject.Find("SharedCanvas/InventoryPanel").GetComponent<CanvasGroup>().alpha);
         OpenBaggage();
-        Assert.True(Player.Until(() => Slots().Length == 11));
+        Assert.Equal(11, Slots().Length);
         Assert.Equal("5", Slot("Bread").slotQuantity.text);
         Assert.Equal("4", Slot("Copper Ore").slotQuantity.text);
 
@@ -150,8 +155,10 @@ public class BaggageTests : GameTest
     public void QuickUseBelt_ShowsTheConsumablesAndUsesOne()
     {
         EnterWorld();
-        var belt = GameObject.Find("SharedCanvas/QuickUseBelt").GetComponentsInChildren<QuickUseSlot>().Where(s => s).ToArray();
-        Assert.Equal(new[] { "Bread", "Health Potion", "Water" }, belt.Select(s => s.item.name).OrderBy(n => n));
+        QuickUseSlot[] Belt() => GameObject.Find("SharedCanvas/QuickUseBelt").GetComponentsInChildren<QuickUseSlot>().Where(s => s).ToArray();
+        Assert.True(Player.Until(() => Belt().Select(s => s.item.name).OrderBy(n => n).SequenceEqual(new[] { "Bread", "Health Potion", "Water" })
+            && Belt().First(s => s.item.name == "Health Potion").slotQuantity.text == "1"));
+        var belt = Belt();
         var potion = belt.First(s => s.item.name == "Health Potion");
         Assert.Equal("1", potion.slotQuantity.text);
         ClickOn(potion);
