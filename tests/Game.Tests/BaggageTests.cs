@@ -12,13 +12,19 @@ public class BaggageTests : GameTest
     static ItemSlot Slot(string item) => Slots().First(s => s.item.name == item);
     static int Held(string item) => HeroInventory.Instance.getHeroItems().Values.Where(i => i.name == item).Sum(i => i.quantity);
 
-    /// <summary>Opens the baggage once it shows this hero's items (a later test's baggage is reloaded).</summary>
-    static void OpenBaggage()
+    /// <summary>Waits until the baggage shows this hero's items (a later test's baggage is reloaded).</summary>
+    static void WaitForOwnBaggage()
     {
         var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, GameServer.DefaultUrl + "/baggage/info");
         request.Headers.TryAddWithoutValidation("Authorization", PlayerPrefs.GetString("bearer_token"));
-        var held = Newtonsoft.Json.JsonConvert.DeserializeObject<HeroItem[]>(http.Send(request).Content.ReadAsStringAsync().Result).Select(i => i.hero_item_id).OrderBy(i => i);
-        Assert.True(Player.Until(() => Slots().Select(s => s.baggageItemId).OrderBy(i => i).SequenceEqual(held)));
+        var held = Newtonsoft.Json.JsonConvert.DeserializeObject<HeroItem[]>(http.Send(request).Content.ReadAsStringAsync().Result).Select(i => i.hero_item_id).OrderBy(i => i).ToList();
+        Assert.True(Player.Until(() => Slots().Select(s => s.baggageItemId).OrderBy(i => i).SequenceEqual(held)
+            && HeroInventory.Instance.getHeroItems().Keys.OrderBy(i => i).SequenceEqual(held)));
+    }
+
+    static void OpenBaggage()
+    {
+        WaitForOwnBaggage();
         Player.Execute("key i");
         Player.Wait(0.2f);
         Assert.Equal(1f, GameObject.Find("SharedCanvas/InventoryPanel").GetComponent<CanvasGroup>().alpha);
@@ -155,6 +161,7 @@ public class BaggageTests : GameTest
     public void QuickUseBelt_ShowsTheConsumablesAndUsesOne()
     {
         EnterWorld();
+        WaitForOwnBaggage();
         QuickUseSlot[] Belt() => GameObject.Find("SharedCanvas/QuickUseBelt").GetComponentsInChildren<QuickUseSlot>().Where(s => s).ToArray();
         Assert.True(Player.Until(() => Belt().Select(s => s.item.name).OrderBy(n => n).SequenceEqual(new[] { "Bread", "Health Potion", "Water" })
             && Belt().First(s => s.item.name == "Health Potion").slotQuantity.text == "1"));

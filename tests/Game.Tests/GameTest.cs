@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Net.Http;
 using TMPro;
 using UnityEngine;
@@ -69,6 +70,10 @@ public abstract class GameTest
         {
             HeroInventory.Instance.ReLoadHeroInventory();
             HeroEquipment.Instance.ReLoadHeroEquipment();
+            var request = new HttpRequestMessage(HttpMethod.Get, GameServer.DefaultUrl + "/baggage/info");
+            request.Headers.TryAddWithoutValidation("Authorization", PlayerPrefs.GetString("bearer_token"));
+            var held = Newtonsoft.Json.JsonConvert.DeserializeObject<HeroItem[]>(http.Send(request).Content.ReadAsStringAsync().Result).Select(i => i.hero_item_id).OrderBy(i => i).ToList();
+            Assert.True(Player.Until(() => HeroInventory.Instance.getHeroItems().Keys.OrderBy(i => i).SequenceEqual(held)));
         }
         entered = true;
         Player.Wait(0.3f);
