@@ -15,9 +15,7 @@ public class BaggageTests : GameTest
     /// <summary>Waits until the baggage shows this hero's items (a later test's baggage is reloaded).</summary>
     static void WaitForOwnBaggage()
     {
-        var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, GameServer.DefaultUrl + "/baggage/info");
-        request.Headers.TryAddWithoutValidation("Authorization", PlayerPrefs.GetString("bearer_token"));
-        var held = Newtonsoft.Json.JsonConvert.DeserializeObject<HeroItem[]>(http.Send(request).Content.ReadAsStringAsync().Result).Select(i => i.hero_item_id).OrderBy(i => i).ToList();
+        var held = BaggageOnServer().Select(i => i.hero_item_id).OrderBy(i => i).ToList();
         Assert.True(Player.Until(() => Slots().Select(s => s.baggageItemId).OrderBy(i => i).SequenceEqual(held)
             && HeroInventory.Instance.getHeroItems().Keys.OrderBy(i => i).SequenceEqual(held)));
     }

@@ -70,9 +70,7 @@ public abstract class GameTest
         {
             HeroInventory.Instance.ReLoadHeroInventory();
             HeroEquipment.Instance.ReLoadHeroEquipment();
-            var request = new HttpRequestMessage(HttpMethod.Get, GameServer.DefaultUrl + "/baggage/info");
-            request.Headers.TryAddWithoutValidation("Authorization", PlayerPrefs.GetString("bearer_token"));
-            var held = Newtonsoft.Json.JsonConvert.DeserializeObject<HeroItem[]>(http.Send(request).Content.ReadAsStringAsync().Result).Select(i => i.hero_item_id).OrderBy(i => i).ToList();
+            var held = BaggageOnServer().Select(i => i.hero_item_id).OrderBy(i => i).ToList();
             Assert.True(Player.Until(() => HeroInventory.Instance.getHeroItems().Keys.OrderBy(i => i).SequenceEqual(held)));
         }
         entered = true;
@@ -93,20 +91,26 @@ public abstract class GameTest
 
     protected static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
-    /// <summary>How many items the server holds as worn by the game's hero.</summary>
-    protected static int HeroOnServerEquipment()
+    /// <summary>A request of the game's hero (with the token the game stored); the server's answer.</summary>
+    protected static string AsHero(HttpMethod method, string path)
     {
-        var request = new HttpRequestMessage(HttpMethod.Get, GameServer.DefaultUrl + "/hero/equipment");
+        var request = new HttpRequestMessage(method, GameServer.DefaultUrl + path);
         request.Headers.TryAddWithoutValidation("Authorization", PlayerPrefs.GetString("bearer_token"));
-        return Newtonsoft.Json.JsonConvert.DeserializeObject<HeroEquipmentResponse>(http.Send(request).Content.ReadAsStringAsync().Result).data.Count;
+        return http.Send(request).Content.ReadAsStringAsync().Result;
     }
 
+    /// <summary>How many items the server holds as worn by the game's hero.</summary>
+    protected static int HeroOnServerEquipment() =>
+        Newtonsoft.Json.JsonConvert.DeserializeObject<HeroEquipmentResponse>(AsHero(HttpMethod.Get, "/hero/equipment")).data.Count;
+
+    /// <summary>The baggage that the server holds for the game's hero.</summary>
+    protected static HeroItem[] BaggageOnServer() => Newtonsoft.Json.JsonConvert.DeserializeObject<HeroItem[]>(AsHero(HttpMethod.Get, "/baggage/info"));
+
     /// <summary>The hero that the server holds for the token the game stored.</summary>
-    protected static HeroFullData HeroOnServer()
-    {
-        var request = new HttpRequestMessage(HttpMethod.Get, GameServer.DefaultUrl + "/hero/getFullData");
-        request.Headers.TryAddWithoutValidation("Authorization", PlayerPrefs.GetString("bearer_token"));
-        var text = http.Send(request).Content.ReadAsStringAsync().Result;
-        return Newtonsoft.Json.JsonConvert.DeserializeObject<HeroFullDataResponse>(text).heroData;
-    }
+    protected static HeroFullData HeroOnServer() =>
+        Newtonsoft.Json.JsonConvert.DeserializeObject<HeroFullDataResponse>(AsHero(HttpMethod.Get, "/hero/getFullData")).heroData;
+
+    /// <summary>The game's hero buys one of an item straight from the server (as if elsewhere).</summary>
+    protected static void BuyOnServer(string item) =>
+        AsHero(HttpMethod.Post, "/baggage/purchase?quantity=1&item_id=" + WorldProps.Instance.getAllItems().First(i => i.name == item).guid);
 }

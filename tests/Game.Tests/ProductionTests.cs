@@ -80,10 +80,8 @@ public class ProductionTests : GameTest
     public void WithoutWisdomPoints_TheOccupationCannotBeLearned()
     {
         var hero = EnterSmithy();
-        var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, GameServer.DefaultUrl + "/hero/learnOccupation?occupation_id="
-            + Resources.Load<OccupationSO>("ScriptableObjects/Occupations/Mining").guid);
-        request.Headers.TryAddWithoutValidation("Authorization", PlayerPrefs.GetString("bearer_token"));
-        Assert.Contains("\"success\":true", http.Send(request).Content.ReadAsStringAsync().Result);
+        Assert.Contains("\"success\":true", AsHero(System.Net.Http.HttpMethod.Post, "/hero/learnOccupation?occupation_id="
+            + Resources.Load<OccupationSO>("ScriptableObjects/Occupations/Mining").guid));
         HeroStats.Instance.updateNumericStat("wisdom_points", 0);
         Player.Tap(20, 6, true);
         Player.Wait(1.5f);
@@ -125,10 +123,5 @@ public class ProductionTests : GameTest
         finally { GameServer.ProductionTime = TimeSpan.FromSeconds(10); }
     }
 
-    static int HeroOnServerItems(string name)
-    {
-        var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, GameServer.DefaultUrl + "/baggage/info");
-        request.Headers.TryAddWithoutValidation("Authorization", PlayerPrefs.GetString("bearer_token"));
-        return Newtonsoft.Json.JsonConvert.DeserializeObject<HeroItem[]>(http.Send(request).Content.ReadAsStringAsync().Result).Where(i => i.name == name).Sum(i => i.quantity);
-    }
+    static int HeroOnServerItems(string name) => BaggageOnServer().Where(i => i.name == name).Sum(i => i.quantity);
 }

@@ -87,10 +87,7 @@ public class ShopAndBankTests : GameTest
         Assert.Equal((55, 45), (onServer.gold, onServer.bank));
 
         // The pocket shrinks elsewhere (another purchase); the panel still offers the old amount.
-        var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, GameServer.DefaultUrl + "/baggage/purchase?item_id="
-            + WorldProps.Instance.getAllItems().First(i => i.name == "Short Sword").guid + "&quantity=1");
-        request.Headers.TryAddWithoutValidation("Authorization", PlayerPrefs.GetString("bearer_token"));
-        http.Send(request);
+        BuyOnServer("Short Sword");
         Click(Bank + "OpsWrapper/Deposit100 Button");
         Assert.True(Player.Until(() => Text(Bubble).StartsWith("This didn't work.")));
         Assert.Equal("This didn't work.\nError: Not enough gold in your pocket.", Text(Bubble));

@@ -91,13 +91,8 @@ public class TravelTests : GameTest
         Application.logMessageReceived += record;
         try
         {
-            foreach (var item in new[] { "Short Sword", "Iron Helmet" })
-            {
-                var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, GameServer.DefaultUrl + "/baggage/purchase?quantity=1&item_id="
-                    + WorldProps.Instance.getAllItems().First(i => i.name == item).guid);
-                request.Headers.TryAddWithoutValidation("Authorization", PlayerPrefs.GetString("bearer_token"));
-                http.Send(request);
-            }
+            BuyOnServer("Short Sword");
+            BuyOnServer("Iron Helmet");
             Click("SharedCanvas/PortPanel/Connections/PortConnection(Clone)/StartButton");
             Assert.True(Player.Until(() => log.Contains("Can't use port. Error: Not enough gold for the passage.")));
             Assert.False(Loaded("_journey"));
