@@ -36,7 +36,9 @@ public static class Player
                 if (xy.Length != 2) return false;
                 Tap(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), parts[0] == "tap");
                 return true;
+            case "hover": Hover(arg); return true;
             case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); return true;
+            case "step": FrameStep = float.Parse(arg, CultureInfo.InvariantCulture); return true;
             case "look": Console.WriteLine(Look()); return true;
             default: return false;
         }
@@ -75,6 +77,22 @@ public static class Player
         return true;
     }
 
+    static GameObject hovered;
+
+    /// <summary>Moves the pointer onto an object: the one it was over gets its exit, this one its enter.</summary>
+    public static bool Hover(string path)
+    {
+        var go = Named(path);
+        if (go == null) return false;
+        if (hovered) Send<IPointerExitHandler>(hovered, Pointer(hovered, PointerEventData.InputButton.Left), (h, d) => h.OnPointerExit(d));
+        hovered = go;
+        Send<IPointerEnterHandler>(go, Pointer(go, PointerEventData.InputButton.Left), (h, d) => h.OnPointerEnter(d));
+        return true;
+    }
+
+    /// <summary>The game time of one frame (the start's frames, waits included); higher makes time run faster than real time.</summary>
+    public static float FrameStep = 1f / 60f;
+
     public static bool Drag(string from, string to)
     {
         GameObject source = Named(from), target = Named(to);
@@ -110,7 +128,7 @@ public static class Player
         float end = Time.time + seconds;
         while (Time.time < end - 1e-5f)
         {
-            Engine.Step();
+            Engine.Step(FrameStep);
             Thread.Sleep(16);
         }
     }
@@ -122,7 +140,7 @@ public static class Player
         while (!condition())
         {
             if (Time.time >= end) return false;
-            Engine.Step();
+            Engine.Step(FrameStep);
             Thread.Sleep(16);
         }
         return true;
@@ -130,9 +148,9 @@ public static class Player
 
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
-    /// <summary>The texts of the active objects, one "path: text" a line.</summary>
+    /// <summary>The texts of the active objects that can be seen, one "path: text" a line.</summary>
     public static string Look() => string.Join("\n",
-        UnityEngine.Object.FindObjectsOfType<TMP_Text>().Where(t => t.text != "" && Shown(t.transform)).Select(t => $"{PathOf(t.transform)}: {t.text}"));
+        UnityEngine.Object.FindObjectsOfType<TMP_Text>().Where(t => t.text != "" && t.color.a > 0 && Shown(t.transform)).Select(t => $"{PathOf(t.transform)}: {t.text}"));
 
     /// <summary>Whether no canvas group above hides it.</summary>
     public static bool Shown(Transform t) => t == null || (t.GetComponent<CanvasGroup>()?.alpha ?? 1f) > 0f && Shown(t.parent);

@@ -23,7 +23,7 @@ public static class Program
         {
             // One command a frame: a player's clicks never fall in the same frame.
             if (lines.TryTake(out var line) && !Player.Execute(line)) Console.WriteLine($"Unknown command: {line}");
-            Engine.Step();
+            Engine.Step(Player.FrameStep);
             Thread.Sleep(16);
         }
     }

@@ -4,6 +4,9 @@ using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Localization;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
 using UnityEngine.SceneManagement;
 using UnityEngine.Tilemaps;
 using UnityEngine.UI;
@@ -97,6 +100,9 @@ public static class Scenes
         var progressBar = Build.Object("ProgressBar", loadingScreen.transform).AddComponent<Slider>();
         var loadingText = Build.Text("LoadingText", loadingScreen.transform);
         var timerText = Build.Text("TimerText", loadingScreen.transform);
+        foreach (var animation in new[] { typeof(SimpleLoading), typeof(rotatetotate), typeof(simplerotate), typeof(loadingbar), typeof(loadingcolorful) })
+            Build.Object(animation.Name, loadingScreen.transform, typeof(RectTransform), typeof(Image), animation);
+        loadingScreen.GetComponentInChildren<loadingbar>().speed = loadingScreen.GetComponentInChildren<loadingcolorful>().speed = 0.5f;
         loadingScreen.SetActive(false);
 
         root.AddComponent<SceneLoader>();
@@ -153,6 +159,13 @@ public static class Scenes
             .Set("_exp", Bar("ExpBar")).Set("_expText", Build.Text("ExpText", hud))
             .Set("_health", Bar("HealthBar")).Set("_healthText", Build.Text("HealthText", hud))
             .Set("_stamina", Bar("StaminaBar")).Set("_staminaText", Build.Text("StaminaText", hud));
+        GameObject Tooltip(string bar, string text) => Build.Text(bar + "Tooltip", hud, text).gameObject.Inactive();
+        var expTooltip = Tooltip("ExpBar", "Experience").AddComponent<ExpTooltip>();
+        Hover(hud.Find("ExpBar"), expTooltip.ShowTooltip, expTooltip.HideTooltip);
+        var healthTooltip = Tooltip("HealthBar", "Health").AddComponent<HealthTooltip>();
+        Hover(hud.Find("HealthBar"), healthTooltip.ShowTooltip, healthTooltip.HideTooltip);
+        var staminaTooltip = Tooltip("StaminaBar", "Stamina").AddComponent<StaminaTooltip>();
+        Hover(hud.Find("StaminaBar"), staminaTooltip.ShowTooltip, staminaTooltip.HideTooltip);
         hud.gameObject.AddComponent<UIHeroStats>()
             .Set("_text", Build.Text("StatsText", hud))
             .Set("_addAttributePointsButton", Build.Button("AddAttributePointsButton", hud, "+"));
@@ -175,7 +188,8 @@ public static class Scenes
             .Set("_newAvailableInText", Build.Text("Text", allCollected.transform)).Set("_regenerateOresButton", Hidden(regenerate.gameObject).transform)
             .Set("_learnButton", Hidden(learnMining.gameObject).transform).Set("_learnButtonText", learnMining.GetComponentInChildren<TextMeshProUGUI>())
             .Set("_mineCtrl", mineCtrl).Set("_popupManager", popupManager);
-        Build.Object("Minimap", canvas, typeof(CanvasGroup), typeof(Minimap));
+        Minimap(canvas, hero.transform);
+        DayAndNight(hud);
         hud.GetComponent<UIHeroStats>().Set("_popupManager", popupManager);
         var music = Build.Object("WorldMusic", null, typeof(AudioSource));
         music.tag = "WorldMusic";
@@ -184,6 +198,8 @@ public static class Scenes
         var sounds = Build.Object("AdHocSoundPlayer", null, typeof(AudioSource), typeof(AudioSource));
         sounds.AddComponent<AdHocSoundPlayer>().Set("levelUpSound", Sound("Level Up"))
             .Set("eatingSound", Sound("Eating")).Set("drinkingSound", Sound("Drinking"));
+        DemoEnd(canvas);
+        Build.Object("GridMovementTest").AddComponent<GridMovementTest>().Set("player", hero).Set("_camera", camera.GetComponent<Camera>());
         var uiMenu = Menu(canvas, actionMenu.GetComponent<ActionMenu>());
         hud.GetComponent<UIHeroStats>().Set("_UIMenu", uiMenu);
         MenuPanels(canvas, uiMenu, hero.GetComponent<Hero>());
@@ -276,6 +292,72 @@ public static class Scenes
             .Set("_occupationExpText", Build.Text("ExpText", progress.transform));
     }
 
+    /// <summary>An event trigger that calls one method when the pointer enters the object and another when it leaves.</summary>
+    static void Hover(Transform target, Action enter, Action exit)
+    {
+        var trigger = target.gameObject.AddComponent<EventTrigger>();
+        foreach (var (id, call) in new[] { (EventTriggerType.PointerEnter, enter), (EventTriggerType.PointerExit, exit) })
+        {
+            var entry = new EventTrigger.Entry { eventID = id };
+            entry.callback.AddListener(_ => call());
+            trigger.triggers.Add(entry);
+        }
+    }
+
+    /// <summary>The minimap: a camera over the world that the generator captures once, the image the controller crops around the hero, its markers and their tooltips.</summary>
+    static void Minimap(Transform canvas, Transform hero)
+    {
+        var minimap = Build.Object("Minimap", canvas, typeof(RectTransform), typeof(CanvasGroup), typeof(Minimap));
+        var image = Build.Object("Image", minimap.transform, typeof(RectTransform)).AddComponent<RawImage>();
+        var markers = Build.Object("Markers", minimap.transform, typeof(RectTransform)).transform;
+        minimap.AddComponent<MinimapTooltipManager>().Set("minimapRect", minimap.GetComponent<RectTransform>())
+            .Set("overlayContainer", Build.Object("MinimapOverlay", canvas, typeof(RectTransform)).GetComponent<RectTransform>());
+        GameObject Prefab(string name, string text = null)
+        {
+            var prefab = Build.Object(name, null, typeof(RectTransform), typeof(Image));
+            if (text != null) Build.Text("Text", prefab.transform);
+            return Engine.Prefab(prefab.transform).gameObject;
+        }
+        var tooltip = Prefab("Tooltip", "");
+        var camera = Build.Object("Minimap Camera", null, typeof(Camera));
+        // Over the whole 30 by 20 world.
+        camera.transform.position = new Vector3(15, 10, -10);
+        (camera.GetComponent<Camera>().orthographicSize, camera.GetComponent<Camera>().backgroundColor) = (15, new Color(0.45f, 0.6f, 0.3f));
+        camera.AddComponent<MinimapGenerator>().Set("paperTexture", Resources.Load<Texture2D>("Art/Minimap Paper"));
+        camera.AddComponent<MinimapController>().Set("minimapImage", image).Set("player", hero).Set("minimap", minimap.transform)
+            .Set("heroMarkerPrefab", Prefab("Hero Marker")).Set("markerPrefab", Prefab("Marker")).Set("tooltipPrefab", tooltip)
+            .Set("locationMarkers", markers).minimapSize = 20;
+    }
+
+    /// <summary>The clock and the light: the global light, the volume with its vignette (after the minimap, whose capture starts the clock) and the date and time in the HUD.</summary>
+    static void DayAndNight(Transform hud)
+    {
+        var light = Build.Object("Global Light 2D").AddComponent<Light2D>();
+        light.lightType = Light2D.LightType.Global;
+        var volume = Build.Object("Global Volume").AddComponent<Volume>();
+        volume.profile.components.Add(ScriptableObject.CreateInstance<Vignette>());
+        volume.gameObject.AddComponent<GlobalVolumeInit>();
+        Build.Object("DayNight", null, typeof(SceneLoader)).AddComponent<DayNight>()
+            .Set("dateDisplay", Build.Text("Date", hud)).Set("timeDisplay", Build.Text("Time", hud))
+            .Set("_ppv", volume).Set("_globalLight", light).Set("yearTranslation", new LocalizedString());
+    }
+
+    /// <summary>The demo's end: the church, and the blackness with the text that it fades in. Here rather than in a world,
+    /// since the church looks up the blackness, and the blackness the world music, when they start.</summary>
+    static void DemoEnd(Transform canvas)
+    {
+        var blackness = Build.Object("Blackness", canvas, typeof(Image), typeof(AudioSource));
+        blackness.tag = "Blackness";
+        var text = Build.Text("DemoText", canvas, "The end of the demo. Thank you for playing!");
+        text.tag = "DemoText";
+        blackness.AddComponent<Blackness>().demoText = text.gameObject.AddComponent<TextFlicker>();
+        var church = Build.Object("Church", null, typeof(BoxCollider2D));
+        church.transform.position = new Vector3(26, 15);
+        // Smaller than its tile, so that only a hero on the tile is inside (not one that passes its corner).
+        (church.GetComponent<BoxCollider2D>().size, church.GetComponent<BoxCollider2D>().isTrigger) = (new Vector2(0.5f, 0.5f), true);
+        church.AddComponent<ChurchTrigger>();
+    }
+
     static AudioClip Sound(string name) => Resources.Load<AudioClip>("Audio/" + name);
 
     static GameObject Hidden(GameObject panel)
@@ -321,6 +403,7 @@ public static class Scenes
         var menuButton = Build.Button("MenuButton", bar, "Menu");
         var heroButton = Build.Button("HeroButton", bar, "Hero");
         var inventoryButton = Build.Button("InventoryButton", bar, "Baggage");
+        foreach (var button in new[] { menuButton, heroButton, inventoryButton }) button.gameObject.AddComponent<ButtonTextColorChangerTMP>();
 
         var inventory = Panel("InventoryPanel", canvas);
         var filters = Build.Object("Filters", inventory).transform;
@@ -484,14 +567,20 @@ public static class Scenes
             node.transform.position = new Vector3(x, y);
             if (target) node.AddComponent<NPCTarget>();
         }
-        var locations = Build.Object("Locations", world.transform);
+        var locations = Build.Object("Locations", world.transform, typeof(LocationsExport));
         locations.tag = "LocationsWrapper";
+        foreach (var container in new[] { graph, locations })
+            container.AddComponent<DisableGraphLights>().gameObject.AddComponent<AnimateGraphLights>();
+        foreach (Transform node in graph.transform) Build.Object("Light", node, typeof(Light2D));
         T Location<T>(string asset, int x, int y = 5) where T : Location
         {
             var location = Build.Object(asset.Substring(asset.LastIndexOf('/') + 1), locations.transform).AddComponent<T>();
             location.transform.position = new Vector3(x, y);
+            Build.Object("Light", location.transform, typeof(Light2D));
+            Build.Object("Marker", location.transform, typeof(SpriteRenderer), typeof(LocationMarker)).transform.localPosition = new Vector3(0, 1);
             return location;
         }
+        Look(world.transform, objects);
         if (name == nameof(WorldName.AGRESION))
             Location<Port>("Ports/Agresion Port", 18).locationSO = Resources.Load<PortSO>("ScriptableObjects/Locations/Ports/Agresion Port");
         if (name != nameof(WorldName.MAETERIA)) return;
@@ -502,6 +591,35 @@ public static class Scenes
         Location<Port>("Ports/Maeteria Port", 18).locationSO = Resources.Load<PortSO>("ScriptableObjects/Locations/Ports/Maeteria Port");
         Location<ProductionLocation>("Smithy", 20).Set("locationSO", Resources.Load<ProductionLocationSO>("ScriptableObjects/Locations/Production Locations/Smithy"));
         Location<SpotMine>("Copper Mine", 22).locationSO = Resources.Load<MineSO>("ScriptableObjects/Locations/Mines/Copper Mine");
+    }
+
+    /// <summary>A world's lights, fog and helpers: the fire and location lights that the clock switches, a fog patch,
+    /// the spawnable points of an area, the tile markers of the objects layer and, in the first world, the graveyard.</summary>
+    static void Look(Transform world, Tilemap objects)
+    {
+        foreach (var wrapper in new[] { "FireLightsWrapper", "LocationLightsWrapper" })
+        {
+            var lights = Build.Object(wrapper.Replace("Wrapper", ""), world);
+            lights.tag = wrapper;
+            foreach (var x in new[] { 11, 19 }) Build.Object("Light", lights.transform, typeof(Light2D)).transform.position = new Vector3(x, 6);
+        }
+        var fog = Build.Object("Fog", world, typeof(SpriteRenderer), typeof(FogAnimate));
+        fog.tag = "Fog";
+        fog.transform.position = new Vector3(5, 16);
+        fog.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0.6f);
+
+        var area = Build.Object("Spawn Area", world, typeof(PolygonCollider2D));
+        area.transform.position = new Vector3(15, 15);
+        area.GetComponent<PolygonCollider2D>().points = new[] { new Vector2(-2.5f, -2.5f), new Vector2(2.5f, -2.5f), new Vector2(0, 2.5f) };
+        area.AddComponent<GenerateSpawnablePositions>().hiddenCollisionTilemap = world.Find("Grid/HiddenCollision").GetComponent<Tilemap>();
+        area.GetComponent<GenerateSpawnablePositions>().pointPrefab = Engine.Prefab(Build.Object("Spawn Point").transform).gameObject;
+        var visualizer = Build.Object("TilemapVisualizer", world).AddComponent<TilemapVisualizer>();
+        (visualizer.tilemap, visualizer.pivotMarkerPrefab) = (objects, Engine.Prefab(Build.Object("Pivot Marker").transform).gameObject);
+        if (world.name != nameof(WorldName.MAETERIA)) return;
+        var graveyard = Build.Object("Graveyard", world, typeof(BoxCollider2D), typeof(PreGraveyardTrigger));
+        // Across the whole world, in front of the church.
+        graveyard.transform.position = new Vector3(24, 10);
+        (graveyard.GetComponent<BoxCollider2D>().size, graveyard.GetComponent<BoxCollider2D>().isTrigger) = (new Vector2(0.5f, 20), true);
     }
 
     /// <summary>The sea journey between two ports: its countdown, then the loader to the destination.</summary>

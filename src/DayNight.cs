@@ -246,8 +246,8 @@
 
             this.year = extraMonthsFromWeeks + 1; // year + 1, because we don't want to start with the year 0
             this.month = weekRemains + 1; // month + 1, because we don't want to start with the month 0
-            // days is already below 60 so the second % 60 changes nothing; the result runs 1..60
-            // while calcTime rolls at 60 back to 0.
+            // days is already below 60 so the second % 60 changes nothing; the result runs 1..60,
+            // as in calcTime.
             this.days = weeksRemainder % 60 + 1; // day + 1, because we don't want to start with the day 0
             this.hours = offsetTimeToHours;
             this.mins = offsetTimeToMins;
@@ -324,9 +324,9 @@
                 this.days ++;
             }
 
-            if (this.days >= 60)
+            if (this.days > 60)
             {
-                this.days = 0;
+                this.days = 1;
                 this.month ++;
             }
             

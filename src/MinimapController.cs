@@ -192,7 +192,8 @@ public class MinimapController : MonoBehaviour
             GameObject instanceTooltip = Instantiate(tooltipPrefab, instanceMarker.transform);
             instanceTooltip.name = specialLocation.name + " Marker Tooltip";
             instanceTooltip.SetActive(false);
-            instanceTooltip.GetComponentInChildren<TMP_Text>().text = specialLocation.name;
+            // true: the tooltip was just deactivated, and the search skips inactive objects otherwise.
+            instanceTooltip.GetComponentInChildren<TMP_Text>(true).text = specialLocation.name;
 
             // Called after the tooltip child is added, because the trigger setup takes child 0 as
             // the tooltip.

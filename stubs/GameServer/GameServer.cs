@@ -31,7 +31,8 @@ public partial class GameServer
     }
 
     readonly List<Account> accounts = new List<Account>();
-    readonly string serverStartTime = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
+    /// <summary>When the server started: the game's clock counts a game minute for each real second since.</summary>
+    public static DateTime StartTime = DateTime.UtcNow;
     int nextId;
 
     /// <summary>`dotnet run --project stubs/GameServer [url]`: serves until stopped.</summary>
@@ -68,7 +69,7 @@ public partial class GameServer
         app.MapPost("/hero/allocateAttributePoint", (HttpRequest request, string attribute) => ForHero(request, a => AllocateAttributePoint(a.Hero, attribute)));
         app.MapGet("/hero/getEssentialData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero ? Json(EssentialData(hero)) : Results.Unauthorized()));
         app.MapGet("/hero/getFullData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero
-            ? Json(new HeroFullDataResponse { success = true, heroData = hero, serverStartTime = serverStartTime })
+            ? Json(new HeroFullDataResponse { success = true, heroData = hero, serverStartTime = StartTime.ToString("yyyy-MM-dd HH:mm:ss") })
             : Results.Unauthorized()));
     }
 

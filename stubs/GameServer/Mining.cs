@@ -124,7 +124,8 @@ public partial class GameServer
         ore.amount--;
         if (ore.amount == 0) state.Ores.Remove(ore);
         state.Collected++;
-        if (state.Collected >= OresPerMine) state.Regrown = DateTime.UtcNow + Regrowth;
+        // In whole seconds, as the mine status tells it.
+        if (state.Collected >= OresPerMine) state.Regrown = DateTimeOffset.FromUnixTimeSeconds(DateTimeOffset.UtcNow.Add(Regrowth).ToUnixTimeSeconds()).UtcDateTime;
         int roll = random.Next(mine["ores"].Sum(o => (int)o["probability"]));
         var found = mine["ores"].First(o => (roll -= (int)o["probability"]) < 0);
         Give(account, Catalog.Named(((string)found["ore"]).Split('/').Last()), 1);

@@ -95,6 +95,8 @@ namespace UnityEngine
         Vector3 euler;
         public Vector3 eulerAngles => euler;
         public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
+        /// <summary>An angle as eulerAngles gives it back, from 0 to 360.</summary>
+        static float Degrees(float a) => (a % 360 + 360) % 360;
         public static Quaternion Euler(float x, float y, float z)
         {
             double r = Math.PI / 180;
@@ -102,7 +104,7 @@ namespace UnityEngine
             return new Quaternion
             {
                 w = (float)(cx * cy * cz + sx * sy * sz), x = (float)(sx * cy * cz - cx * sy * sz),
-                y = (float)(cx * sy * cz + sx * cy * sz), z = (float)(cx * cy * sz - sx * sy * cz), euler = new Vector3(x, y, z),
+                y = (float)(cx * sy * cz + sx * cy * sz), z = (float)(cx * cy * sz - sx * sy * cz), euler = new Vector3(Degrees(x), Degrees(y), Degrees(z)),
             };
         }
     }

@@ -16,7 +16,7 @@ namespace UnityEngine
         public string name;
 
         public int GetInstanceID() => id;
-        public override string ToString() => name;
+        public override string ToString() => this is Component c ? $"{c.name} ({GetType().FullName})" : name;
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
         public static implicit operator bool(Object o) => !IsNull(o);

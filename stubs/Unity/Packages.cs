@@ -122,7 +122,7 @@ namespace UnityEngine.Rendering.Universal
         public ColorParameter color = new ColorParameter(Color.black);
     }
 
-    public class Light2D : Behaviour
+    public class Light2D : MonoBehaviour
     {
         public enum LightType { Parametric, Freeform, Sprite, Point, Global }
         public LightType lightType = LightType.Point;

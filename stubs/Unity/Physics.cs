@@ -14,7 +14,7 @@ namespace UnityEngine
         public int pixelHeight = Screen.height;
         public RenderTexture targetTexture;
         public Color backgroundColor = Color.black;
-        public float aspect => (float)pixelWidth / pixelHeight;
+        public float aspect => targetTexture != null ? (float)targetTexture.width / targetTexture.height : (float)pixelWidth / pixelHeight;
 
         public static Camera main =>
             Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
@@ -132,7 +132,8 @@ namespace UnityEngine
         /// <summary>Trigger enter/exit for pairs that move into or out of each other (one of them a trigger).</summary>
         internal static void CheckTriggers()
         {
-            var all = Colliders().ToList();
+            // In a fixed order, so that a pair stays the same pair from one step to the next.
+            var all = Colliders().OrderBy(c => c.GetInstanceID()).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)

@@ -43,7 +43,7 @@ namespace UnityEngine
             if (!File.Exists(file))
             {
                 if (!typeof(Texture).IsAssignableFrom(wanted) && wanted != typeof(Sprite) && wanted != typeof(AudioClip)) return null;
-                var blank = wanted == typeof(Sprite) ? new Sprite { texture = new Texture2D(1, 1) } : (Object)Activator.CreateInstance(wanted, true);
+                var blank = wanted == typeof(Sprite) ? new Sprite { texture = new Texture2D(1, 1) } : wanted == typeof(Texture2D) ? new Texture2D(1, 1) : (Object)Activator.CreateInstance(wanted, true);
                 blank.name = Path.GetFileName(path);
                 return cache[path] = blank;
             }

@@ -100,7 +100,10 @@ public class MonstersTests : GameTest
         var dog = Npcs().First(n => n.name == "Dog");
         Assert.NotNull(dog.GetComponent<AnimalBehaviour>());
         var start = villager.transform.position;
-        Assert.True(Player.Until(() => villager.transform.position != start, 8));
-        Assert.True(Player.Until(() => new[] { "Walking", "Sleeping", "Eating" }.Contains(dog.GetComponentInChildren<Animator>().state), 3));
+        bool dogActed = false;
+        // The dog acts on its first frame and then every 5 to 9 seconds (a walk ends in Idle), so its act is watched throughout.
+        Assert.True(Player.Until(() =>
+            (dogActed |= new[] { "Walking", "Sleeping", "Eating" }.Contains(dog.GetComponentInChildren<Animator>().state))
+            && villager.transform.position != start, 10));
     }
 }

@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
 using Xunit;
 
 public class TravelTests : GameTest
@@ -102,9 +105,12 @@ public class TravelTests : GameTest
     }
 
     [Fact]
-    public void EnterAMiningWorld_ShowsItsMineAndOres()
+    public void EnterAMiningWorld_ShowsItsMineAndOres_UnderItsOwnLight()
     {
+        // Noon: no vignette by day above ground.
+        GameServer.StartTime = DateTime.UtcNow.AddSeconds(-12 * 60);
         var hero = WalkVia(EnterWorld(), (9, 9), (16, 9));
+        Assert.Equal(0f, Vignette());
         Assert.Equal("Mine Shaft", Text(Passage + "Top Bar/Title"));
         Click(Passage + "OpsWrapper/WalkThruButton");
         Assert.True(Player.Until(() => Loaded("KERBAS") && Loaded("Shared") && GameObject.Find("Hero")?.transform.childCount > 0));
@@ -112,5 +118,8 @@ public class TravelTests : GameTest
         Assert.Equal("Kerbas Mine", Text("SharedCanvas/MineStatus/Title"));
         Assert.Equal("Mined 0 / 5", Text("SharedCanvas/MineStatus/Progress/Text"));
         Assert.Equal(5, GameObject.Find("MineCtrl").GetComponentsInChildren<Ore>().Length);
+        Assert.Equal(0.5f, Vignette());
     }
+
+    static float Vignette() => GameObject.Find("Global Volume").GetComponent<Volume>().profile.components.OfType<Vignette>().Single().intensity.value;
 }
