@@ -212,7 +212,8 @@ public static class Scenes
 
         var bubble = Build.Object("InfoBubble", canvas, typeof(CanvasGroup), typeof(Image));
         Build.Text("Text", bubble.transform);
-        Build.Object("UIManager", canvas).AddComponent<UIManager>().Set("_infoBubble", bubble.AddComponent<InfoBubble>());
+        Build.Object("UIManager", canvas).AddComponent<UIManager>().Set("_infoBubble", bubble.AddComponent<InfoBubble>())
+            .Set("_minimap", canvas.Find("Minimap").gameObject);
 
         var shop = Panel("ShopPanel", canvas);
         Build.Object("ItemsWrapper", Build.Object("OpsWrapper", shop).transform);

@@ -19,6 +19,9 @@ public class TravelTests : GameTest
             Assert.True(Player.Until(() => hero.transform.position == new Vector3(x, y), 15));
         }
         Player.Wait(0.3f);
+        // The server hears of each step over the websocket; a passage or port is used where it has the hero.
+        var (lastX, lastY) = tiles[^1];
+        Assert.True(Player.Until(() => HeroOnServer() is var onServer && (onServer.x, onServer.y) == (lastX, lastY)));
         return hero;
     }
 
@@ -36,7 +39,9 @@ public class TravelTests : GameTest
         Assert.Equal(1, HeroOnServer().world);
         HeroStats.Instance.updateNumericStat("stamina", HeroOnServer().stamina);
 
-        Click(Passage + "OpsWrapper/WalkThruButton");
+        // Read at once: the server's answer can unload the scenes a few frames later.
+        Player.Wait(0.02f);
+        Assert.True(Player.Click(Passage + "OpsWrapper/WalkThruButton", UnityEngine.EventSystems.PointerEventData.InputButton.Left));
         Assert.Equal("You are entering the passage...", Text(Bubble));
         Assert.True(Player.Until(() => Loaded("AGRESION") && Loaded("Shared") && GameObject.Find("Hero")?.transform.childCount > 0));
         Assert.False(Loaded("MAETERIA"));
