@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -253,5 +254,20 @@ public class Character : MonoBehaviour
         animator.CrossFade("Idle", 0, 0);
         stopStroll();
         walkingSoundStop();
+    }
+
+    public void Die()
+    {
+        animator.CrossFade("Dying", 0, 0);
+        StartCoroutine(dying());
+    }
+
+    /// <summary>
+    /// Waits one second so the Dying animation can play before the object is destroyed.
+    /// </summary>
+    private IEnumerator dying()
+    {
+        yield return new WaitForSeconds(1);
+        Destroy(gameObject);
     }
 }

@@ -68,19 +68,4 @@ public class HeroDynamic : Character
     {
         animator.CrossFade("Attacking", 0, 0);
     }
-
-    public void Die()
-    {
-        animator.CrossFade("Dying", 0, 0);
-        StartCoroutine(dying());
-    }
-
-    /// <summary>
-    /// Waits one second so the Dying animation can play before the object is destroyed.
-    /// </summary>
-    private IEnumerator dying()
-    {
-        yield return new WaitForSeconds(1);
-        Destroy(gameObject);
-    }
 }

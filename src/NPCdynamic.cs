@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -40,18 +39,6 @@ public class NPCdynamic : Character
     {
         spriteRenderer.flipX = npcIsOnRight;
         animator.CrossFade("Attacking", 0, 0);
-    }
-
-    public void Die()
-    {
-        animator.CrossFade("Dying", 0, 0);
-        StartCoroutine(dying());
-    }
-
-    private IEnumerator dying()
-    {
-        yield return new WaitForSeconds(1);
-        Destroy(gameObject);
     }
 
     public void Action(string animation)
