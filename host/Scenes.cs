@@ -313,13 +313,13 @@ public static class Scenes
         var markers = Build.Object("Markers", minimap.transform, typeof(RectTransform)).transform;
         minimap.AddComponent<MinimapTooltipManager>().Set("minimapRect", minimap.GetComponent<RectTransform>())
             .Set("overlayContainer", Build.Object("MinimapOverlay", canvas, typeof(RectTransform)).GetComponent<RectTransform>());
-        GameObject Prefab(string name, string text = null)
+        GameObject Prefab(string name, bool withText = false)
         {
             var prefab = Build.Object(name, null, typeof(RectTransform), typeof(Image));
-            if (text != null) Build.Text("Text", prefab.transform);
+            if (withText) Build.Text("Text", prefab.transform);
             return Engine.Prefab(prefab.transform).gameObject;
         }
-        var tooltip = Prefab("Tooltip", "");
+        var tooltip = Prefab("Tooltip", withText: true);
         var camera = Build.Object("Minimap Camera", null, typeof(Camera));
         // Over the whole 30 by 20 world.
         camera.transform.position = new Vector3(15, 10, -10);

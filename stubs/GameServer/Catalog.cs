@@ -23,18 +23,24 @@ public class CatalogItem
 public static class Catalog
 {
     static readonly string root = Path.Combine(AppContext.BaseDirectory, "Resources");
-    static readonly Dictionary<string, CatalogItem> byPath = Directory
-        .GetFiles(Path.Combine(root, "ScriptableObjects", "Items"), "*.json", SearchOption.AllDirectories)
-        .ToDictionary(f => Path.GetRelativePath(root, f)[..^5].Replace('\\', '/'), f =>
-        {
-            var asset = JObject.Parse(File.ReadAllText(f));
-            return new CatalogItem { Guid = (string)asset["guid"], Name = Path.GetFileNameWithoutExtension(f), Class = (string)asset["class"], Kind = (string)asset["type"], Asset = asset };
-        });
+
+    /// <summary>An asset by its Resources path ("ScriptableObjects/…", without ".json"), as the assets name each other.</summary>
+    public static JObject Asset(string path) => JObject.Parse(File.ReadAllText(Path.Combine(root, path + ".json")));
+
+    /// <summary>The assets of a Resources folder (and its subfolders when deep), with their Resources paths.</summary>
+    public static IEnumerable<(string path, JObject asset)> Assets(string folder, bool deep = false) => Directory
+        .GetFiles(Path.Combine(root, folder), "*.json", deep ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly)
+        .Select(f => Path.GetRelativePath(root, f)[..^5].Replace('\\', '/'))
+        .Select(path => (path, Asset(path)));
+
+    static readonly Dictionary<string, CatalogItem> byPath = Assets("ScriptableObjects/Items", true).ToDictionary(a => a.path, a => new CatalogItem
+    {
+        Guid = (string)a.asset["guid"], Name = a.path.Split('/').Last(), Class = (string)a.asset["class"], Kind = (string)a.asset["type"], Asset = a.asset,
+    });
 
     /// <summary>What each shop asks for an item, by the item's guid: {shop name: {guid: price}}.</summary>
-    public static readonly Dictionary<string, Dictionary<string, int>> ShopPrices = Directory
-        .GetFiles(Path.Combine(root, "ScriptableObjects", "Locations", "Shops"), "*.json")
-        .ToDictionary(f => Path.GetFileNameWithoutExtension(f), f => JObject.Parse(File.ReadAllText(f))["availableItems"]
+    public static readonly Dictionary<string, Dictionary<string, int>> ShopPrices = Assets("ScriptableObjects/Locations/Shops")
+        .ToDictionary(a => a.path.Split('/').Last(), a => a.asset["availableItems"]
             .ToDictionary(i => byPath[(string)i["item"]].Guid, i => (int)i["price"]));
 
     public static CatalogItem Item(string guid) => byPath.Values.FirstOrDefault(i => i.Guid == guid);

@@ -2,7 +2,6 @@
 // ores in each mine; a spot mine's ore lies on the hero's tile, a mining world's around it.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -14,12 +13,8 @@ public partial class GameServer
     public static TimeSpan Regrowth = TimeSpan.FromSeconds(60);
     const int OresPerMine = 5, StaminaPerOre = 2, ExpPerOre = 20, OccupationExpPerOre = 10;
     static readonly (int x, int y)[] AreaOreOffsets = { (1, 0), (2, 2), (-2, 1), (0, 3), (-1, -2) };
-    static readonly Dictionary<string, JObject> Mines = Directory
-        .GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "ScriptableObjects", "Locations", "Mines"), "*.json")
-        .Select(f => JObject.Parse(File.ReadAllText(f))).ToDictionary(m => (string)m["guid"]);
-    static readonly Dictionary<string, string> OccupationGuids = Directory
-        .GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "ScriptableObjects", "Occupations"), "*.json")
-        .ToDictionary(f => "ScriptableObjects/Occupations/" + Path.GetFileNameWithoutExtension(f), f => (string)JObject.Parse(File.ReadAllText(f))["guid"]);
+    static readonly Dictionary<string, JObject> Mines = Catalog.Assets("ScriptableObjects/Locations/Mines").ToDictionary(m => (string)m.asset["guid"], m => m.asset);
+    static readonly Dictionary<string, string> OccupationGuids = Catalog.Assets("ScriptableObjects/Occupations").ToDictionary(o => o.path, o => (string)o.asset["guid"]);
 
     class MineState
     {

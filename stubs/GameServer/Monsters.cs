@@ -2,7 +2,6 @@
 // against them, computed round by round from both sides' stats.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
@@ -15,9 +14,7 @@ public partial class GameServer
     public static TimeSpan Respawn = TimeSpan.FromSeconds(30);
     const int MaxRounds = 30;
 
-    static readonly Dictionary<string, JObject> Enemies = Directory
-        .GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "ScriptableObjects", "Characters", "NPCs", "Monsters"), "*.json")
-        .Select(f => JObject.Parse(File.ReadAllText(f))).ToDictionary(e => (string)e["name"]);
+    static readonly Dictionary<string, JObject> Enemies = Catalog.Assets("ScriptableObjects/Characters/NPCs/Monsters").ToDictionary(e => (string)e.asset["name"], e => e.asset);
 
     /// <summary>The monsters each world starts with: its own list here.</summary>
     static readonly (int world, string enemy, int x, int y)[] WorldMonsters = { (1, "Wolf", 3, 8), (1, "Bandit", 2, 2), (3, "Wolf", 10, 10) };

@@ -2,7 +2,6 @@
 // the recipes of the production line assets, the hero's occupations, queue, baggage and tools.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -13,14 +12,10 @@ public partial class GameServer
     /// <summary>How long one production takes.</summary>
     public static TimeSpan ProductionTime = TimeSpan.FromSeconds(10);
     const int QueueSlots = 6;
-    static readonly string ObjectsRoot = Path.Combine(AppContext.BaseDirectory, "Resources", "ScriptableObjects");
 
     /// <summary>Each recipe with the occupation of the location that offers it.</summary>
-    static readonly List<(JObject line, string occupation)> Recipes = Directory
-        .GetFiles(Path.Combine(ObjectsRoot, "Locations", "Production Locations"), "*.json")
-        .Select(f => JObject.Parse(File.ReadAllText(f)))
-        .SelectMany(location => location["availableProductionLines"].Select(path =>
-            (JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", (string)path + ".json"))), (string)location["_occupation"])))
+    static readonly List<(JObject line, string occupation)> Recipes = Catalog.Assets("ScriptableObjects/Locations/Production Locations")
+        .SelectMany(location => location.asset["availableProductionLines"].Select(path => (Catalog.Asset((string)path), (string)location.asset["_occupation"])))
         .ToList();
 
     readonly Dictionary<int, List<ProdQueueItem>> queues = new Dictionary<int, List<ProdQueueItem>>();
@@ -50,7 +45,7 @@ public partial class GameServer
     /// <summary>How many of the occupation's tool the baggage holds.</summary>
     static int ToolCount(Account account, string occupationPath)
     {
-        var occupation = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", occupationPath + ".json")));
+        var occupation = Catalog.Asset(occupationPath);
         var tool = Catalog.Named(((string)occupation["_usedTool"]).Split('/').Last());
         return account.Baggage.Where(i => i.item_id == tool.Guid).Sum(i => i.quantity);
     }

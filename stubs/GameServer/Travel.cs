@@ -1,7 +1,6 @@
 // The game server's stand-in (not part of the game): passages and ports. The tiles where the
 // world scenes (host/Scenes.cs) put them are listed here; where each leads comes from its asset.
 using System;
-using System.IO;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -12,8 +11,6 @@ public partial class GameServer
     static readonly (int world, int x, int y, string passage)[] PassageTiles = { (1, 16, 5, "North Gate"), (1, 16, 9, "Mine Shaft") };
     static readonly (int world, int x, int y, string port)[] PortTiles = { (1, 18, 5, "Maeteria Port"), (3, 18, 5, "Agresion Port") };
     const string JourneyScene = "_journey";
-
-    static JObject Asset(string path) => JObject.Parse(File.ReadAllText(Path.Combine(ObjectsRoot, path + ".json")));
 
     void MapTravel(WebApplication app)
     {
@@ -30,7 +27,7 @@ public partial class GameServer
         var tile = PassageTiles.FirstOrDefault(p => (p.world, p.x, p.y) == (hero.world, hero.x, hero.y));
         if (tile.passage == null) return NotMoved("There is no passage here.");
         if (hero.health <= 0 || hero.stamina <= 0) return NotMoved("Too weak to use the passage.");
-        var passage = Asset("Locations/Passages/" + tile.passage);
+        var passage = Catalog.Asset("ScriptableObjects/Locations/Passages/" + tile.passage);
         hero.world = (int)passage["leadsToWorld"];
         hero.x = (int)passage["leadsToCoordX"];
         hero.y = (int)passage["leadsToCoordY"];
@@ -40,8 +37,7 @@ public partial class GameServer
     /// <summary>Sails from the port on the hero's tile: the hero is on the journey until it arrives at the destination port.</summary>
     IResult Sail(HeroFullData hero, string connectionId)
     {
-        var connection = Directory.GetFiles(Path.Combine(ObjectsRoot, "Locations", "Port Connections"), "*.json")
-            .Select(f => JObject.Parse(File.ReadAllText(f))).FirstOrDefault(c => (string)c["guid"] == connectionId);
+        var connection = Catalog.Assets("ScriptableObjects/Locations/Port Connections").Select(c => c.asset).FirstOrDefault(c => (string)c["guid"] == connectionId);
         if (connection == null) return NotMoved("There is no such route.");
         string from = ((string)connection["_startingPort"]).Split('/').Last(), to = ((string)connection["_destinationPort"]).Split('/').Last();
         if (!PortTiles.Contains((hero.world, hero.x, hero.y, from))) return NotMoved("You are not at " + from + ".");

@@ -41,6 +41,7 @@ public abstract class GameTest
 
     protected static bool Active(string path) => GameObject.Find(path) != null;
     protected static string Text(string path) => GameObject.Find(path).GetComponent<TMP_Text>().text;
+    protected static float Alpha(string path) => GameObject.Find(path.TrimEnd('/')).GetComponent<CanvasGroup>().alpha;
 
     /// <summary>Clicks a frame after the last step at the earliest, as a player can, then lets a frame pass.</summary>
     protected static void Click(string path)

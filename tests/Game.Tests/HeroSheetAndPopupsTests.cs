@@ -8,7 +8,6 @@ public class HeroSheetAndPopupsTests : GameTest
     const string Sheet = "SharedCanvas/HeroPanel/";
     const string Ui = "SharedCanvas/UI/";
 
-    static float Alpha(string path) => GameObject.Find(path).GetComponent<CanvasGroup>().alpha;
 
     [Fact]
     public void HeroSheet_SpendsAttributePointsUntilNoneRemain()

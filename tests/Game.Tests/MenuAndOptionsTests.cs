@@ -6,7 +6,7 @@ using Xunit;
 
 public class MenuAndOptionsTests : GameTest
 {
-    static float Alpha(string panel) => GameObject.Find("SharedCanvas/" + panel).GetComponent<CanvasGroup>().alpha;
+    static float PanelAlpha(string panel) => Alpha("SharedCanvas/" + panel);
     static void Key(string key) { Player.Execute("key " + key); Player.Wait(0.05f); }
 
     static GameObject LogInAsAdmin()
@@ -26,25 +26,25 @@ public class MenuAndOptionsTests : GameTest
         EnterWorld();
         var click = GameObject.Find("SharedCanvas/MenuBar").GetComponent<AudioSource>();
         Key("h");
-        Assert.Equal(1f, Alpha("HeroPanel"));
+        Assert.Equal(1f, PanelAlpha("HeroPanel"));
         Assert.True(click.isPlaying);
         Key("i");
         Key("m");
-        Assert.Equal((1f, 1f), (Alpha("InventoryPanel"), Alpha("MenuPanel")));
+        Assert.Equal((1f, 1f), (PanelAlpha("InventoryPanel"), PanelAlpha("MenuPanel")));
         Key("o");
-        Assert.Equal((1f, 0f), (Alpha("OptionsPanel"), Alpha("MenuPanel")));
+        Assert.Equal((1f, 0f), (PanelAlpha("OptionsPanel"), PanelAlpha("MenuPanel")));
         Key("f1");
-        Assert.Equal((1f, 0f), (Alpha("ShortcutsPanel"), Alpha("OptionsPanel")));
+        Assert.Equal((1f, 0f), (PanelAlpha("ShortcutsPanel"), PanelAlpha("OptionsPanel")));
         Key("a");
-        Assert.Equal(0f, Alpha("AdminPanel"));
+        Assert.Equal(0f, PanelAlpha("AdminPanel"));
         Key("escape");
-        Assert.All(new[] { "HeroPanel", "InventoryPanel", "MenuPanel", "OptionsPanel", "ShortcutsPanel", "AdminPanel" }, p => Assert.Equal(0f, Alpha(p)));
+        Assert.All(new[] { "HeroPanel", "InventoryPanel", "MenuPanel", "OptionsPanel", "ShortcutsPanel", "AdminPanel" }, p => Assert.Equal(0f, PanelAlpha(p)));
 
         Key("f1");
         Click("SharedCanvas/ShortcutsPanel/Top Bar/CloseButton");
-        Assert.Equal(0f, Alpha("ShortcutsPanel"));
+        Assert.Equal(0f, PanelAlpha("ShortcutsPanel"));
         Click("SharedCanvas/MenuBar/HeroButton");
-        Assert.Equal(1f, Alpha("HeroPanel"));
+        Assert.Equal(1f, PanelAlpha("HeroPanel"));
     }
 
     [Fact]
@@ -52,13 +52,13 @@ public class MenuAndOptionsTests : GameTest
     {
         EnterWorld();
         Click("SharedCanvas/MenuBar/MenuButton");
-        Assert.Equal(1f, Alpha("MenuPanel"));
+        Assert.Equal(1f, PanelAlpha("MenuPanel"));
         Assert.False(Active("SharedCanvas/MenuPanel/AdminButton"));
         Click("SharedCanvas/MenuPanel/OptionsButton");
-        Assert.Equal(1f, Alpha("OptionsPanel"));
+        Assert.Equal(1f, PanelAlpha("OptionsPanel"));
         Click("SharedCanvas/MenuBar/MenuButton");
         Click("SharedCanvas/MenuPanel/ShortcutsButton");
-        Assert.Equal(1f, Alpha("ShortcutsPanel"));
+        Assert.Equal(1f, PanelAlpha("ShortcutsPanel"));
         Click("SharedCanvas/MenuBar/MenuButton");
         Click("SharedCanvas/MenuPanel/ExitButton");
         Assert.True(quit);
@@ -143,7 +143,7 @@ public class MenuAndOptionsTests : GameTest
         Click("SharedCanvas/MenuBar/MenuButton");
         Assert.True(Active("SharedCanvas/MenuPanel/AdminButton"));
         Click("SharedCanvas/MenuPanel/AdminButton");
-        Assert.Equal(1f, Alpha("AdminPanel"));
+        Assert.Equal(1f, PanelAlpha("AdminPanel"));
         var dropdown = GameObject.Find("SharedCanvas/AdminPanel/LocationsDropdown").GetComponent<TMPro.TMP_Dropdown>();
         Assert.Equal("--- choose ---", dropdown.options[0].text);
         int bank = dropdown.options.FindIndex(o => o.text == "Bank of Maeteria");

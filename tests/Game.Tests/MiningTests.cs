@@ -8,7 +8,6 @@ public class MiningTests : GameTest
     const string Status = "SharedCanvas/MineStatus/";
     const string Bubble = "SharedCanvas/InfoBubble/Text";
 
-    static float Alpha(string path) => GameObject.Find(path.TrimEnd('/')).GetComponent<CanvasGroup>().alpha;
 
     /// <summary>Walks in hops (the view bounds each walk) onto the copper mine at (22, 5).</summary>
     static GameObject EnterCopperMine()

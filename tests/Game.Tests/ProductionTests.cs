@@ -7,7 +7,6 @@ public class ProductionTests : GameTest
 {
     const string Panel = "SharedCanvas/ProductionPanel/";
 
-    static float Alpha(string path) => GameObject.Find(path.TrimEnd('/')).GetComponent<CanvasGroup>().alpha;
     static ProdLineSlot[] Lines() => GameObject.Find(Panel + "ProdLines").GetComponentsInChildren<ProdLineSlot>().Where(l => l).ToArray();
     static ProdLineSlot Line(string produced) => Lines().First(l => l.prodLine.produced.name == produced);
     static ProdQueueSlot[] Queue() => GameObject.Find(Panel + "ProdQueue").GetComponentsInChildren<ProdQueueSlot>().Where(s => s).ToArray();

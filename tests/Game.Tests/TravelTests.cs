@@ -29,7 +29,7 @@ public class TravelTests : GameTest
     public void WalkThroughAPassage_IntoAnotherWorld()
     {
         var hero = WalkVia(EnterWorld(), (9, 9), (16, 5));
-        Assert.Equal(1f, GameObject.Find(Passage.TrimEnd('/')).GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(1f, Alpha(Passage));
         Assert.Equal("North Gate", Text(Passage + "Top Bar/Title"));
         Assert.Equal("The road north, to Agresion.", Text(Passage + "OpsWrapper/PassageDetails/Text"));
 
