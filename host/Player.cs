@@ -3,11 +3,13 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
+using UnityEngine.UI;
 
 public static class Player
 {
@@ -37,6 +39,9 @@ public static class Player
                 Tap(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), parts[0] == "tap");
                 return true;
             case "hover": Hover(arg); return true;
+            case "set":
+                var choice = arg.Split(' ', 2);
+                return choice.Length == 2 && Set(choice[0], choice[1]);
             case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); return true;
             case "step": FrameStep = float.Parse(arg, CultureInfo.InvariantCulture); return true;
             case "look": Console.WriteLine(Look()); return true;
@@ -44,12 +49,37 @@ public static class Player
         }
     }
 
+    /// <summary>The active object at the path; "name[n]" is the n-th of the siblings of that name (from 1).
+    /// None under a canvas group that blocks no raycasts, as the engine's pointer reaches none there.</summary>
     static GameObject Named(string path)
     {
-        var go = GameObject.Find(path);
+        var parts = path.Split('/');
+        var go = Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && At(g.transform, parts, parts.Length - 1));
         if (go == null) Console.WriteLine($"No active object '{path}'");
+        else if (!Reached(go.transform))
+        {
+            Console.WriteLine($"'{path}' is hidden and takes no pointer");
+            go = null;
+        }
         return go;
     }
+
+    static readonly Regex Nth = new Regex(@"^(.*)\[(\d+)\]$");
+
+    static bool At(Transform t, string[] parts, int i)
+    {
+        if (i < 0) return true;
+        var nth = Nth.Match(parts[i]);
+        string name = nth.Success ? nth.Groups[1].Value : parts[i];
+        return t != null && t.name == name && (!nth.Success || Index(t) == int.Parse(nth.Groups[2].Value)) && At(t.parent, parts, i - 1);
+    }
+
+    /// <summary>Which of the active siblings of its name it is, from 1.</summary>
+    static int Index(Transform t) =>
+        (t.parent == null ? Engine.AllObjects().Where(g => g.transform.parent == null).Select(g => g.transform) : t.parent.Cast<Transform>())
+            .Where(s => s.name == t.name && s.gameObject.activeInHierarchy).ToList().IndexOf(t) + 1;
+
+    static bool Reached(Transform t) => t == null || (t.GetComponent<CanvasGroup>()?.blocksRaycasts ?? true) && Reached(t.parent);
 
     /// <summary>The nearest object, from this one up, with a handler of that kind (as the event system bubbles).</summary>
     static void Send<T>(GameObject go, PointerEventData data, Action<T, PointerEventData> call) where T : class
@@ -115,6 +145,22 @@ public static class Player
         return true;
     }
 
+    /// <summary>Chooses a dropdown's option by its text, or moves a slider to a value.</summary>
+    public static bool Set(string path, string value)
+    {
+        var go = Named(path);
+        if (go?.GetComponent<TMP_Dropdown>() is TMP_Dropdown dropdown)
+        {
+            int index = dropdown.options.FindIndex(o => o.text == value);
+            if (index < 0) Console.WriteLine($"No option '{value}' in '{path}'");
+            else dropdown.value = index;
+            return index >= 0;
+        }
+        if (go?.GetComponent<Slider>() is not Slider slider) return false;
+        slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+        return true;
+    }
+
     /// <summary>A mouse button at a world position, through the main camera.</summary>
     public static void Tap(float x, float y, bool left)
     {
@@ -146,7 +192,12 @@ public static class Player
         return true;
     }
 
-    static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    /// <summary>The path that names the object, with "[n]" where siblings share its name.</summary>
+    static string PathOf(Transform t)
+    {
+        string name = (t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name);
+        return t.parent != null && t.parent.Cast<Transform>().Count(s => s.name == t.name && s.gameObject.activeInHierarchy) > 1 ? $"{name}[{Index(t)}]" : name;
+    }
 
     /// <summary>The texts of the active objects that can be seen, one "path: text" a line.</summary>
     public static string Look() => string.Join("\n",

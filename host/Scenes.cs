@@ -287,7 +287,7 @@ public static class Scenes
             .Set("prodLinesWrapper", Build.Object("ProdLines", production).transform)
             .Set("_levelText", Build.Text("LevelText", production))
             .Set("_learnButton", learn).Set("_learnButtonText", learn.GetComponentInChildren<TextMeshProUGUI>())
-            .Set("_cantLearnWrapper", Build.Object("CantLearn", production, typeof(CanvasGroup)).transform)
+            .Set("_cantLearnWrapper", Build.Text("CantLearn", production, "Learning needs 3 wisdom points.").gameObject.AddComponent<CanvasGroup>().transform)
             .Set("_occupationProgressBarWrapper", progress)
             .Set("_occupationExp", Build.Object("ExpBar", progress.transform).AddComponent<Image>())
             .Set("_occupationExpText", Build.Text("ExpText", progress.transform));
@@ -488,16 +488,15 @@ public static class Scenes
             .Set("muteAllSoundCheckbox", Build.Object("MuteToggle", options).AddComponent<Toggle>())
             .Set("cameraZoomSlider", Slider("ZoomSlider", 4, 10)).Set("cinemachineCamera", UnityEngine.Object.FindObjectOfType<Cinemachine.CinemachineVirtualCamera>())
             .Set("prevSongButton", Build.Button("PrevSongButton", options, "<")).Set("nextSongButton", Build.Button("NextSongButton", options, ">"));
-        var language = Build.Object("LanguageDropdown", options).AddComponent<TMP_Dropdown>();
-        language.captionText = Build.Text("Label", language.transform);
-        options.gameObject.AddComponent<LocalizationManager>().Set("languageDropdown", language);
+        options.gameObject.AddComponent<LocalizationManager>().Set("languageDropdown", Build.Dropdown("LanguageDropdown", options));
 
-        canvas.Find("ShortcutsPanel").gameObject.AddComponent<UIPanelWrapper>();
+        foreach (var panel in new[] { "MenuPanel", "OptionsPanel", "ShortcutsPanel", "AdminPanel" })
+            canvas.Find(panel).gameObject.AddComponent<UIPanelWrapper>();
         Build.Text("Keys", canvas.Find("ShortcutsPanel"), "H hero, I baggage, M menu, O options, F1 shortcuts, Esc close all, U mute, , and . songs, D debug log");
 
         var admin = canvas.Find("AdminPanel");
         admin.gameObject.AddComponent<AdminPanelController>().Set("hero", hero)
-            .Set("locationsDropdown", Build.Object("LocationsDropdown", admin).AddComponent<TMP_Dropdown>())
+            .Set("locationsDropdown", Build.Dropdown("LocationsDropdown", admin))
             .Set("resetTutorialButton", Build.Button("ResetTutorialButton", admin, "Reset tutorial"));
 
         var debugLogs = Build.Object("DebugLogs", canvas);

@@ -128,9 +128,6 @@ public class HeroStats
 
     private void heroLevelUp()
     {
-        Debug.Log("Gained new Hero level: " + _data.level);
-        // The event carries the level held before the refresh, and it has no null check.
-        OnHeroLevelUp(_data.level);
         AdHocSoundPlayer.Instance.PlayLevelUp();
         getFullDataFromAPI();
     }
@@ -147,6 +144,9 @@ public class HeroStats
             _data = heroFullData;
             Debug.Log("printFullStats:" + printFullStats());
             OnHeroDataUpdated();
+            Debug.Log("Gained new Hero level: " + _data.level);
+            // The event carries the level that the refresh brought, and it has no null check.
+            OnHeroLevelUp(_data.level);
         });
     }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using System.IO;
 using Newtonsoft.Json;
@@ -13,7 +14,7 @@ public class LocationsExport : MonoBehaviour
     {    
         init();
         string path = filename; // Path to your file
-
+        FileHandler.SaveToJSON(locations.Select(l => new LocationData(l.GetComponent<Location>())).ToList(), path);
     }
 
     /// <summary>
@@ -33,7 +34,6 @@ public class LocationsExport : MonoBehaviour
         foreach (GameObject l in locationsList){
             Location locationComponent = l.GetComponent<Location>();
         }
-       
-      
+        locations = locationsList.ToArray();
     }
 }

@@ -38,17 +38,6 @@ public class MineCtrl : MonoBehaviour
         AreaMine.OnMineExit -= leaveMine;
     }
 
-    /// <summary>
-    /// A mining world starts before this scene, so its mine is read from the world here.
-    /// </summary>
-    void Start()
-    {
-        if (WorldProps.Instance.heroIsInMiningLocation())
-        {
-            loadMine(GameObject.FindWithTag("World").GetComponent<World>().GetMineInfo());
-        }
-    }
-
     private void loadMine(MineSO mine)
     {
         _mine = mine;

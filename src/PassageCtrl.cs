@@ -96,6 +96,7 @@
                     if (mapMove.playerData.world != HeroStats.Instance.GetCurrentWorldId())
                     {
                         isInNewWorld = true;
+                        GameObject.FindWithTag("Player").GetComponent<WebSocketsMapMovement>().changeWorld(HeroStats.Instance.GetCurrentWorldId(), this.foundLocation.locationSO.leadsToWorld);
                         HeroStats.Instance.SetCurrentWorldId(this.foundLocation.locationSO.leadsToWorld);
                     }
 

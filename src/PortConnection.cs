@@ -64,6 +64,7 @@ public class PortConnection : MonoBehaviour
                     // overwrite global variables with current page state
                     HeroStats.Instance.SetOccupiedWith(player.occupied_with);
                     // Hero state comes from the server reply, not the connection asset.
+                    GameObject.FindWithTag("Player").GetComponent<WebSocketsMapMovement>().changeWorld(HeroStats.Instance.GetCurrentWorldId(), player.world);
                     HeroStats.Instance.SetCurrentWorldId(player.world);
                     HeroStats.Instance.SetPosition(player.x, player.y);
 

@@ -15,8 +15,10 @@ public class SpotMine : Location
 
     private bool _heroInside;
 
+    /// <summary>Entering the mine that the hero is already in (a click on its tile) does not load it again.</summary>
     public override void loadLocation()
     {
+        if (_heroInside) return;
         _heroInside = true;
         OnMineEnter?.Invoke(locationSO);
     }

@@ -11,11 +11,8 @@ public class CatalogItem
     public string Guid, Name, Class, Kind;
     public JObject Asset;
 
-    /// <summary>The equipment number of the slot an equipped item takes (weapons 18, helm 23, chest 26, gloves 27).</summary>
-    public int? TypeId => Class == "WeaponSO" ? 18 : Class != "ArmourSO" ? null : Kind switch
-    {
-        "helmet" => 23, "breastplate" => 26, "gloves" => 27, "bracers" => 29, "greaves" => 30, _ => 31,
-    };
+    /// <summary>The equipment number of the slot an equipped item takes (weapons 18, helm 23, chest 26).</summary>
+    public int? TypeId => Class == "WeaponSO" ? 18 : Class != "ArmourSO" ? null : Kind == "helmet" ? 23 : 26;
 
     public int Recovery(string what) => (int?)Asset["model"]?[what + "Recovery"] ?? 0;
 }

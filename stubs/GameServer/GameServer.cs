@@ -67,7 +67,7 @@ public partial class GameServer
         MapProduction(app);
         MapTravel(app);
         app.MapPost("/hero/allocateAttributePoint", (HttpRequest request, string attribute) => ForHero(request, a => AllocateAttributePoint(a.Hero, attribute)));
-        app.MapGet("/hero/getEssentialData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero ? Json(EssentialData(hero)) : Results.Unauthorized()));
+        app.MapGet("/hero/getEssentialData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero ? Json(Enter(hero)) : Results.Unauthorized()));
         app.MapGet("/hero/getFullData", (HttpRequest request) => Locked(() => HeroOf(request) is HeroFullData hero
             ? Json(new HeroFullDataResponse { success = true, heroData = hero, serverStartTime = StartTime.ToString("yyyy-MM-dd HH:mm:ss") })
             : Results.Unauthorized()));
@@ -171,14 +171,31 @@ public partial class GameServer
         facing = "down", state = "idle", occupied_with = "", updated_at = DateTime.UtcNow,
     };
 
-    /// <summary>A hero's socket; the hero is known from its first packet.</summary>
+    /// <summary>A hero's socket; the hero is known from its first packet. One message is sent on it at a time.</summary>
     class Connection
     {
         public WebSocket Socket;
         public HeroFullData Hero;
+        public readonly SemaphoreSlim Sending = new SemaphoreSlim(1);
     }
 
     readonly List<Connection> connections = new List<Connection>();
+    /// <summary>The heroes in their worlds: from the world's data request (or a hero's first packet) until its socket leaves.</summary>
+    readonly HashSet<HeroFullData> present = new HashSet<HeroFullData>();
+
+    /// <summary>The world's data request: the hero is in its world from now on, and the others hear it enter.</summary>
+    EssentialDataResponse Enter(HeroFullData hero)
+    {
+        present.Add(hero);
+        _ = Send(Tell(null, hero, "enter_world", WorldData(hero, hero.world)));
+        return EssentialData(hero);
+    }
+
+    List<(Connection, string)> Leave(Connection connection, HeroFullData hero, int world)
+    {
+        present.Remove(hero);
+        return Tell(connection, hero, "leave_world", WorldData(hero, world));
+    }
 
     /// <summary>Reads a client's packets ({"action", "data"}) until it closes, then tells its world that the hero left.</summary>
     async Task Listen(WebSocket socket)
@@ -213,7 +230,7 @@ public partial class GameServer
             lock (accounts)
             {
                 connections.Remove(connection);
-                if (connection.Hero != null) outbox = TellWorld(connection, "leave_world", WorldData(connection.Hero, connection.Hero.world));
+                if (connection.Hero != null) outbox = Leave(connection, connection.Hero, connection.Hero.world);
             }
             await Send(outbox);
         }
@@ -223,8 +240,10 @@ public partial class GameServer
     {
         foreach (var (to, text) in outbox)
         {
+            await to.Sending.WaitAsync();
             try { await to.Socket.SendAsync(Encoding.UTF8.GetBytes(text), WebSocketMessageType.Text, true, CancellationToken.None); }
             catch (Exception) { }
+            finally { to.Sending.Release(); }
         }
     }
 
@@ -244,30 +263,32 @@ public partial class GameServer
         if (connection.Hero != hero)
         {
             // A socket that speaks for another hero now (the player logged in again) leaves with the old one.
-            if (connection.Hero != null) outbox.AddRange(TellWorld(connection, "leave_world", WorldData(connection.Hero, connection.Hero.world)));
+            if (connection.Hero != null) outbox.AddRange(Leave(connection, connection.Hero, connection.Hero.world));
             connection.Hero = hero;
-            outbox.AddRange(TellWorld(connection, "enter_world", WorldData(hero, hero.world)));
         }
+        if (present.Add(hero)) outbox.AddRange(Tell(connection, hero, "enter_world", WorldData(hero, hero.world)));
         switch (action)
         {
             case "registerNewPath":
                 hero.path = (string)data["path"];
-                outbox.AddRange(TellWorld(connection, "registerNewPath", new WebSocketNewPathData { heroID = hero.id, path = hero.path }));
+                outbox.AddRange(Tell(connection, hero, "registerNewPath", new WebSocketNewPathData { heroID = hero.id, path = hero.path }));
                 break;
             case "changeWorld":
-                outbox.AddRange(TellWorld(connection, "leave_world", WorldData(hero, hero.world)));
-                hero.world = (int)data["to"];
-                outbox.AddRange(TellWorld(connection, "enter_world", WorldData(hero, hero.world)));
+                // The passage or port request has moved the hero already; the packet says which world it left.
+                // A hero at sea enters with its arrival's world data request.
+                outbox.AddRange(Tell(connection, hero, "leave_world", WorldData(hero, (int)data["from"])));
+                if (hero.occupied_with != JourneyScene) outbox.AddRange(Tell(connection, hero, "enter_world", WorldData(hero, hero.world)));
                 break;
         }
         return outbox;
     }
 
-    List<(Connection, string)> TellWorld(Connection from, string action, object data)
+    /// <summary>Every other socket hears of the hero: a socket says nothing of its hero before its first packet, and the game
+    /// keeps what concerns its world (a hero entering it, and the paths and leaving of the heroes it shows).</summary>
+    List<(Connection, string)> Tell(Connection from, HeroFullData hero, string action, object data)
     {
         var text = JsonConvert.SerializeObject(new WebSocketPacket { action = action, data = data });
-        return connections.Where(c => c != from && c.Hero != null && c.Hero != from.Hero && c.Hero.world == from.Hero.world)
-            .Select(c => (c, text)).ToList();
+        return connections.Where(c => c != from && c.Hero != hero).Select(c => (c, text)).ToList();
     }
 
     static WebSocketHeroWorldData WorldData(HeroFullData hero, int world) =>
@@ -278,7 +299,6 @@ public partial class GameServer
     EssentialDataResponse EssentialData(HeroFullData hero) => new EssentialDataResponse
     {
         heroData = Essentials(hero),
-        activeHeroes = connections.Where(c => c.Hero != null && c.Hero != hero && c.Hero.world == hero.world)
-            .Select(c => c.Hero).Distinct().Select(Essentials).ToList(),
+        activeHeroes = present.Where(h => h != hero && h.world == hero.world && h.occupied_with != JourneyScene).Select(Essentials).ToList(),
     };
 }

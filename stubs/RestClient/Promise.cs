@@ -7,7 +7,6 @@ namespace RSG
 {
     public interface IPromise
     {
-        IPromise Then(Action onResolved);
         IPromise Catch(Action<Exception> onRejected);
     }
 
@@ -52,8 +51,6 @@ namespace RSG
             });
             return next;
         }
-
-        public IPromise Then(Action onResolved) => Then(_ => onResolved());
 
         public IPromise<T> Catch(Action<Exception> onRejected)
         {

@@ -15,30 +15,18 @@ namespace Proyecto26
     public class RequestHelper
     {
         public string Uri;
-        public string Method;
         public Dictionary<string, string> Params = new Dictionary<string, string>();
-        public Dictionary<string, string> Headers = new Dictionary<string, string>();
         public bool EnableDebug;
     }
 
     public class ResponseHelper
     {
-        public long StatusCode { get; internal set; }
         public string Text { get; internal set; }
-        public Dictionary<string, string> Headers { get; internal set; }
     }
 
     public class RequestException : Exception
     {
-        public long StatusCode { get; }
-        public string Response { get; }
-        public bool IsHttpError => StatusCode > 0;
-        public bool IsNetworkError => StatusCode == 0;
-        public RequestException(string message, long statusCode = 0, string response = null) : base(message)
-        {
-            StatusCode = statusCode;
-            Response = response;
-        }
+        public RequestException(string message) : base(message) { }
     }
 
     public static class RestClient
@@ -49,11 +37,9 @@ namespace Proyecto26
         public static Dictionary<string, string> DefaultRequestHeaders { get; set; } = new Dictionary<string, string>();
         public static Dictionary<string, string> DefaultRequestParams { get; set; } = new Dictionary<string, string>();
         public static void ClearDefaultParams() => DefaultRequestParams.Clear();
-        public static void ClearDefaultHeaders() => DefaultRequestHeaders.Clear();
 
         public static IPromise<ResponseHelper> Get(string url) => Get(new RequestHelper { Uri = url });
         public static IPromise<ResponseHelper> Get(RequestHelper options) => Request(options, HttpMethod.Get);
-        public static IPromise<ResponseHelper> Post(string url) => Post(new RequestHelper { Uri = url });
         public static IPromise<ResponseHelper> Post(RequestHelper options) => Request(options, HttpMethod.Post);
 
         static IPromise<ResponseHelper> Request(RequestHelper options, HttpMethod method)
@@ -63,7 +49,7 @@ namespace Proyecto26
                 .Select(p => System.Uri.EscapeDataString(p.Key) + "=" + System.Uri.EscapeDataString(p.Value ?? "")).ToList();
             var url = options.Uri + (query.Count == 0 ? "" : (options.Uri.Contains('?') ? "&" : "?") + string.Join("&", query));
             var request = new HttpRequestMessage(method, url);
-            foreach (var h in DefaultRequestHeaders.Concat(options.Headers ?? new Dictionary<string, string>()))
+            foreach (var h in DefaultRequestHeaders)
                 request.Headers.TryAddWithoutValidation(h.Key, h.Value);
             if (options.EnableDebug) Debug.Log($"RestClient {method} {url}");
             var task = Send(request);
@@ -83,14 +69,9 @@ namespace Proyecto26
             {
                 using var response = await http.SendAsync(request).ConfigureAwait(false);
                 var text = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                var helper = new ResponseHelper
-                {
-                    StatusCode = (long)response.StatusCode,
-                    Text = text,
-                    Headers = response.Headers.ToDictionary(h => h.Key, h => string.Join(",", h.Value)),
-                };
+                var helper = new ResponseHelper { Text = text };
                 if (!response.IsSuccessStatusCode)
-                    return (helper, new RequestException($"HTTP/1.1 {(int)response.StatusCode} {response.ReasonPhrase}", (long)response.StatusCode, text));
+                    return (helper, new RequestException($"HTTP/1.1 {(int)response.StatusCode} {response.ReasonPhrase}"));
                 return (helper, null);
             }
             catch (Exception e)

@@ -1,5 +1,5 @@
 // Stand-in for the paid engine add-ons (not part of the game): the Cinemachine virtual camera and
-// Sonity sound events, as plain values; no camera is driven and no sound is played.
+// Sonity sound events: the virtual camera drives the main camera; no sound is played.
 using UnityEngine;
 
 namespace Cinemachine
@@ -29,8 +29,6 @@ namespace Sonity
 {
     public class SoundEvent : ScriptableObject
     {
-        /// <summary>How many times the event was played.</summary>
-        public int playCount;
-        public void Play(Transform owner) => playCount++;
+        public void Play(Transform owner) { }
     }
 }

@@ -11,15 +11,11 @@ using Newtonsoft.Json.Serialization;
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field)] public class PropertyAttribute : Attribute { }
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
     [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
@@ -50,7 +46,6 @@ namespace UnityEngine
 
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static string persistentDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "PersistentData");
-        public static int targetFrameRate { get; set; } = -1;
         /// <summary>Set by the host: what quitting does (the player ends the program).</summary>
         public static Action onQuit = () => Environment.Exit(0);
         public static bool isQuitting { get; private set; }
@@ -86,8 +81,6 @@ namespace UnityEngine
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
         }
-        /// <summary>Forgets the loaded values so the next read comes from the file again.</summary>
-        public static void Reload() => values = null;
     }
 
     /// <summary>The engine's serialization rule: public and [SerializeField] fields, no properties.</summary>
@@ -140,7 +133,6 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint = false) =>
             JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, Settings);
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, Settings);
-        public static void FromJsonOverwrite(string json, object target) => JsonConvert.PopulateObject(json, target, Settings);
     }
 
     public class AudioClip : Object
@@ -157,8 +149,6 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; time = 0f; }
         public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
-        public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
     }
 
     public class AnimationClip : Object { public float length; }
@@ -206,10 +196,8 @@ namespace UnityEngine
     public class Texture : Object
     {
         public int width, height;
-        public FilterMode filterMode;
     }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
     public class Texture2D : Texture
@@ -223,7 +211,6 @@ namespace UnityEngine
         }
         public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-        public Color[] GetPixels() => (Color[])pixels.Clone();
         public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
         /// <summary>Copies the pixels of the active render texture (blank: nothing is drawn).</summary>
         public void ReadPixels(Rect source, int destX, int destY)
@@ -255,7 +242,6 @@ namespace UnityEngine
         }
         public static RenderTexture GetTemporary(int width, int height, int depth = 0) => new RenderTexture(width, height, depth);
         public static void ReleaseTemporary(RenderTexture rt) { }
-        public void Release() { }
     }
 
     public static class Graphics

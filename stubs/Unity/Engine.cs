@@ -21,7 +21,7 @@ namespace UnityEngine
         internal static int suspendAwake;
         static float fixedAccumulator;
 
-        class Timer { public float at; public Action action; public MonoBehaviour owner; public string name; }
+        class Timer { public float at; public Action action; public MonoBehaviour owner; }
 
         /// <summary>Every game object, roots first and then their children, depth first.</summary>
         public static IEnumerable<GameObject> AllObjects() =>
@@ -52,13 +52,6 @@ namespace UnityEngine
             foreach (var c in coroutines.ToList()) if (c.startFrame < Time.frameCount) Resume(c);
             Broadcast("LateUpdate");
             DestroyPending();
-        }
-
-        /// <summary>Steps frames until <paramref name="seconds"/> of virtual time have passed.</summary>
-        public static void Run(float seconds, float dt = 1f / 60f)
-        {
-            float end = Time.time + seconds;
-            do Step(dt); while (Time.time < end - 1e-5f);
         }
 
         static IEnumerable<MonoBehaviour> Behaviours() =>
@@ -141,7 +134,7 @@ namespace UnityEngine
                     else if (c is Behaviour b && b.enabled && awake.Contains(c))
                     {
                         Call(c, "OnDisable");
-                        if (c is MonoBehaviour mb) StopCoroutines(mb, null);
+                        if (c is MonoBehaviour mb) StopCoroutines(mb);
                     }
                 }
             }
@@ -184,13 +177,11 @@ namespace UnityEngine
             c.destroyed = true;
             awake.Remove(c);
             started.Remove(c);
-            if (c is MonoBehaviour mb) { StopCoroutines(mb, null); CancelInvoke(mb, null); }
+            if (c is MonoBehaviour mb) { StopCoroutines(mb); timers.RemoveAll(t => t.owner == (object)mb); }
         }
 
-        internal static void After(float t, Action action, MonoBehaviour owner = null, string name = null) =>
-            timers.Add(new Timer { at = Time.time + t, action = action, owner = owner, name = name });
-        internal static void CancelInvoke(MonoBehaviour owner, string name) => timers.RemoveAll(t => t.owner == (object)owner && (name == null || t.name == name));
-        internal static bool IsInvoking(MonoBehaviour owner, string name) => timers.Any(t => t.owner == (object)owner && t.name == name);
+        internal static void After(float t, Action action, MonoBehaviour owner = null) =>
+            timers.Add(new Timer { at = Time.time + t, action = action, owner = owner });
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -201,10 +192,9 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (var c in coroutines.Where(c => c.owner == (object)owner && (routine == null || c.stack.Contains(routine))))
-                c.stopped = true;
+            foreach (var c in coroutines.Where(c => c.owner == (object)owner)) c.stopped = true;
         }
 
         static void Resume(Coroutine c)
@@ -234,7 +224,6 @@ namespace UnityEngine
                 var y = top.Current;
                 if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
                 if (y is WaitForSeconds w) c.wait = Time.time + w.seconds - 1e-5f;
-                else if (y is WaitForSecondsRealtime wr) c.wait = Time.time + wr.seconds - 1e-5f;
                 else c.wait = y;
                 c.yieldFrame = Time.frameCount;
                 return;
@@ -358,7 +347,6 @@ namespace UnityEngine
             float until => Time.time < until,
             Coroutine other => !other.done,
             AsyncOperation op => !op.isDone,
-            CustomYieldInstruction custom => custom.keepWaiting,
             _ => Time.frameCount <= yieldFrame,
         };
     }
@@ -367,37 +355,6 @@ namespace UnityEngine
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
     }
 
     public class AsyncOperation : YieldInstruction

@@ -15,7 +15,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => pressedAt.TryGetValue("<Keyboard>/" + key, out var f) && f == Time.frameCount;
         public static bool GetMouseButtonDown(int button) =>
             pressedAt.TryGetValue(button == 0 ? "<Mouse>/leftButton" : button == 1 ? "<Mouse>/rightButton" : "<Mouse>/middleButton", out var f) && f == Time.frameCount;
-        public static Vector3 mousePosition => InputSystem.Mouse.current.position.ReadValue();
     }
 }
 
@@ -52,7 +51,6 @@ namespace UnityEngine.InputSystem
         {
             internal InputAction action;
             public BindingSyntax WithInteraction(string interaction) => this;
-            public BindingSyntax WithInteractions(string interactions) => this;
         }
 
         public string name { get; }
@@ -98,7 +96,6 @@ namespace UnityEngine.InputSystem
             actions.Add(a);
             return a;
         }
-        public InputAction FindAction(string name) => actions.FirstOrDefault(a => a.name == name);
         public void Enable() { foreach (var a in actions) a.Enable(); }
         public void Disable() { foreach (var a in actions) a.Disable(); }
         public void Dispose() => Disable();
@@ -113,7 +110,6 @@ namespace UnityEngine.InputSystem
             maps.Add(m);
             return m;
         }
-        public InputActionMap FindActionMap(string name) => maps.FirstOrDefault(m => m.name == name);
         public void Enable() { foreach (var m in maps) m.Enable(); }
         public void Disable() { foreach (var m in maps) m.Disable(); }
     }

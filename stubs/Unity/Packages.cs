@@ -47,8 +47,6 @@ namespace UnityEngine.Tilemaps
         public TileBase GetTile(Vector3Int position) => tiles.TryGetValue(position, out var t) ? t : null;
         public T GetTile<T>(Vector3Int position) where T : TileBase => GetTile(position) as T;
         public bool HasTile(Vector3Int position) => tiles.ContainsKey(position);
-        public void ClearAllTiles() => tiles.Clear();
-        public void CompressBounds() { }
 
         /// <summary>The smallest box that holds every tile (max exclusive).</summary>
         public BoundsInt cellBounds
@@ -87,7 +85,6 @@ namespace UnityEngine.Rendering
     public class VolumeParameter<T>
     {
         public T value;
-        public bool overrideState;
         public VolumeParameter(T value) { this.value = value; }
     }
 
@@ -110,7 +107,6 @@ namespace UnityEngine.Rendering
     {
         public VolumeProfile profile = ScriptableObject.CreateInstance<VolumeProfile>();
         public float weight = 1f;
-        public bool isGlobal = true;
     }
 }
 

@@ -69,13 +69,6 @@ namespace UnityEngine
         }
     }
 
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-        public override Bounds bounds => new Bounds((Vector2)transform.position + offset, Vector3.one * radius * 2);
-        public override bool OverlapPoint(Vector2 p) => Vector2.Distance(p, (Vector2)transform.position + offset) <= radius;
-    }
-
     public class PolygonCollider2D : Collider2D
     {
         public Vector2[] points = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
@@ -98,12 +91,6 @@ namespace UnityEngine
                     inside = !inside;
             return inside;
         }
-    }
-
-    public class Rigidbody2D : Component
-    {
-        public bool isKinematic;
-        public Vector2 velocity;
     }
 
     public struct RaycastHit2D

@@ -14,7 +14,6 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
         public bool isLoaded => SceneManager.loaded.Contains(this);
-        public bool IsValid() => name != null;
         public GameObject[] GetRootGameObjects() { var self = this; return Engine.roots.Where(r => r.ownScene == self).ToArray(); }
         public static bool operator ==(Scene a, Scene b) => a.name == b.name;
         public static bool operator !=(Scene a, Scene b) => a.name != b.name;
@@ -45,7 +44,6 @@ namespace UnityEngine.SceneManagement
 
         public static int sceneCount => loaded.Count;
         public static Scene GetActiveScene() => loaded.Count > 0 ? loaded[0] : new Scene { name = "", buildIndex = -1 };
-        public static Scene GetSceneAt(int index) => loaded[index];
         public static Scene GetSceneByName(string name) => loaded.FirstOrDefault(s => s.name == name);
 
         public static void LoadScene(string name) => LoadScene(name, LoadSceneMode.Single);

@@ -8,16 +8,11 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public enum TextAlignmentOptions { Left, Center, Right, TopLeft, Top, TopRight }
-
     public abstract class TMP_Text : Graphic
     {
         [SerializeField] protected string m_text = "";
         public virtual string text { get => m_text; set => m_text = value ?? ""; }
-        public float fontSize = 36f;
-        public TextAlignmentOptions alignment;
         public bool overrideColorTags;
-        public void SetText(string value) => text = value;
     }
 
     public class TextMeshProUGUI : TMP_Text { }
@@ -28,7 +23,6 @@ namespace TMPro
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         public SubmitEvent onEndEdit = new SubmitEvent();
-        public SubmitEvent onSubmit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         /// <summary>The text component that shows what was typed.</summary>
         public TMP_Text textComponent;
@@ -46,7 +40,6 @@ namespace TMPro
             }
         }
         public bool isFocused => UnityEngine.EventSystems.EventSystem.current?.currentSelectedGameObject == gameObject;
-        public void ActivateInputField() => Select();
     }
 
     public class TMP_Dropdown : Selectable
@@ -63,6 +56,8 @@ namespace TMPro
         public List<OptionData> options = new List<OptionData>();
         public TMP_Text captionText;
         int current;
+        /// <summary>Shows the chosen option from the start, as the engine's dropdown does.</summary>
+        void Start() => RefreshShownValue();
         public int value
         {
             get => current;

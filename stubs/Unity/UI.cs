@@ -52,7 +52,6 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
-        public RectTransform rectTransform => transform as RectTransform;
     }
 
     public class Image : Graphic
@@ -61,7 +60,6 @@ namespace UnityEngine.UI
         public Sprite sprite;
         public float fillAmount = 1f;
         public Type type;
-        public bool preserveAspect;
     }
 
     public class RawImage : Graphic
@@ -80,11 +78,10 @@ namespace UnityEngine.UI
         };
     }
 
-    public class Selectable : Behaviour
+    public class Selectable : MonoBehaviour
     {
         public bool interactable = true;
         public ColorBlock colors = ColorBlock.defaultColorBlock;
-        public Graphic targetGraphic;
         public void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
     }
 
@@ -98,13 +95,16 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable
+    public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         bool on;
         public bool isOn { get => on; set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
-        public void SetIsOnWithoutNotify(bool value) => on = value;
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button == PointerEventData.InputButton.Left && isActiveAndEnabled && interactable) isOn = !isOn;
+        }
     }
 
     public class Slider : Selectable
@@ -132,12 +132,7 @@ namespace UnityEngine.UI
     public class ScrollRect : Behaviour
     {
         public RectTransform content;
-        public float verticalNormalizedPosition = 1f, horizontalNormalizedPosition;
     }
-
-    public class CanvasScaler : Behaviour { }
-    public class GraphicRaycaster : Behaviour { }
-    public class LayoutElement : Behaviour { }
 }
 
 namespace UnityEngine
@@ -202,9 +197,8 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public InputButton button;
         public Vector2 position;
-        public Vector2 delta;
         public RaycastResult pointerCurrentRaycast;
-        public GameObject pointerEnter, pointerDrag, pointerPress;
+        public GameObject pointerEnter;
     }
 
     public class EventSystem : Behaviour
@@ -214,6 +208,5 @@ namespace UnityEngine.EventSystems
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
         /// <summary>Nothing is laid out on a screen here, so a UI raycast at a screen point hits nothing.</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) => raycastResults.Clear();
-        public bool IsPointerOverGameObject() => false;
     }
 }

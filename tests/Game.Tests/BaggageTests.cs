@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Net.Http;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -90,8 +91,10 @@ public class BaggageTests : GameTest
     {
         EnterWorld();
         OpenBaggage();
-        var bread = Slot("Bread");
-        HeroInventory.Instance.UseItem(bread.item, 999999);
+        // The bread is dropped elsewhere (another client of the same hero); the baggage still shows it.
+        var bread = HeroInventory.Instance.getHeroItems().Values.First(i => i.name == "Bread");
+        AsHero(HttpMethod.Post, $"/baggage/drop?baggage_item_id={bread.hero_item_id}&quantity={bread.quantity}");
+        ClickSlot(Slot("Bread"), PointerEventData.InputButton.Left);
         Assert.True(Player.Until(() => Text("SharedCanvas/InfoBubble/Text").Contains("Error")));
         Assert.Equal("Couldn't eat.Bread...\nError: You don't have this item.", Text("SharedCanvas/InfoBubble/Text"));
     }

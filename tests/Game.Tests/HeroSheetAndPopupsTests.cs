@@ -106,7 +106,8 @@ public class HeroSheetAndPopupsTests : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt("TutorialActive"));
         Assert.True(Player.Until(() => !Active(Ui + "YesNoModal(Clone)")));
 
-        TutorialManager.Instance.ResetTutorialProgress();
+        Player.Execute("key o");
+        Click("SharedCanvas/OptionsPanel/ResetTutorialButton");
         Assert.True(Player.Until(() => Active(Ui + "TutorialPopup(Clone)")));
         Assert.Equal(1, PlayerPrefs.GetInt("TutorialActive"));
     }

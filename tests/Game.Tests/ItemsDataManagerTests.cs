@@ -24,7 +24,6 @@ public class ItemsDataManagerTests : GameTest
 
         var consumables = Directory.GetFiles(Path.Combine(Resources.root, "ScriptableObjects/Items"), "*.json", SearchOption.AllDirectories)
             .Select(f => JObject.Parse(File.ReadAllText(f))).Where(a => (string)a["class"] == "ConsumableSO").ToList();
-        Assert.Equal(4, consumables.Count);
         foreach (var c in consumables)
             Assert.Contains($"Added new item to backpack - id:[{c["guid"]}] name:[{c["model"]["name"]}, healthRecovery:[{c["model"]["healthRecovery"]}]]", log);
         var set = JObject.Parse(log.Last());

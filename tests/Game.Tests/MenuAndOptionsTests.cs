@@ -8,6 +8,7 @@ public class MenuAndOptionsTests : GameTest
 {
     static float PanelAlpha(string panel) => Alpha("SharedCanvas/" + panel);
     static void Key(string key) { Player.Execute("key " + key); Player.Wait(0.05f); }
+    static void Set(string path, string value) { Assert.True(Player.Execute($"set SharedCanvas/{path} {value}")); Player.Wait(0.05f); }
 
     static GameObject LogInAsAdmin()
     {
@@ -43,6 +44,13 @@ public class MenuAndOptionsTests : GameTest
         Key("f1");
         Click("SharedCanvas/ShortcutsPanel/Top Bar/CloseButton");
         Assert.Equal(0f, PanelAlpha("ShortcutsPanel"));
+        Key("m");
+        Click("SharedCanvas/MenuPanel/Top Bar/CloseButton");
+        Assert.Equal(0f, PanelAlpha("MenuPanel"));
+        // The options' X goes back to the menu.
+        Key("o");
+        Click("SharedCanvas/OptionsPanel/Top Bar/CloseButton");
+        Assert.Equal((0f, 1f), (PanelAlpha("OptionsPanel"), PanelAlpha("MenuPanel")));
         Click("SharedCanvas/MenuBar/HeroButton");
         Assert.Equal(1f, PanelAlpha("HeroPanel"));
     }
@@ -73,7 +81,7 @@ public class MenuAndOptionsTests : GameTest
     }
 
     [Fact]
-    public void Options_VolumesMuteZoomSongsAndTutorialReset()
+    public void Options_VolumesMuteZoomAndSongs()
     {
         var hero = EnterWorld();
         const string options = "SharedCanvas/OptionsPanel/";
@@ -81,21 +89,22 @@ public class MenuAndOptionsTests : GameTest
         var sounds = GameObject.Find("AdHocSoundPlayer").GetComponents<AudioSource>()[0];
         Assert.Equal(8f, GameObject.Find(options + "SoundSlider").GetComponent<Slider>().value);
 
-        GameObject.Find(options + "SoundSlider").GetComponent<Slider>().value = 3;
-        GameObject.Find(options + "MusicSlider").GetComponent<Slider>().value = 2;
+        Key("o");
+        Set("OptionsPanel/SoundSlider", "3");
+        Set("OptionsPanel/MusicSlider", "2");
         Assert.Equal((3, 2), (PlayerPrefs.GetInt("SoundVolume"), PlayerPrefs.GetInt("MusicVolume")));
         Assert.Equal(0.3f, hero.GetComponent<AudioSource>().volume, 3);
         Assert.Equal(0.3f, sounds.volume, 3);
         Assert.Equal(0.2f, music.volume, 3);
 
-        Key("u");
+        Click(options + "MuteToggle");
         Assert.True(GameObject.Find(options + "MuteToggle").GetComponent<Toggle>().isOn);
         Assert.Equal(1, PlayerPrefs.GetInt("MuteAllSound"));
         Assert.Equal((0f, 0f), (music.volume, sounds.volume));
         Key("u");
         Assert.Equal(0.2f, music.volume, 3);
 
-        GameObject.Find(options + "ZoomSlider").GetComponent<Slider>().value = 5;
+        Set("OptionsPanel/ZoomSlider", "5");
         Assert.Equal(9f, PlayerPrefs.GetFloat("CameraZoom"));
         Player.Wait(0.05f);
         Assert.Equal(9f, Camera.main.orthographicSize);
@@ -107,10 +116,6 @@ public class MenuAndOptionsTests : GameTest
         Assert.Equal(song, music.clip);
         Key("period");
         Assert.NotEqual(song, music.clip);
-
-        Assert.False(Active("SharedCanvas/UI/TutorialPopup(Clone)"));
-        Click(options + "ResetTutorialButton");
-        Assert.True(Player.Until(() => Active("SharedCanvas/UI/TutorialPopup(Clone)")));
     }
 
     [Fact]
@@ -119,9 +124,12 @@ public class MenuAndOptionsTests : GameTest
         EnterWorld();
         var dropdown = GameObject.Find("SharedCanvas/OptionsPanel/LanguageDropdown").GetComponent<TMPro.TMP_Dropdown>();
         Assert.Equal(new[] { "English (en)", "Polish (pl)" }, dropdown.options.Select(o => o.text));
-        dropdown.value = 1;
+        Assert.Equal("English (en)", Text("SharedCanvas/OptionsPanel/LanguageDropdown/Label"));
+        Key("o");
+        Set("OptionsPanel/LanguageDropdown", "Polish (pl)");
+        Assert.Equal("Polish (pl)", Text("SharedCanvas/OptionsPanel/LanguageDropdown/Label"));
         Assert.Equal("Polish (pl)", PlayerPrefs.GetString("SelectedLanguage"));
-        Assert.Equal("Rok", LocalizationSettings.StringDatabase.GetLocalizedString("Game UI Strings", "Year"));
+        Assert.True(Player.Until(() => Text("SharedCanvas/HUD/Date").EndsWith("Rok 1")));
 
         LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.Locales[0];
         Engine.Reset();
@@ -136,7 +144,7 @@ public class MenuAndOptionsTests : GameTest
     }
 
     [Fact]
-    public void AdminPanel_ForHeroOne_MovesTheHeroAndResetsTheTutorial()
+    public void AdminPanel_ForHeroOne_MovesTheHero()
     {
         var hero = LogInAsAdmin();
         Assert.Equal(1, HeroStats.Instance.GetID());
@@ -144,14 +152,22 @@ public class MenuAndOptionsTests : GameTest
         Assert.True(Active("SharedCanvas/MenuPanel/AdminButton"));
         Click("SharedCanvas/MenuPanel/AdminButton");
         Assert.Equal(1f, PanelAlpha("AdminPanel"));
-        var dropdown = GameObject.Find("SharedCanvas/AdminPanel/LocationsDropdown").GetComponent<TMPro.TMP_Dropdown>();
-        Assert.Equal("--- choose ---", dropdown.options[0].text);
-        int bank = dropdown.options.FindIndex(o => o.text == "Bank of Maeteria");
-        dropdown.value = bank;
+        Assert.Equal("--- choose ---", Text("SharedCanvas/AdminPanel/LocationsDropdown/Label"));
+        Set("AdminPanel/LocationsDropdown", "Bank of Maeteria");
         Assert.Equal(new Vector3(14, 5), hero.transform.position);
         Assert.Equal((14, 5), (PlayerPrefs.GetInt("pos_x"), PlayerPrefs.GetInt("pos_y")));
-        Click("SharedCanvas/AdminPanel/ResetTutorialButton");
-        Assert.True(Player.Until(() => Active("SharedCanvas/UI/TutorialPopup(Clone)")));
+        Click("SharedCanvas/AdminPanel/Top Bar/CloseButton");
+        Assert.Equal(0f, PanelAlpha("AdminPanel"));
+    }
+
+    [Fact]
+    public void HiddenPanel_TakesNoClicks()
+    {
+        EnterWorld();
+        Assert.False(Player.Click("SharedCanvas/AdminPanel/ResetTutorialButton", UnityEngine.EventSystems.PointerEventData.InputButton.Left));
+        Player.Wait(0.2f);
+        Assert.Equal(0, PlayerPrefs.GetInt("TutorialActive"));
+        Assert.False(Active("SharedCanvas/UI/TutorialPopup(Clone)"));
     }
 
     [Fact]

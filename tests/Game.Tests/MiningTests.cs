@@ -94,13 +94,19 @@ public class MiningTests : GameTest
             Assert.StartsWith("New available in: ", Text(Status + "AllCollected/Text"));
             Assert.Equal(0f, Alpha(Status + "AllCollected/RegenerateButton"));
 
-            // The fifth ore took the hero past 100 experience: the level-up popup and the server's new level.
-            Assert.True(Player.Until(() => Active("SharedCanvas/UI/LevelUpPopup(Clone)")));
-            Assert.Equal("1", Text("SharedCanvas/UI/LevelUpPopup(Clone)/level"));
+            // The fifth ore took Mining to level 2 and the hero past 100 experience: a popup for each, with the level reached.
+            const string popup = "SharedCanvas/UI/LevelUpPopup(Clone)/";
+            Assert.True(Player.Until(() => Active(popup + "level")));
+            Assert.Equal(("Gained new Mining level: ", "2"), (Text(popup + "description"), Text(popup + "level")));
+            Click(popup + "CloseButton");
+            Assert.True(Player.Until(() => Active(popup + "level") && Text(popup + "description") == "Gained new Hero level: "));
+            Assert.Equal("2", Text(popup + "level"));
             Assert.True(Player.Until(() => HeroStats.Instance.GetLevel() == 2));
             Assert.Equal("Level 2", Text("SharedCanvas/HUD/LevelText"));
             Assert.Equal((2, 6), (HeroOnServer().level, HeroOnServer().skill_points));
             Assert.True(GameObject.Find("AdHocSoundPlayer").GetComponents<AudioSource>()[0].isPlaying);
+            // The emptied ore is gone (a click on the mine's tile does not bring it back).
+            Assert.Empty(GameObject.Find("MineCtrl").GetComponentsInChildren<Ore>().Where(o => o));
 
             Assert.True(Player.Until(() => Alpha(Status + "AllCollected/RegenerateButton") == 1f, 10));
             Assert.Equal("Click here to re-generate resources...", Text(Status + "AllCollected/Text"));

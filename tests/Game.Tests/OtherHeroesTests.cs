@@ -23,20 +23,19 @@ public class OtherHeroesTests : GameTest
     public void AnotherHero_ArrivesWalksAndLeaves()
     {
         EnterWorld();
-        Player.Tap(6, 5, true);
-        Player.Wait(1f);
         int id;
         using (var other = new SecondPlayer())
         {
             id = other.Hero.id;
-            other.StepTo(10, 10);
+            // Both stand: each sees the other from the moment the second enters.
+            Assert.Contains(other.Enter().activeHeroes, h => h.id == HeroStats.Instance.GetID());
             Assert.True(Player.Until(() => Shown(other.Hero.id) != null));
-            Assert.Equal(new Vector3(10, 10), Shown(other.Hero.id).transform.position);
+            Assert.Equal(new Vector3(5, 5), Shown(other.Hero.id).transform.position);
 
             other.Send("registerNewPath", new WebSocketNewPathData { heroID = other.Hero.id, path = "1;201" });
-            Assert.True(Player.Until(() => Shown(other.Hero.id).transform.position == new Vector3(12, 11)));
+            Assert.True(Player.Until(() => Shown(other.Hero.id).transform.position == new Vector3(7, 6)));
             Player.Wait(0.2f);
-            Assert.Equal(new Vector3(12, 11), Shown(other.Hero.id).transform.position);
+            Assert.Equal(new Vector3(7, 6), Shown(other.Hero.id).transform.position);
         }
         Assert.True(Player.Until(() => Shown(id) == null));
         Assert.DoesNotContain(Object.FindObjectsOfType<HeroDynamic>(), h => h.GetId() == id);

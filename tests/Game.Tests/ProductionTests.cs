@@ -86,6 +86,7 @@ public class ProductionTests : GameTest
         Player.Wait(1.5f);
         Player.Tap(20, 5, true);
         Assert.True(Player.Until(() => Alpha(Panel + "CantLearn") == 1f));
+        Assert.Equal("Learning needs 3 wisdom points.", Text(Panel + "CantLearn"));
         Assert.Equal(0f, Alpha(Panel + "LearnButton"));
     }
 

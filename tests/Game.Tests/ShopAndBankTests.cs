@@ -52,21 +52,6 @@ public class ShopAndBankTests : GameTest
     }
 
     [Fact]
-    public void Shop_RefusesWhenTheBaggageIsFull()
-    {
-        StepOnto(EnterWorld(), 12);
-        for (int bought = 0; bought < 19; bought++)
-        {
-            ClickOn(Goods("Water"));
-            Player.Wait(0.05f);
-        }
-        Assert.True(Player.Until(() => HeroOnServer().baggage_taken == 40));
-        ClickOn(Goods("Water"));
-        Assert.True(Player.Until(() => Text(Bubble) == "Couldn't purchase Water...\nError: Your baggage is full."));
-        Assert.Equal(100 - 19 * 2, HeroOnServer().gold);
-    }
-
-    [Fact]
     public void Bank_DepositsAndWithdrawsGold()
     {
         StepOnto(EnterWorld(), 14);

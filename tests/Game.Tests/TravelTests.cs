@@ -28,6 +28,8 @@ public class TravelTests : GameTest
     [Fact]
     public void WalkThroughAPassage_IntoAnotherWorld()
     {
+        using var other = new SecondPlayer();
+        other.Enter();
         var hero = WalkVia(EnterWorld(), (9, 9), (16, 5));
         Assert.Equal(1f, Alpha(Passage));
         Assert.Equal("North Gate", Text(Passage + "Top Bar/Title"));
@@ -49,6 +51,8 @@ public class TravelTests : GameTest
         Assert.Equal(new Vector3(5, 5), GameObject.Find("Hero").transform.position);
         Assert.Equal(3, HeroStats.Instance.GetCurrentWorldId());
         Assert.Equal((3, 5, 5), (HeroOnServer().world, HeroOnServer().x, HeroOnServer().y));
+        // The other player in the first world saw the hero leave it.
+        Assert.True(other.Heard("leave_world", HeroStats.Instance.GetID()));
     }
 
     [Fact]
@@ -123,6 +127,7 @@ public class TravelTests : GameTest
         Assert.Equal("Kerbas Mine", Text("SharedCanvas/MineStatus/Title"));
         Assert.Equal("Mined 0 / 5", Text("SharedCanvas/MineStatus/Progress/Text"));
         Assert.Equal(5, GameObject.Find("MineCtrl").GetComponentsInChildren<Ore>().Length);
+        Assert.Equal(0f, Alpha("SharedCanvas/Minimap"));
         Assert.Equal(0.5f, Vignette());
     }
 

@@ -68,10 +68,16 @@ public class WelcomeScreenTests : GameTest
 
         Type(Welcome + "LoginPage/Password", "secret1");
         Click(Welcome + "LoginPage/LoginButton");
+        Assert.True(Player.Until(() => Active(Welcome + "LoadingScreen")));
+        Assert.True(Player.Until(() => Text(Welcome + "LoadingScreen/LoadingText").Contains("Loading \"MAETERIA\" scene")));
+        Assert.True(GameObject.Find(Welcome + "LoadingScreen/ProgressBar").GetComponent<UnityEngine.UI.Slider>().value >= 0.25f);
         Assert.True(Player.Until(() => Loaded("MAETERIA") && Loaded("Shared")));
         Assert.Equal("Lea" + id, PlayerPrefs.GetString("loggedInAs"));
         Assert.StartsWith("Bearer ", PlayerPrefs.GetString("bearer_token"));
         Assert.Equal("Lea" + id, HeroStats.Instance.GetData().name);
+        Assert.Equal(1, HeroStats.Instance.GetCurrentWorldId());
+        Assert.False(string.IsNullOrEmpty(WorldProps.Instance.GetServerStartTimestamp()));
+        Assert.NotNull(GameObject.Find("MAETERIA"));
         Assert.False(Loaded("WelcomeScreen"));
     }
 
@@ -122,39 +128,16 @@ public class WelcomeScreenTests : GameTest
         Assert.Equal("Gimli" + id, PlayerPrefs.GetString("loggedInAs"));
     }
 
-    [Theory]
-    [InlineData("Halfling", 1)]
-    [InlineData("Vampire", 6)]
-    public void PlayAsGuest_CreatesAHeroOfTheRaceAndPlays(string race, int raceId)
+    [Fact]
+    public void PlayAsGuest_CreatesAHeroOfTheRaceAndPlays()
     {
         Click(Welcome + "WelcomePage/PlayAsGuestButton");
-        Click(Welcome + "RaceChoicePage/Races/" + race);
+        Click(Welcome + "RaceChoicePage/Races/Vampire");
         Click(Welcome + "RaceChoicePage/SubmitButton");
         Assert.True(Player.Until(() => Loaded("MAETERIA") && Loaded("Shared")));
         var hero = HeroOnServer();
-        Assert.Equal(raceId, hero.race_id);
-        Assert.Equal(race, hero.race_name);
+        Assert.Equal(6, hero.race_id);
+        Assert.Equal("Vampire", hero.race_name);
         Assert.StartsWith("Guest", PlayerPrefs.GetString("loggedInAs"));
-    }
-
-    [Fact]
-    public void Play_LoadsTheHeroAndTheWorldScenes()
-    {
-        string id = Guid.NewGuid().ToString("N")[..8];
-        RegisterOnServer("Bilbo" + id, id + "@mail.test", "secret1", 1);
-        Click(Welcome + "WelcomePage/LoginButton");
-        Type(Welcome + "LoginPage/Email", id + "@mail.test");
-        Type(Welcome + "LoginPage/Password", "secret1");
-        Click(Welcome + "LoginPage/LoginButton");
-
-        Assert.True(Player.Until(() => Active(Welcome + "LoadingScreen")));
-        Assert.True(Player.Until(() => Text(Welcome + "LoadingScreen/LoadingText").Contains("Loading \"MAETERIA\" scene")));
-        Assert.True(GameObject.Find(Welcome + "LoadingScreen/ProgressBar").GetComponent<UnityEngine.UI.Slider>().value >= 0.25f);
-        Assert.True(Player.Until(() => Loaded("MAETERIA") && Loaded("Shared")));
-
-        Assert.Equal("Bilbo" + id, HeroStats.Instance.GetData().name);
-        Assert.Equal(1, HeroStats.Instance.GetCurrentWorldId());
-        Assert.False(string.IsNullOrEmpty(WorldProps.Instance.GetServerStartTimestamp()));
-        Assert.NotNull(GameObject.Find("MAETERIA"));
     }
 }

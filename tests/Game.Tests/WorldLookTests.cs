@@ -157,6 +157,8 @@ public class WorldLookTests : GameTest
             // Not on the hidden collision, nor outside the triangle.
             Assert.DoesNotContain(points, p => p.position == new Vector3(15, 15) || p.position == new Vector3(13, 17));
             Assert.Equal(new Vector3(3.5f, 12.5f), GameObject.Find("MAETERIA/TilemapVisualizer").transform.GetChild(0).position);
+            string locations = System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "locations.json"));
+            Assert.Contains("{\"name\":\"General Store\",\"type\":0,\"tile\":{\"x\":12,\"y\":5,\"z\":0}}", locations);
 
             Player.Tap(7, 5, true);
             Assert.True(Player.Until(() => log.Contains("6, 5 -> 7, 5")));

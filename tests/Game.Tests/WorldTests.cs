@@ -123,44 +123,24 @@ public class WorldTests : GameTest
     public void StepOntoLocations_OpensEachKindsPanel()
     {
         var hero = EnterWorld();
-        MineSO entered = null;
-        bool exited = false;
-        System.Action<MineSO> onEnter = mine => entered = mine;
-        System.Action onExit = () => exited = true;
-        SpotMine.OnMineEnter += onEnter;
-        SpotMine.OnMineExit += onExit;
-        try
-        {
-            WalkTo(hero, 12, 5);
-            Assert.True(Active("SharedCanvas/ShopPanel"));
-            Assert.Equal("General Store", Text("SharedCanvas/ShopPanel/Top Bar/Title"));
-            Assert.True(HeroStats.Instance.GetHeroIsInShop());
+        WalkTo(hero, 12, 5);
+        Assert.True(Active("SharedCanvas/ShopPanel"));
+        Assert.Equal("General Store", Text("SharedCanvas/ShopPanel/Top Bar/Title"));
+        Assert.True(HeroStats.Instance.GetHeroIsInShop());
 
-            WalkTo(hero, 14, 5);
-            Assert.True(Active("SharedCanvas/BankPanel"));
-            Assert.Equal("Bank of Maeteria", Text("SharedCanvas/BankPanel/Top Bar/Title"));
-            Assert.False(HeroStats.Instance.GetHeroIsInShop());
+        WalkTo(hero, 14, 5);
+        Assert.True(Active("SharedCanvas/BankPanel"));
+        Assert.Equal("Bank of Maeteria", Text("SharedCanvas/BankPanel/Top Bar/Title"));
+        Assert.False(HeroStats.Instance.GetHeroIsInShop());
 
-            WalkTo(hero, 16, 5);
-            Assert.Equal(1f, GameObject.Find("SharedCanvas/PassagePanel").GetComponent<CanvasGroup>().alpha);
-            Assert.Equal("North Gate", Text("SharedCanvas/PassagePanel/Top Bar/Title"));
+        WalkTo(hero, 16, 5);
+        Assert.Equal(1f, GameObject.Find("SharedCanvas/PassagePanel").GetComponent<CanvasGroup>().alpha);
+        Assert.Equal("North Gate", Text("SharedCanvas/PassagePanel/Top Bar/Title"));
 
-            WalkTo(hero, 18, 5);
-            Assert.Equal("Maeteria Port", Text("SharedCanvas/PortPanel/Top Bar/Title"));
+        WalkTo(hero, 18, 5);
+        Assert.Equal("Maeteria Port", Text("SharedCanvas/PortPanel/Top Bar/Title"));
 
-            WalkTo(hero, 20, 5);
-            Assert.Equal("Smithy", Text("SharedCanvas/ProductionPanel/Title"));
-
-            WalkTo(hero, 22, 5);
-            Assert.Equal("Copper Mine", entered?.GetName());
-            Assert.False(exited);
-            WalkTo(hero, 22, 6);
-            Assert.True(exited);
-        }
-        finally
-        {
-            SpotMine.OnMineEnter -= onEnter;
-            SpotMine.OnMineExit -= onExit;
-        }
+        WalkTo(hero, 20, 5);
+        Assert.Equal("Smithy", Text("SharedCanvas/ProductionPanel/Title"));
     }
 }

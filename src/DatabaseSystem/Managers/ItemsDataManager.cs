@@ -6,7 +6,6 @@ namespace DatabaseSystem.Managers
     /// <summary>
     /// The consumable items of the game, keyed by their guid.
     /// </summary>
-    [CreateAssetMenu(menuName = "Database/Items Data Manager")]
     public class ItemsDataManager : ScriptableObject
     {
         private Dictionary<string, Consumable> _items = new Dictionary<string, Consumable>();
@@ -17,7 +16,6 @@ namespace DatabaseSystem.Managers
         /// </summary>
         public void Initialize()
         {
-            _items = new Dictionary<string, Consumable>();
             foreach (ConsumableSO consumable in Resources.LoadAll<ConsumableSO>("ScriptableObjects/Items"))
             {
                 consumable.model.guid = consumable.guid;
