@@ -41,7 +41,9 @@ public static class Player
             case "hover": Hover(arg); return true;
             case "set":
                 var choice = arg.Split(' ', 2);
-                return choice.Length == 2 && Set(choice[0], choice[1]);
+                if (choice.Length != 2) return false;
+                Set(choice[0], choice[1]);
+                return true;
             case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); return true;
             case "step": FrameStep = float.Parse(arg, CultureInfo.InvariantCulture); return true;
             case "look": Console.WriteLine(Look()); return true;
@@ -149,16 +151,21 @@ public static class Player
     public static bool Set(string path, string value)
     {
         var go = Named(path);
-        if (go?.GetComponent<TMP_Dropdown>() is TMP_Dropdown dropdown)
+        if (go == null) return false;
+        if (go.GetComponent<TMP_Dropdown>() is TMP_Dropdown dropdown)
         {
             int index = dropdown.options.FindIndex(o => o.text == value);
             if (index < 0) Console.WriteLine($"No option '{value}' in '{path}'");
             else dropdown.value = index;
             return index >= 0;
         }
-        if (go?.GetComponent<Slider>() is not Slider slider) return false;
-        slider.value = float.Parse(value, CultureInfo.InvariantCulture);
-        return true;
+        if (go.GetComponent<Slider>() is Slider slider)
+        {
+            slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+            return true;
+        }
+        Console.WriteLine($"'{path}' is neither a dropdown nor a slider");
+        return false;
     }
 
     /// <summary>A mouse button at a world position, through the main camera.</summary>
@@ -195,7 +202,7 @@ public static class Player
     /// <summary>The path that names the object, with "[n]" where siblings share its name.</summary>
     static string PathOf(Transform t)
     {
-        string name = (t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name);
+        string name = t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         return t.parent != null && t.parent.Cast<Transform>().Count(s => s.name == t.name && s.gameObject.activeInHierarchy) > 1 ? $"{name}[{Index(t)}]" : name;
     }
 

@@ -8,7 +8,7 @@ public class MenuAndOptionsTests : GameTest
 {
     static float PanelAlpha(string panel) => Alpha("SharedCanvas/" + panel);
     static void Key(string key) { Player.Execute("key " + key); Player.Wait(0.05f); }
-    static void Set(string path, string value) { Assert.True(Player.Execute($"set SharedCanvas/{path} {value}")); Player.Wait(0.05f); }
+    static void Set(string path, string value) { Assert.True(Player.Set("SharedCanvas/" + path, value)); Player.Wait(0.05f); }
 
     static GameObject LogInAsAdmin()
     {
