@@ -51,10 +51,11 @@ public static class Scenes
         var loginPage = Build.Object("LoginPage", root.transform).transform;
         var email = Build.Input("Email", loginPage);
         var password = Build.Input("Password", loginPage);
+        password.contentType = TMP_InputField.ContentType.Password;
         var login = Build.Button("LoginButton", loginPage, "Log in");
         var backFromLogin = Build.Button("BackButton", loginPage, "Back");
         loginPage.gameObject.AddComponent<LoginForm>()
-            .Set("email", email.textComponent).Set("password", password.textComponent)
+            .Set("email", email).Set("password", password)
             .Set("loginButton", login).Set("loadingWrapper", Loading(loginPage));
 
         var raceChoicePage = Build.Object("RaceChoicePage", root.transform).transform;
@@ -74,6 +75,7 @@ public static class Scenes
         var emailField = Build.Input("Email", registrationPage);
         var passwordField = Build.Input("Password", registrationPage);
         var confirmField = Build.Input("PasswordConfirmation", registrationPage);
+        passwordField.contentType = confirmField.contentType = TMP_InputField.ContentType.Password;
         var register = Build.Button("RegisterButton", registrationPage, "Register");
         var backFromRegistration = Build.Button("BackButton", registrationPage, "Back");
         GameObject Error(string name, string text) => Build.Text(name, registrationPage, text).gameObject;

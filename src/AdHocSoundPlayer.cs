@@ -63,8 +63,7 @@ public class AdHocSoundPlayer : MonoBehaviour
     }
 
     /// <summary>
-    /// Lowers music to a third (for example 9 to 3) and then restores it in the same call, because
-    /// the coroutine only starts playback and does not wait here.
+    /// Lowers music to a third (for example 9 to 3) and restores it once the sound has played.
     /// </summary>
     public void PlayLevelUp()
     {
@@ -75,9 +74,7 @@ public class AdHocSoundPlayer : MonoBehaviour
         UISettings.Instance.SetMusicVolume(newMusicLevel);
         _audioSource.clip = levelUpSound;
         _selectedSoundLength = levelUpSound.length;
-        StartCoroutine(PlaySelectedSoundOnce());
-        UISettings.Instance.SetMusicVolume(musicLevel);
-        Debug.Log("Setting music vol back to " + musicLevel);
+        StartCoroutine(PlaySelectedSoundOnce(musicLevel));
     }
 
     /// <summary>
@@ -98,10 +95,12 @@ public class AdHocSoundPlayer : MonoBehaviour
         StartCoroutine(PlaySelectedSoundXTimes(3));
     }
 
-    private IEnumerator PlaySelectedSoundOnce()
+    private IEnumerator PlaySelectedSoundOnce(int musicLevel)
     {
         _audioSource.Play();
         yield return new WaitForSeconds(_selectedSoundLength);
+        UISettings.Instance.SetMusicVolume(musicLevel);
+        Debug.Log("Setting music vol back to " + musicLevel);
     }
 
     /// <summary>
@@ -136,7 +135,8 @@ public class AdHocSoundPlayer : MonoBehaviour
 
         _audioSource.clip = clip;
         _selectedSoundLength = clip.length;
-        PlayClipPart(startTime, playDuration);
+        // No duration plays the clip to its end.
+        PlayClipPart(startTime, playDuration > 0f ? playDuration : clip.length - startTime);
     }
 
     

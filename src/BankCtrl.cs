@@ -85,6 +85,10 @@ public class BankCtrl : MonoBehaviour
             Debug.Log(res.Text);
 
             this.processAPIResponse(res.Text);
+        }).Catch(err =>
+        {
+            Debug.Log(err.Message);
+            this._loadingWrapper.SetActive(false);
         });
     }
 
@@ -148,6 +152,10 @@ public class BankCtrl : MonoBehaviour
             Debug.Log("now here");
             this.processAPIResponse(res.Text);
             this._loadingWrapper.SetActive(false);
+        }).Catch(err =>
+        {
+            Debug.Log(err.Message);
+            this._loadingWrapper.SetActive(false);
         });
     }
 
@@ -168,6 +176,10 @@ public class BankCtrl : MonoBehaviour
         {
             Debug.Log("now there");
             this.processAPIResponse(res.Text);
+            this._loadingWrapper.SetActive(false);
+        }).Catch(err =>
+        {
+            Debug.Log(err.Message);
             this._loadingWrapper.SetActive(false);
         });
     }

@@ -40,7 +40,7 @@ public class ScriptableObjectIdDrawer : PropertyDrawer
         bool isAsset = !string.IsNullOrEmpty(objectPath);
         if (property.type == "string" && isAsset)
         {
-            if (firstGui || property.stringValue == "")
+            if (property.stringValue == "")
             {
                 Event e = Event.current;
                 property.stringValue = System.Guid.NewGuid().ToString();
@@ -48,6 +48,7 @@ public class ScriptableObjectIdDrawer : PropertyDrawer
                 property.serializedObject.ApplyModifiedProperties();
                 e.Use();
                 firstGui = false;
+                EditorGUI.EndProperty();
                 return;
             }
             GUIStyle style = new GUIStyle(EditorStyles.label);
@@ -61,6 +62,7 @@ public class ScriptableObjectIdDrawer : PropertyDrawer
 
         GUI.enabled = false;
         EditorGUI.LabelField(position, "This works on string Properties. :D - ID will be set on asset guest");
+        GUI.enabled = true;
         EditorGUI.EndProperty();
     }
 }

@@ -36,6 +36,11 @@ public class CombinedLoader : MonoBehaviour
         StartCoroutine(LoadGameScenes());
     }
 
+    public void HideLoader()
+    {
+        loadingScreen.SetActive(false);
+    }
+
     private IEnumerator LoadGameScenes()
     {
         loadingScreen.SetActive(true);
@@ -45,8 +50,10 @@ public class CombinedLoader : MonoBehaviour
         string sharedScene = "Shared";
 
         loadingText.text += "\nLoading \"" + worldScene + "\" scene... ";
-        // Single mode unloads every open scene, including the one running this loader.
+        // Single mode unloads every open scene, including the one running this loader, so the
+        // world waits at 0.9 until Shared has been asked for below.
         var worldOperation = SceneManager.LoadSceneAsync(worldScene, LoadSceneMode.Single);
+        worldOperation.allowSceneActivation = false;
 
         // Scene progress stops at 0.9; with weight 0.25 the bar reaches about 0.725, with 1 (the
         // journey world) it reaches 1.4, which the clamp caps at 1.

@@ -106,6 +106,11 @@
             MinimapGenerator.OnMinimapGenerated -= this.Initialize;
         }
 
+        void OnDestroy()
+        {
+            yearTranslation.StringChanged -= OnStringChanged;
+        }
+
         /// <summary>
         /// Order matters: the clock must be parsed before the light, vignette, location lights and
         /// fog are set from it.
@@ -134,7 +139,8 @@
                 "Year"
             ).ToString();
 
-            // Start listening for Y value change
+            // Start listening for Y value change, once however often the minimap is generated
+            yearTranslation.StringChanged -= OnStringChanged;
             yearTranslation.StringChanged += OnStringChanged;
 
             // FixedUpdate does nothing until this is set.
@@ -307,8 +313,8 @@
             this.seconds += Time.fixedDeltaTime * this.tick;
             
             if (this.seconds >= 60) {
-                // Resets to 0 instead of subtracting 60, so any overshoot past 60 is dropped.
-                this.seconds = 0;
+                // Subtracts 60, so an overshoot past 60 carries into the next minute.
+                this.seconds -= 60;
                 this.mins++;
             }
 

@@ -66,8 +66,8 @@ public class EquipmentItem : MonoBehaviour,
         if (_itemSO == null)
             return;
         // Dropping onto an object tagged "InventoryItemsWrapper" asks the server to unequip.
-        // Raycasts stay off until success, so the slot cannot be dragged again while the request
-        // is pending.
+        // Raycasts stay off until the server answers, so the slot cannot be dragged again while the
+        // request is pending.
         if (eventData.pointerCurrentRaycast.gameObject?.tag == INVENTORY_ITEMS_WRAPPER)
         {
             Debug.Log("dragEndedCallback.......");
@@ -121,12 +121,14 @@ public class EquipmentItem : MonoBehaviour,
             else
             {
                 Debug.Log("Not UnDressed. Error: " + apiResponse.error_message);
+                blockRaycasts(true);
             }
             RestClient.ClearDefaultParams();
         })
         .Catch(err =>
         {
             Debug.Log(err.Message);
+            blockRaycasts(true);
         });
     }
 }

@@ -8,6 +8,7 @@ public enum EquipmentPlacement
     LeftHand,
     Amulet,
     Helm,
+    FirstRing,
     SecondRing,
     Chest,
     FirstGlove,

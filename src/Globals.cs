@@ -4,6 +4,6 @@
 public static class Globals
 {
     public static string apiBasePath = "https://api.game-server.example";
-    public static string wsAddress = "ws://api.game-server.example:8080";
+    public static string wsAddress = "wss://api.game-server.example:8080";
     
 }

@@ -45,9 +45,8 @@ public class GridMovementTest : MonoBehaviour
             Vector3 clickPosition = GetMouseWorldPosition();
             int endX, endY;
             GetXY(clickPosition, out endX, out endY);
-            // The player position is truncated toward zero while the click position is floored.
-            // The two differ for negative values: -0.5 becomes 0 here but -1 for the click.
-            List<PathNode> path = pathFinder.FindPath((int)player.transform.position.x, (int)player.transform.position.y, endX, endY);
+            // The player position is floored like the click position: -0.5 becomes -1 for both.
+            List<PathNode> path = pathFinder.FindPath(Mathf.FloorToInt(player.transform.position.x), Mathf.FloorToInt(player.transform.position.y), endX, endY);
             Debug.Log("path");
             Debug.Log(path);
             if(path != null)

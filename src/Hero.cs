@@ -131,6 +131,7 @@ public class Hero : Character
     private void initiateInputActions()
     {
         var actionMap = new InputActionAsset().AddActionMap("DefaultMap");
+        _actionMap = actionMap;
 
         _leftClickAction = actionMap.AddAction("LeftClick", binding: "<Mouse>/leftButton");
         _leftClickAction.started += ctx => HandleLeftMouseClick();

@@ -74,11 +74,8 @@ public class HeroEquipment
 
                                                         _weaponUsed = (WeaponSO)WorldProps.Instance.getItemById(heroEquipmentItem.item_id);
                                                         break;
-                                                    // Type 24 uses the LeftHand slot, so with a type
-                                                    // 19–21 item present, Add throws on the duplicate
-                                                    // key.
                                                     case 24: // rings
-                                                        equipment.Add(EquipmentPlacement.LeftHand, heroEquipmentItem);
+                                                        equipment.Add(EquipmentPlacement.FirstRing, heroEquipmentItem);
                                                         break;
                                                     case 22: // amulet
                                                         equipment.Add(EquipmentPlacement.Amulet, heroEquipmentItem);
@@ -103,9 +100,7 @@ public class HeroEquipment
                                             });
 
                       PrintHeroEquipmentToConsole();
-                      // Throws when no handler is subscribed, because the event is not
-                      // null-checked.
-                      OnEquipmentUpdated();
+                      OnEquipmentUpdated?.Invoke();
 
 
                   });
@@ -132,10 +127,10 @@ public class HeroEquipment
     public void ClearAllEquipment()
     {
         Debug.Log("CLEARING ALL Equipment: ");
-        // Only the slots are cleared; the weapon from GetWeaponUsed stays until the next load.
         equipment = new Dictionary<EquipmentPlacement, HeroEquipmentItem>();
+        _weaponUsed = null;
 
-        OnEquipmentUpdated();
+        OnEquipmentUpdated?.Invoke();
     }
 
     public Dictionary<EquipmentPlacement, HeroEquipmentItem> getHeroItems()

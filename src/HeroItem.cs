@@ -1,10 +1,10 @@
-using UnityEngine;
+using Newtonsoft.Json;
 
 [System.Serializable]
 public class HeroItem
 {
     /// <summary>
-    /// Field names mirror the server's JSON keys; JsonUtility matches them exactly.
+    /// Field names mirror the server's JSON keys; the parser matches them exactly.
     /// </summary>
     public int hero_item_id;
     public string guid;
@@ -25,10 +25,11 @@ public class HeroItem
     public string parameters;
 
     /// <summary>
-    /// Absent keys keep their default values; malformed JSON makes JsonUtility throw.
+    /// Absent keys keep their default values; malformed JSON makes the parser throw. JsonConvert,
+    /// unlike JsonUtility, fills the nullable fields.
     /// </summary>
     public static HeroItem CreateFromJSON(string jsonString)
     {
-        return JsonUtility.FromJson<HeroItem>(jsonString);
+        return JsonConvert.DeserializeObject<HeroItem>(jsonString);
     }
 }

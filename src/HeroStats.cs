@@ -57,7 +57,7 @@ public class HeroStats
         _data.occupied_with = heroDataToUpdate.occupied_with;
         _data.occupation_start = heroDataToUpdate.occupation_start;
         _data.occupation_finish = heroDataToUpdate.occupation_finish;        
-        OnHeroDataUpdated();
+        OnHeroDataUpdated?.Invoke();
     }
 
     /// <summary>
@@ -73,7 +73,7 @@ public class HeroStats
                 descriptor.SetValue(_data, statValue);
             }
         }
-        OnHeroDataUpdated();
+        OnHeroDataUpdated?.Invoke();
     }
 
     /// <summary>
@@ -90,7 +90,7 @@ public class HeroStats
         int currectStatValue = (int)_data.GetType().GetProperty(statName).GetValue(_data, null);
         int newStatValue = currectStatValue + statIncrement;
         _data.GetType().GetProperty(statName).SetValue(_data, newStatValue);        
-        OnHeroDataUpdated();
+        OnHeroDataUpdated?.Invoke();
     }
     
     /// <summary>
@@ -104,7 +104,7 @@ public class HeroStats
         _data.mana = heroDataToUpdate.mana;
         _data.gold = heroDataToUpdate.gold;
         _data.baggage_taken = heroDataToUpdate.baggage_taken;
-        OnHeroDataUpdated();
+        OnHeroDataUpdated?.Invoke();
     }
 
     public void AddExp(int expGained)
@@ -117,13 +117,13 @@ public class HeroStats
         {
             heroLevelUp();
         }
-        OnHeroDataUpdated();
+        OnHeroDataUpdated?.Invoke();
     }
 
     public void DecreaseGold(int goldSpent)
     {
         _data.gold -= goldSpent;
-        OnHeroDataUpdated();
+        OnHeroDataUpdated?.Invoke();
     }
 
     private void heroLevelUp()
@@ -143,10 +143,10 @@ public class HeroStats
             HeroFullData heroFullData = JsonConvert.DeserializeObject<HeroFullDataResponse>(res.Text).heroData;
             _data = heroFullData;
             Debug.Log("printFullStats:" + printFullStats());
-            OnHeroDataUpdated();
+            OnHeroDataUpdated?.Invoke();
             Debug.Log("Gained new Hero level: " + _data.level);
-            // The event carries the level that the refresh brought, and it has no null check.
-            OnHeroLevelUp(_data.level);
+            // The event carries the level that the refresh brought.
+            OnHeroLevelUp?.Invoke(_data.level);
         });
     }
 
@@ -245,6 +245,6 @@ public class HeroStats
 
     public void TriggerHeroStatsUpdate()
     {
-        OnHeroDataUpdated();
+        OnHeroDataUpdated?.Invoke();
     }
 }

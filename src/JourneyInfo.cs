@@ -46,7 +46,8 @@ public class JourneyInfo : MonoBehaviour
             
             
             // Strictly below zero, so at exactly zero it shows "Arrived" for one more tick before
-            // loading. The flag makes loading start only once even though this runs every second.
+            // loading. The flag makes loading start only once even though this runs every second,
+            // until a failed request clears it.
             if (timeLeft < 0 && !_gameStarted)
             {
                 _gameStarted = true;
@@ -58,6 +59,11 @@ public class JourneyInfo : MonoBehaviour
                         HeroStats.Instance.SetOccupiedWith(heroEssentials.occupied_with);
                         Debug.Log("JI heroEssentials.occupied_with: " + heroEssentials.occupied_with);
                         gameObject.GetComponent<CombinedLoader>().LoadScenes();
+                    }).Catch(err =>
+                    {
+                        // The next tick asks again.
+                        Debug.Log(err.Message);
+                        _gameStarted = false;
                     });
             }
         }

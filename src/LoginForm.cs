@@ -8,11 +8,11 @@ using Proyecto26;
 /// </summary>
 public class LoginForm : MonoBehaviour
 {
-    [SerializeField] private TextMeshProUGUI email;
+    [SerializeField] private TMP_InputField email;
     /// <summary>
-    /// Text is read from TextMeshProUGUI labels, not input fields.
+    /// Text is read from the input fields, not their labels, which mask the password.
     /// </summary>
-    [SerializeField] private TextMeshProUGUI password;
+    [SerializeField] private TMP_InputField password;
     [SerializeField] private Button loginButton;
     [SerializeField] private GameObject loadingWrapper;
 
@@ -46,7 +46,7 @@ public class LoginForm : MonoBehaviour
 
         RestClient.Post(currentRequest).Then(res =>
         {
-            // The spinner is hidden on any response but not in Catch.
+            // The spinner is hidden on any response, and in Catch.
             loadingWrapper.SetActive(false);
 
             EmailLoginResponse response = Newtonsoft.Json.JsonConvert.DeserializeObject<EmailLoginResponse>(res.Text);
@@ -65,6 +65,10 @@ public class LoginForm : MonoBehaviour
                 Debug.Log("Not Logged In. Error: ");
             }
 
-        }).Catch(err => Debug.Log(err.Message));
+        }).Catch(err =>
+        {
+            Debug.Log(err.Message);
+            loadingWrapper.SetActive(false);
+        });
     }
 }

@@ -144,6 +144,10 @@ public class MinimapController : MonoBehaviour
         if (_heroIsInMiningLocation) {
             return; //this should not be executed while in a mining location
         }
+        // The markers come with the captured texture, which may arrive after the first frames.
+        if (heroMarker == null) {
+            return;
+        }
 
         calculateUVRect();
         updateMinimapLocationsMarkers();
@@ -167,10 +171,9 @@ public class MinimapController : MonoBehaviour
         viewportSizeX = minimapSize / minimapCaptureSize.x;
         viewportSizeY = minimapSize / minimapCaptureSize.y;
 
-        // Clamp01 only limits the lower corner, so near the right or top edge the window can still
-        // extend past 1.
-        uvRect.x = Mathf.Clamp01(playerPosX - viewportSizeX / 2f);
-        uvRect.y = Mathf.Clamp01(playerPosY - viewportSizeY / 2f);
+        // The window stays inside the capture, near its edges too.
+        uvRect.x = Mathf.Clamp(playerPosX - viewportSizeX / 2f, 0f, 1f - viewportSizeX);
+        uvRect.y = Mathf.Clamp(playerPosY - viewportSizeY / 2f, 0f, 1f - viewportSizeY);
 
         uvRect.width = viewportSizeX;
         uvRect.height = viewportSizeY;

@@ -19,6 +19,9 @@ public class MinimapTooltipManager : MonoBehaviour
     {
         if (!overlayContainer) return;
 
+        // The clone of a tooltip not yet hidden goes first, so one is shown at a time.
+        HideTooltip(tooltip);
+
         // Clone the tooltip
         activeTooltipClone = Instantiate(tooltip, overlayContainer);
         activeTooltipClone.name = tooltip.name + " (Clone)";

@@ -46,8 +46,7 @@ public class Modal : MonoBehaviour
 
             // Requires the scale to be exactly zero, which MoveTowards does reach.
             if(goalScale == 0 && this.transform.localScale == new Vector3(goalScale, goalScale, goalScale)) {
-                // Throws if nothing has subscribed to the event.
-                OnModalClosed();
+                OnModalClosed?.Invoke();
                 Destroy(gameObject);
             }
         }

@@ -120,12 +120,15 @@
                     Debug.Log("Couldn't use passage. Error: " + mapMove.errorMessage);
 
                     UIManager.Instance.ShowWarningBubble("Couldn't use passage.\nError: " + mapMove.errorMessage);
+                    this.gameObject.GetComponent<CombinedLoader>().HideLoader();
                 }
             });
             
             // Catches transport failures only; an unsuccessful reply is handled inside Then.
             promise.Catch(err => { // 500, 404 and such
                 Debug.Log(err.Message);
+                UIManager.Instance.ShowWarningBubble("Couldn't use passage.\nError: " + err.Message);
+                this.gameObject.GetComponent<CombinedLoader>().HideLoader();
             });
         }
     }

@@ -10,7 +10,7 @@ public class PreGraveyardTrigger : MonoBehaviour
     
     private void Start()
     {
-        int hasShownBubble = PlayerPrefs.GetInt(hasShownKey, 0);
+        hasShownBubble = PlayerPrefs.GetInt(hasShownKey, 0) == 1;
     }
     private void Update()
     {

@@ -153,17 +153,20 @@ public class ProdQueue : MonoBehaviour
                 {
                     _heroInventory.amendHeroInventoryByItemId(prodLineSlot.prodLine.ingredient3.guid, -1 * prodLineSlot.prodLine.ingredient3Quantity);
                 }
-                // Removes the last child, a placeholder, to make room. Destroy is deferred, so
-                // that child is still counted until the frame ends.
-                Destroy(transform.GetChild(_totalSlots - 1).gameObject);
-
-                // initialize the new production queue item
+                // initialize the new production queue item; an item WorldProps doesn't know gets
+                // no slot, and its placeholder stays, as in Initialize
                 ProdQueueSlot newSlot = initializeSlot(prodStartResponse.producedItem);
                 Debug.Log("_totalSlots: " + _totalSlots);
                 Debug.Log("_freeSlots: " + _freeSlots);
-                // Example: with two slots already running, initializeSlot drops free from 4 to 3,
-                // giving index 6 - 3 - 1 = 2, right after them.
-                newSlot.transform.SetSiblingIndex(_totalSlots - _freeSlots - 1);
+                if (newSlot != null)
+                {
+                    // Removes the last placeholder to make room. Destroy is deferred, so that
+                    // child is still counted until the frame ends.
+                    Destroy(transform.GetChild(_totalSlots - 1).gameObject);
+                    // Example: with two slots already running, initializeSlot drops free from 4
+                    // to 3, giving index 6 - 3 - 1 = 2, right after them.
+                    newSlot.transform.SetSiblingIndex(_totalSlots - _freeSlots - 1);
+                }
 
                 Debug.Log("Adding occupation EXP: " + prodLineSlot.prodLine.occupationExp);
                 // Invoked without a null check, so it needs a subscriber. ProductionCtrl holds one

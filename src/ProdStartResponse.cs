@@ -1,4 +1,4 @@
-using UnityEngine;
+using Newtonsoft.Json;
 
 [System.Serializable]
 public class ProdStartResponse
@@ -11,11 +11,11 @@ public class ProdStartResponse
     public LevelUpResponse heroLevelUp { get; set; }
     public LevelUpResponse occupationLevelUp { get; set; }
     /// <summary>
-    /// Malformed JSON makes JsonUtility throw; absent keys leave fields at their defaults, e.g.
-    /// toolCount 0.
+    /// Malformed JSON makes the parser throw; absent keys leave fields at their defaults, e.g.
+    /// toolCount 0. JsonConvert, unlike JsonUtility, fills the level-up properties.
     /// </summary>
     public static ProdStartResponse CreateFromJSON(string jsonString)
     {
-        return JsonUtility.FromJson<ProdStartResponse>(jsonString);
+        return JsonConvert.DeserializeObject<ProdStartResponse>(jsonString);
     }
 }

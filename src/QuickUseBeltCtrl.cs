@@ -76,9 +76,8 @@ public class QuickUseBeltCtrl : MonoBehaviour
             ItemSO item = worldProps.getItemById(heroItem.Value.item_id);
             if (item == null)
             {
-                // This is a return, not a continue, so an item id that WorldProps does not know
-                // stops filling the rest of the bar.
-                return;
+                // An item id that WorldProps does not know is skipped; the rest still fill the bar.
+                continue;
             }
             if (item.GetType() == typeof(ConsumableSO))
             {

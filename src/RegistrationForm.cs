@@ -133,13 +133,18 @@ public class RegistrationForm : MonoBehaviour
             passwordTooShortErrorMsg.SetActive(true);
             passwordValid = false;
         }
+        // A confirmation given earlier is checked again against the changed password.
+        if (passwordConfirmationInputField.text != "")
+        {
+            ValidateConfirmPassword(passwordConfirmationInputField.text);
+        }
     }
 
     void ValidateConfirmPassword(string input)
     {
         string pass = passwordInputField.text;
-        // Compares against the password as it is now, so changing the password after confirming
-        // leaves passwordConfirmed at its old value until the confirmation field is edited again.
+        // Compares against the password as it is now; ValidatePassword calls this again when the
+        // password changes after confirming.
         if (input == pass)
         {
             passwordsDoNotMatchErrorMsg.SetActive(false);
@@ -172,17 +177,17 @@ public class RegistrationForm : MonoBehaviour
         
 
 
-        // Values come from the TextMeshProUGUI labels, not the input fields the validators
-        // checked, so both must show the same text.
+        // Values come from the input fields the validators checked, not their labels, which
+        // mask the password.
         currentRequest = new RequestHelper
         {
             Uri = Globals.apiBasePath + "/auth/register",
             Params = new Dictionary<string, string>
             {
-                { "name", heroName.text},
+                { "name", nameInputField.text},
                 { "raceId", PlayerPrefs.GetInt("race_id").ToString() },
-                { "email", email.text },
-                { "password", password.text }
+                { "email", emailInputField.text },
+                { "password", passwordInputField.text }
             },
             EnableDebug = true
         };
@@ -206,7 +211,7 @@ public class RegistrationForm : MonoBehaviour
                     // Stored with the "Bearer " prefix, so WelcomeScreen.Play can use it as the
                     // Authorization header as it is.
                     PlayerPrefs.SetString("bearer_token", "Bearer " + jsonResponse.data.token);
-                    PlayerPrefs.SetString("loggedInAs", heroName.text);
+                    PlayerPrefs.SetString("loggedInAs", nameInputField.text);
                     transform.parent.GetComponent<WelcomeScreen>().Play();
                 }
                 else

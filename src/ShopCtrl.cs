@@ -20,8 +20,8 @@ public class ShopCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// Gold is read once here. Once the panel is deactivated, it updates only through
-    /// OnHeroDataUpdated while the panel is enabled.
+    /// Gold is read here and on each open; while the panel is enabled it updates through
+    /// OnHeroDataUpdated.
     /// </summary>
     void Start()
     {
@@ -49,6 +49,7 @@ public class ShopCtrl : MonoBehaviour
     public void loadShop(Shop foundLocation)
     {
         this.gameObject.SetActive(true);
+        updateGold();
         transform.Find("Top Bar/Title").gameObject.GetComponent<TextMeshProUGUI>().text = foundLocation.locationSO.name;
         // Each open replaces the previous shop's items with this location's list.
         displayAvailableItems(foundLocation.locationSO.GetAvailableItems());

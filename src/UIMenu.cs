@@ -186,7 +186,8 @@ public class UIMenu : MonoBehaviour
 
     private void OnDestroy()
     {
-        // toggleAdminPanelAction is not unsubscribed or disposed here, unlike the others.
+        toggleAdminPanelAction.performed -= HandleAKeyPress;
+        toggleAdminPanelAction.Dispose();
         toggleHeroPanelAction.performed -= ToggleHeroPanel;
         toggleHeroPanelAction.Dispose();
         toggleInventoryPanelAction.performed -= ToggleInventoryPanel;

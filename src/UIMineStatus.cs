@@ -34,6 +34,7 @@ public class UIMineStatus : MonoBehaviour
     private CanvasGroup _regenerateOresButtonCanvasGroup;
     private CanvasGroup _learnButtonCanvasGroup;
     private MineStatus _mineStatus;
+    private HeroDataMining _heroData;
     private MineSO _mineInfo;
     private string _occupationName;
 
@@ -122,11 +123,12 @@ public class UIMineStatus : MonoBehaviour
     }
 
     /// <summary>
-    /// Refreshes all widgets from the latest status; heroData may be null, as when the timer ends.
+    /// Refreshes all widgets from the latest status and hero data.
     /// </summary>
     private void mineStatusUpdate(MineStatus mineStatus, HeroDataMining heroData)
     {
         _mineStatus = mineStatus;
+        _heroData = heroData;
 
         // Stays 0 when heroData is null or experience is 0, which shows the learn button below.
         int heroOccupationLevel = 0;
@@ -169,7 +171,8 @@ public class UIMineStatus : MonoBehaviour
             if (newOreDateTime > currentUnixDateTime)
             {
                 UIHelper.Hide(_regenerateOresButtonCanvasGroup);
-                // Each update that finds ore still pending starts a new countdown.
+                // Each update that finds ore still pending restarts the one countdown.
+                StopAllCoroutines();
                 StartCoroutine(timerUpdateLoop());
             }
             else
@@ -233,8 +236,8 @@ public class UIMineStatus : MonoBehaviour
 
             if (dateTimeFromUnix < currentUnixDateTime)
             {
-                // Passing null heroData keeps experience widgets as they were.
-                mineStatusUpdate(_mineStatus, null);
+                // The last hero data keeps the occupation shown as known.
+                mineStatusUpdate(_mineStatus, _heroData);
                 yield break;
             }
 

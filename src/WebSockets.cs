@@ -44,12 +44,8 @@ public class WebSockets
             _ws.SslConfiguration.EnabledSslProtocols = SslProtocols.Tls12; // Set appropriate SSL protocols
             Debug.Log("Connecting to WSS: " + Globals.wsAddress + " (SSL)");
         }
-        // Connect blocks until the handshake ends, so the first use of Instance can stall the
-        // caller.
-        _ws.Connect();
-
-        // The handler is attached after Connect returns, so a message arriving during the
-        // handshake has no listener.
+        // The handler is attached before Connect, so a message arriving right after the
+        // handshake has a listener.
         _ws.OnMessage += (sender, e) => {
             // websocket-sharp raises this on its own thread, not the Unity main thread, so
             // subscribers run there as well.
@@ -99,6 +95,10 @@ public class WebSockets
                     break;
             }
         };
+
+        // Connect blocks until the handshake ends, so the first use of Instance can stall the
+        // caller.
+        _ws.Connect();
 
         otherHeroes = OtherHeroes.Instance;
     }

@@ -145,8 +145,8 @@ public class WelcomeScreen : MonoBehaviour
 
     public void Play()
     {
-        // The loader starts before the request and is only told to load scenes on success; no
-        // Catch is attached, so a failed request leaves it as it is.
+        // The loader starts before the request and is only told to load scenes on success; a
+        // failed request (a stale token, say) hides it again.
         gameObject.GetComponent<CombinedLoader>().InitiateLoader();
         
         // Set on the default headers, so every later RestClient call carries this token too.
@@ -160,6 +160,10 @@ public class WelcomeScreen : MonoBehaviour
                 _worldProps.SetServerStartTimestamp(heroFullDataResponse.serverStartTime);
                 _heroStats.SetFullData(heroFullDataResponse.heroData);
                 gameObject.GetComponent<CombinedLoader>().LoadScenes();
+            })
+            .Catch(err => {
+                Debug.Log(err.Message);
+                gameObject.GetComponent<CombinedLoader>().HideLoader();
             });
     }
 
@@ -201,17 +205,21 @@ public class WelcomeScreen : MonoBehaviour
                 EmailRegistrationResponse jsonResponse = JsonConvert.DeserializeObject<EmailRegistrationResponse>(res.Text);
                 EmailRegistrationResponseData data = jsonResponse.data;
 
-                // On an unsuccessful response nothing is shown and the loader started above stays
-                // up.
+                // On an unsuccessful response the loader started above is hidden again.
                 if (jsonResponse.success)
                 {
                     PlayerPrefs.SetString("bearer_token", "Bearer " + jsonResponse.data.token);
                     PlayerPrefs.SetString("loggedInAs", jsonResponse.data.name);
                     Play();
                 }
+                else
+                {
+                    gameObject.GetComponent<CombinedLoader>().HideLoader();
+                }
             })
             .Catch(err => {
                 Debug.Log(err.Message);
+                gameObject.GetComponent<CombinedLoader>().HideLoader();
             });
     }
     

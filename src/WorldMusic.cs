@@ -162,14 +162,16 @@ public class WorldMusic : MonoBehaviour
         Debug.Log("Exiting Graveyard. No new ambient sounds will play.");
         inGraveyard = false;
         graveyardActive = false; // Detener los sonidos ambientales en el cementerio
+        // A fade-out still running would stop the song that fades in.
+        StopAllCoroutines();
         StartCoroutine(FadeInWorldMusic());
     }
 
     // Fade-out de la música del mundo y activar sonidos ambientales del cementerio
     IEnumerator FadeOutMusicAndPlayGraveyard()
     {
-        // Waits for the full fade before checking. Leaving the graveyard during the fade therefore
-        // starts no ambience.
+        // Waits for the full fade before checking. Leaving the graveyard during the fade stops it,
+        // so it starts no ambience.
         yield return StartCoroutine(FadeOut(_audioSource, fadeDuration));
         // Solo reproducir sonidos ambientales si seguimos en el cementerio
         if (graveyardActive)

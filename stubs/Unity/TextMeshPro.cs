@@ -24,7 +24,9 @@ namespace TMPro
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        /// <summary>The text component that shows what was typed.</summary>
+        public enum ContentType { Standard, Password }
+        public ContentType contentType;
+        /// <summary>The text component that shows what was typed (a password as asterisks), ended by a zero-width space.</summary>
         public TMP_Text textComponent;
         string current = "";
         public string text
@@ -35,7 +37,7 @@ namespace TMPro
                 value ??= "";
                 if (value == current) return;
                 current = value;
-                if (textComponent != null) textComponent.text = value;
+                if (textComponent != null) textComponent.text = (contentType == ContentType.Password ? new string('*', value.Length) : value) + "\u200B";
                 onValueChanged.Invoke(value);
             }
         }

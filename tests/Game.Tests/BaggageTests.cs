@@ -156,6 +156,17 @@ public class BaggageTests : GameTest
         Assert.True(Player.Until(() => Slots().Length == 11));
         Assert.All(GameObject.Find(doll.TrimEnd('/')).GetComponentsInChildren<EquipmentItem>(), slot => Assert.Null(slot.baggageItemId));
         Assert.Equal(0, HeroOnServerEquipment());
+
+        // Another client of the hero takes the sword off and drops it: the take-off is refused, and the slot can be dragged again.
+        ClickSlot(Slot("Short Sword"), PointerEventData.InputButton.Left);
+        Assert.True(Player.Until(() => GameObject.Find(doll + "RightHand").GetComponent<EquipmentItem>().baggageItemId != null));
+        int sword = GameObject.Find(doll + "RightHand").GetComponent<EquipmentItem>().baggageItemId.Value;
+        AsHero(HttpMethod.Post, $"/baggage/equipHero?baggage_item_id={sword}&state=0");
+        AsHero(HttpMethod.Post, $"/baggage/drop?baggage_item_id={sword}&quantity=1");
+        Assert.True(Player.Drag(doll + "RightHand", Items));
+        Player.Wait(0.3f);
+        Assert.Equal(sword, GameObject.Find(doll + "RightHand").GetComponent<EquipmentItem>().baggageItemId);
+        Assert.True(Player.Drag(doll + "RightHand", Items));
     }
 
     [Fact]

@@ -39,6 +39,9 @@ public abstract class GameTest
 
     protected const string Welcome = "Canvas/WelcomeScreen/";
 
+    /// <summary>An address where no server answers: the game's requests to it fail, as when the network is down.</summary>
+    protected const string NoServer = "http://localhost:9";
+
     protected static bool Active(string path) => GameObject.Find(path) != null;
     protected static string Text(string path) => GameObject.Find(path).GetComponent<TMP_Text>().text;
     protected static float Alpha(string path) => GameObject.Find(path.TrimEnd('/')).GetComponent<CanvasGroup>().alpha;

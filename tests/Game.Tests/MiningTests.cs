@@ -110,6 +110,7 @@ public class MiningTests : GameTest
 
             Assert.True(Player.Until(() => Alpha(Status + "AllCollected/RegenerateButton") == 1f, 10));
             Assert.Equal("Click here to re-generate resources...", Text(Status + "AllCollected/Text"));
+            Assert.Equal((1f, 0f), (Alpha(Status + "OccupationProgress"), Alpha(Status + "LearnButton")));
             Click(Status + "AllCollected/RegenerateButton");
             Assert.True(Player.Until(() => Text(Status + "Progress/Text") == "Mined 0 / 5"));
             Assert.Equal(1f, Alpha(Status + "Progress"));

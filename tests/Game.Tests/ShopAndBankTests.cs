@@ -77,5 +77,15 @@ public class ShopAndBankTests : GameTest
         Assert.True(Player.Until(() => Text(Bubble).StartsWith("This didn't work.")));
         Assert.Equal("This didn't work.\nError: Not enough gold in your pocket.", Text(Bubble));
         Assert.Equal((5, 45), (HeroOnServer().gold, HeroOnServer().bank));
+
+        // Without an answer the panel is not left loading.
+        Globals.apiBasePath = NoServer;
+        Click(Bank + "OpsWrapper/Deposit10 Button");
+        Assert.True(Player.Until(() => !Active(Bank + "LoadingWrapper")));
+        Globals.apiBasePath = GameServer.DefaultUrl;
+
+        // The shop, opened after the gold changed, shows the gold the game now knows.
+        StepOnto(GameObject.Find("Hero"), 12);
+        Assert.Equal("55", Text(Shop + "Gold"));
     }
 }

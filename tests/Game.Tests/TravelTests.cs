@@ -88,6 +88,12 @@ public class TravelTests : GameTest
         Assert.True(Player.Until(() => Text("JourneyCanvas/JourneyInfo").Contains("Arriving in: ")));
         Assert.StartsWith("Destination: Agresion Port<br>Arriving in: ", Text("JourneyCanvas/JourneyInfo"));
 
+        // The server is out of reach as the ship arrives; once it answers again, the game asks again.
+        Globals.apiBasePath = NoServer;
+        Assert.True(Player.Until(() => Active("JourneyCanvas/JourneyInfo/LoadingScreen"), 15));
+        Player.Wait(0.5f);
+        Globals.apiBasePath = GameServer.DefaultUrl;
+
         Assert.True(Player.Until(() => Loaded("AGRESION") && Loaded("Shared") && GameObject.Find("Hero")?.transform.childCount > 0, 15));
         Player.Wait(0.2f);
         Assert.Equal(new Vector3(18, 5), GameObject.Find("Hero").transform.position);

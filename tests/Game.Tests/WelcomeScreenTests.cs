@@ -42,6 +42,10 @@ public class WelcomeScreenTests : GameTest
         Assert.Equal("Logged in as Aragorn", Text(Welcome + "WelcomePage/LoggedInAsText"));
         Assert.True(Active(Welcome + "WelcomePage/PlayButton"));
         Assert.False(Active(Welcome + "WelcomePage/PlayAsGuestButton"));
+        // The server knows no such token: the loading screen goes away again.
+        Click(Welcome + "WelcomePage/PlayButton");
+        Assert.True(Player.Until(() => !Active(Welcome + "LoadingScreen")));
+        Assert.False(Loaded("MAETERIA"));
 
         Click(Welcome + "WelcomePage/LogoutButton");
         Assert.False(PlayerPrefs.HasKey("bearer_token"));
@@ -59,6 +63,13 @@ public class WelcomeScreenTests : GameTest
 
         Click(Welcome + "WelcomePage/LoginButton");
         Type(Welcome + "LoginPage/Email", id + "@mail.test");
+        Type(Welcome + "LoginPage/Password", "secret1");
+        // No answer from the server: the form is not left loading.
+        Globals.apiBasePath = NoServer;
+        Click(Welcome + "LoginPage/LoginButton");
+        Assert.True(Player.Until(() => !Active(Welcome + "LoginPage/LoadingWrapper")));
+        Globals.apiBasePath = GameServer.DefaultUrl;
+
         Type(Welcome + "LoginPage/Password", "wrong!");
         Click(Welcome + "LoginPage/LoginButton");
         Assert.True(Player.Until(() => !Active(Welcome + "LoginPage/LoadingWrapper")));
@@ -133,6 +144,11 @@ public class WelcomeScreenTests : GameTest
     {
         Click(Welcome + "WelcomePage/PlayAsGuestButton");
         Click(Welcome + "RaceChoicePage/Races/Vampire");
+        // No answer from the server: the loading screen goes away again and the race can be sent anew.
+        Globals.apiBasePath = NoServer;
+        Click(Welcome + "RaceChoicePage/SubmitButton");
+        Assert.True(Player.Until(() => !Active(Welcome + "LoadingScreen")));
+        Globals.apiBasePath = GameServer.DefaultUrl;
         Click(Welcome + "RaceChoicePage/SubmitButton");
         Assert.True(Player.Until(() => Loaded("MAETERIA") && Loaded("Shared")));
         var hero = HeroOnServer();
