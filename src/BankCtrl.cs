@@ -85,11 +85,7 @@ public class BankCtrl : MonoBehaviour
             Debug.Log(res.Text);
 
             this.processAPIResponse(res.Text);
-        }).Catch(err =>
-        {
-            Debug.Log(err.Message);
-            this._loadingWrapper.SetActive(false);
-        });
+        }).Catch(requestFailed);
     }
 
     private void processAPIResponse(string response)
@@ -114,6 +110,15 @@ public class BankCtrl : MonoBehaviour
         }
 
         // Hidden on both success and error paths.
+        this._loadingWrapper.SetActive(false);
+    }
+
+    /// <summary>
+    /// A request that got no answer leaves the panel usable again.
+    /// </summary>
+    private void requestFailed(Exception err)
+    {
+        Debug.Log(err.Message);
         this._loadingWrapper.SetActive(false);
     }
 
@@ -152,11 +157,7 @@ public class BankCtrl : MonoBehaviour
             Debug.Log("now here");
             this.processAPIResponse(res.Text);
             this._loadingWrapper.SetActive(false);
-        }).Catch(err =>
-        {
-            Debug.Log(err.Message);
-            this._loadingWrapper.SetActive(false);
-        });
+        }).Catch(requestFailed);
     }
 
     private void withdrawMoney(int percent)
@@ -177,10 +178,6 @@ public class BankCtrl : MonoBehaviour
             Debug.Log("now there");
             this.processAPIResponse(res.Text);
             this._loadingWrapper.SetActive(false);
-        }).Catch(err =>
-        {
-            Debug.Log(err.Message);
-            this._loadingWrapper.SetActive(false);
-        });
+        }).Catch(requestFailed);
     }
 }
