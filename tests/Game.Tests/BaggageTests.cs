@@ -116,6 +116,8 @@ public class BaggageTests : GameTest
         // Selling needs a shop: the hero steps into the General Store.
         Player.Tap(12, 5, true);
         Assert.True(Player.Until(() => hero.transform.position == new Vector3(12, 5), 15));
+        // The server hears of the walk over the socket; it sells only once it has the hero in the shop.
+        Assert.True(Player.Until(() => (HeroOnServer().x, HeroOnServer().y) == (12, 5)));
         Player.Wait(0.5f);
         int gold = HeroStats.Instance.GetData().gold;
         ClickSlot(Slot("Copper Ore"), PointerEventData.InputButton.Right);
