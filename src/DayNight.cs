@@ -243,18 +243,18 @@
             // remainde -> mins
             int offsetTimeToMins = offsetTimeToRemainder % (1 * 60);
 
-            // Despite the names, 60 days make one month and 7 months one year. Example: 200 days
-            // gives month 3 (index 2 plus 1) and day 21.
-            int offsetTimeToWeeks = offsetTimeToDays / 60;
-            int weeksRemainder = offsetTimeToDays % 60;
-            int extraMonthsFromWeeks = offsetTimeToWeeks / 7;
-            int weekRemains = offsetTimeToWeeks % 7;
+            // 60 days make one month and 7 months one year. Example: 200 days gives month 3
+            // (index 2 plus 1) and day 21.
+            int offsetTimeToMonths = offsetTimeToDays / 60;
+            int daysRemainder = offsetTimeToDays % 60;
+            int offsetTimeToYears = offsetTimeToMonths / 7;
+            int monthsRemainder = offsetTimeToMonths % 7;
 
-            this.year = extraMonthsFromWeeks + 1; // year + 1, because we don't want to start with the year 0
-            this.month = weekRemains + 1; // month + 1, because we don't want to start with the month 0
+            this.year = offsetTimeToYears + 1; // year + 1, because we don't want to start with the year 0
+            this.month = monthsRemainder + 1; // month + 1, because we don't want to start with the month 0
             // days is already below 60 so the second % 60 changes nothing; the result runs 1..60,
             // as in calcTime.
-            this.days = weeksRemainder % 60 + 1; // day + 1, because we don't want to start with the day 0
+            this.days = daysRemainder % 60 + 1; // day + 1, because we don't want to start with the day 0
             this.hours = offsetTimeToHours;
             this.mins = offsetTimeToMins;
         }
@@ -396,14 +396,14 @@
         private void increasePPV()
         {
             // Minutes since 07:00; at 11:00 (240) weight reaches 1.2.
-            int mmm = (this.hours - 7) * 60 + this.mins;
-            _ppv.weight = 1f + 0.2f * mmm / 60 / 4;
+            int elapsedMinutes = (this.hours - 7) * 60 + this.mins;
+            _ppv.weight = 1f + 0.2f * elapsedMinutes / 60 / 4;
         }
 
         private void decreasePPV()
         {
             // Minutes since 17:00; at 21:00 (240) weight drops back to 1.0.
-            int mmm = (this.hours - 17) * 60 + this.mins;
-            _ppv.weight = 1.2f - 0.2f * mmm / 60 / 4;
+            int elapsedMinutes = (this.hours - 17) * 60 + this.mins;
+            _ppv.weight = 1.2f - 0.2f * elapsedMinutes / 60 / 4;
         }
     }
