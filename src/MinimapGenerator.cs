@@ -54,12 +54,11 @@ public class MinimapGenerator : MonoBehaviour
         // Reset active RenderTexture
         RenderTexture.active = null;
 
-        // Ortho size is half the view height, so aspect * size * 2 is actually the width; the
-        // vector below stores it as x, matching what the controller expects.
-        float camWorldHeight = _minimapCamera.orthographicSize * _minimapCamera.aspect * 2;
-        float camWorldWidth = _minimapCamera.orthographicSize * 2;
+        // Ortho size is half the view height, so aspect * size * 2 is the width.
+        float camWorldWidth = _minimapCamera.orthographicSize * _minimapCamera.aspect * 2;
+        float camWorldHeight = _minimapCamera.orthographicSize * 2;
 
-        minimapCaptureSize = new Vector2(camWorldHeight, camWorldWidth);
+        minimapCaptureSize = new Vector2(camWorldWidth, camWorldHeight);
         minimapCameraPosition = _minimapCamera.transform.position;
 
         // The camera is switched off after one capture, so later world changes never show on the
