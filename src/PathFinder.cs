@@ -53,13 +53,11 @@ public class PathFinder
 
         // Every node is reset before searching because gCost and cameFromNode persist on the nodes
         // from the previous call.
-        for (int x = 0; x < grid.GetHeight(); x++)
+        for (int y = 0; y < grid.GetHeight(); y++)
         {
-            for (int y = 0; y < grid.GetWidth(); y++)
+            for (int x = 0; x < grid.GetWidth(); x++)
             {
-                // Note the swapped order: the outer loop runs over height and the inner over
-                // width, and GetGridObject takes (y, x), so index order matters here.
-                PathNode pathNode = grid.GetGridObject(y, x);
+                PathNode pathNode = grid.GetGridObject(x, y);
                 pathNode.gCost = int.MaxValue;
                 pathNode.cameFromNode = null;
                 pathNode.CalculateFCost();
