@@ -64,8 +64,8 @@ public class UIHeroFullStats : MonoBehaviour
     {
         // The path is relative to this object, so renaming "Top Bar" or "CloseButton" in the
         // hierarchy breaks this lookup.
-        Transform closeButtonCanvasGroup = transform.Find("Top Bar/CloseButton");
-        Button closeButton = closeButtonCanvasGroup.gameObject.GetComponent<Button>();
+        Transform closeButtonTransform = transform.Find("Top Bar/CloseButton");
+        Button closeButton = closeButtonTransform.gameObject.GetComponent<Button>();
         // This one handler closes the sheet through the menu's hero toggle.
         closeButton.onClick.AddListener(() => heroButtonClicked());
 
