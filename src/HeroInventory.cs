@@ -31,12 +31,11 @@ public class HeroInventory
         RestClient.DefaultRequestHeaders["Authorization"] = PlayerPrefs.GetString("bearer_token");
         RestClient.Get(Globals.apiBasePath + "/baggage/info").Then(res =>
         {
-            string rres = res.Text;
             Debug.Log("load INVENTORY: ");
-            Debug.Log(rres);
+            Debug.Log(res.Text);
             // The response is a bare JSON array; wrapping it as {"Items": ...} lets JsonHelper
             // read it as an array field.
-            HeroItem[] heroItems = JsonHelper.FromJson<HeroItem>("{\"Items\":" + rres + "}");
+            HeroItem[] heroItems = JsonHelper.FromJson<HeroItem>("{\"Items\":" + res.Text + "}");
             foreach (HeroItem heroItem in heroItems)
             {
                 // Add throws on a repeated hero_item_id, so the response must not list one twice

@@ -13,8 +13,7 @@ public class LocationsExport : MonoBehaviour
     void Start()
     {    
         init();
-        string path = filename; // Path to your file
-        FileHandler.SaveToJSON(locations.Select(l => new LocationData(l.GetComponent<Location>())).ToList(), path);
+        FileHandler.SaveToJSON(locations.Select(l => new LocationData(l.GetComponent<Location>())).ToList(), filename);
     }
 
     /// <summary>
