@@ -16,7 +16,7 @@ public class AnimalBehaviour : MonoBehaviour
     {
         _NPC = GetComponent<NPCdynamic>();
         // Expects the first child to carry the Animator of the character visual.
-        RuntimeAnimatorController anim = transform.GetChild(0).GetComponent<Animator>().runtimeAnimatorController as RuntimeAnimatorController;    //Animator component of character visual
+        RuntimeAnimatorController anim = transform.GetChild(0).GetComponent<Animator>().runtimeAnimatorController;    //Animator component of character visual
         _animationClipsArray = anim.animationClips;
         _animationClipsCount = _animationClipsArray.Length;
     }
