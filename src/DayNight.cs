@@ -285,8 +285,8 @@
 
             // Two steps per game minute: seconds below 30 give the even step, 30 and up the odd
             // one.
-            int minsToSeconds = mins * 2;
-            int timeStep = minsToSeconds + (this.seconds < 30 ? 0 : 1);
+            int minsToSteps = mins * 2;
+            int timeStep = minsToSteps + (this.seconds < 30 ? 0 : 1);
 
             if (_isNormalScene && !_currentWorldIsUnderground) {
                 // Only hours 6 and 21 animate; at other hours the light keeps whatever the last
