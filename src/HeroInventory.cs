@@ -204,25 +204,25 @@ public class HeroInventory
     private string prepareSuccessMessage(Consumable consumable)
     {
         string rMsg = "Recovered ";
-        bool colonSeparator = false;
+        bool separatorNeeded = false;
         if(consumable.healthRecovery > 0)
         {
-            colonSeparator = true;
+            separatorNeeded = true;
             rMsg += consumable.healthRecovery + " health";
         }
         if(consumable.staminaRecovery > 0)
         {
-            if(colonSeparator)
+            if(separatorNeeded)
                 rMsg += " and ";
             rMsg += consumable.staminaRecovery + " stamina";
-            colonSeparator = true;
+            separatorNeeded = true;
         }
         if(consumable.manaRecovery > 0)
         {
-            if(colonSeparator)
+            if(separatorNeeded)
                 rMsg += " and ";
             rMsg += consumable.manaRecovery + " mana";
-            colonSeparator = true;
+            separatorNeeded = true;
         }
         return rMsg;
     }
